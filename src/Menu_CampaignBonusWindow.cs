@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+//キャンペーンボーナス表示ウィンドウ
+public class Menu_CampaignBonusWindow : Menu_LoginBonusCommon
+{
+}

@@ -1,0 +1,27 @@
+/// <summary>
+/// END equals 20, the number of entries above it, only while it stays last.
+/// </summary>
+public enum eAtlas
+{
+	NUMBER_C,
+	NUMBER_L_B,
+	NUMBER_L_R,
+	NUMBER_G,
+	NUMBER_LV,
+	NUMBER_LV_ENEMY,
+	NUMBER_M,
+	ARENA_RANK,
+	UNIT_ICON_FEATURE,
+	UNIT_ICON_MAGIC,
+	UNIT_ICON_WEAPON,
+	UNIT_ICON_CLASS,
+	UNIT_PLATE_CLASS,
+	UNIT_CLASS_00_FRAME,
+	UNIT_CLASS_FRAME,
+	UNIT_CLASS_PLATE,
+	UNIT_ICON_STATUS,
+	DECK_ICON_CIRCLE,
+	DECK_ICON_DOT,
+	DECK_ICON_MASK,
+	END
+}
