@@ -713,7 +713,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
     /// The popup's button runs the forced reset or quit. For any other recovery mode the callback
     /// is null.
     /// </summary>
-    public UnityEngine.GameObject ErrorMessage(Menu_MessagePopup.eMode mode, string message, eRecoveryMode recoveryMode)
+    public UnityEngine.GameObject ErrorMessage(Menu_MessagePopup.eMode mode, string message, eRecoveryMode recoveryMode = eRecoveryMode.NONE)
     {
         System.Action action = null;
         switch (recoveryMode)
@@ -730,7 +730,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
         return work;
     }
 
-    public UnityEngine.GameObject PopupMessage(Menu_MessagePopup.eMode mode, string message, System.Action callback)
+    public UnityEngine.GameObject PopupMessage(Menu_MessagePopup.eMode mode, string message, System.Action callback = null)
     {
         UnityEngine.GameObject work;
 

@@ -14,7 +14,6 @@ using System.Security.Cryptography;
 
 
 #if !UNITY_EDITOR
-using GoogleMobileAds;
 using UnityEngine.UI;
 #endif
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using System;
 using System.Collections.Generic;
-using UnityEngine.Assertions;
 
 //--------------------------------------------------------------------------------
 //	リソースキャッシュ制御
@@ -498,7 +497,7 @@ public class AppResource
 	{
 		return( LoadSprite_Single(AssetBundleSystem.eCacheType.Global, "item", iconName) );
 	}
-	public Sprite LoadItemIcon( int item_id,int sub_id )
+	public Sprite LoadItemIcon( int item_id,int sub_id=0 )
 	{
 		// For example item 12, sub 3 gives "item_00012_03".
 		Sprite sprite = LoadItemName( string.Format("item_{0:D5}_{1:D2}", item_id, sub_id) );
@@ -540,7 +539,7 @@ public class AppResource
 	/// <summary>
 	/// ユニットピクチャの読み込み
 	/// </summary>
-	public Sprite LoadUnitPict(int unit_id, int ptn)
+	public Sprite LoadUnitPict(int unit_id, int ptn=0)
 	{
 		unit_id = M_UNIT_PARAM.GetOriginUnitID( unit_id );
 		Sprite sprite = LoadSprite_Single(AssetBundleSystem.eCacheType.None, "unit", string.Format("unit_{0:D6}_pict_{1:D2}", unit_id, ptn) );

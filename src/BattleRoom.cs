@@ -1,6 +1,4 @@
 using UnityEngine;
-using RenriNor.Common;
-using RenriNor.LINQ;
 
 //戦闘で必要な情報を現す
 public class BattleRoom

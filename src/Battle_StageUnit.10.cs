@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

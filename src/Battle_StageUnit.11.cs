@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using AppDef;
-using LanmeTo_Net_Battle;
 using obroBex;
 using obroBex.Collision;
 using obroBex.Common;
 using obroBex.Dynamics;
-using obroBex.Dynamics.Contacts;
-using obroBex.Dynamics.Joints;
 using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject {

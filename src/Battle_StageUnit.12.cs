@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using obroBex.Dynamics;
 using obroBex.Collision;
+using SimpleSync;
 
 
 

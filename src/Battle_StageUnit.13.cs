@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleSync;
-using ClientStructs;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using obroBex.Collisions;
-using obroBex.Narrow;
-using obroBex.Math;
 using obroBex;
 using obroBex.Dynamics;
 using obroBex.Common;
 using System.Reflection;
-using DG.Tweening;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject {
   //-----------------------------------------------------------

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using obroBex;
 using obroBex.Dynamics;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

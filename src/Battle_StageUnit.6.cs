@@ -1,4 +1,5 @@
 using UnityEngine;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

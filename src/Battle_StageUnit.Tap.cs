@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GlobalDefine;
 using UnityEngine;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using obroBex;
 using obroBex.Dynamics;
 using obroBex.Common;
-using obroBex.Collision.Shapes;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

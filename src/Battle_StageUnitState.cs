@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleSync;
 
 public partial class Battle_StageUnit : SimpleSyncObject
 {

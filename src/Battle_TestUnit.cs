@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 
 /// <summary>
 /// Test unit driven by a small state machine: built from m_UnitData on the first frame, then it

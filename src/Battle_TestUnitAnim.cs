@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 
 /// <summary>
 /// Chooses directional walk and attack sprites from the facing angle, loops their frame timings,

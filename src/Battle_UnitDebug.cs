@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 
 /// <summary>
 /// Debug copy of the test unit that walks straight up the screen, wraps from 4.5 to -4.5, and can

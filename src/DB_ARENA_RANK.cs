@@ -11,6 +11,8 @@ public class T_ARENA_RANK
 		Demoted,			// 降格
 		NoChange,			// 変動無し
 		Immediate,			// 即時反映
+		NO = GaveReward,	// 保留中の報酬なし
+		Invlid = -1,		// 指定なし
 	}
 
 	public int m_UserID;										// プロフィールと外部結合するため保持

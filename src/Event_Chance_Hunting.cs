@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FormulaHelperClasses;
 
 /// <summary>
 /// Shows the chance targets on one portrait per animator slot. Before battle each unit gets a

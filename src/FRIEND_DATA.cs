@@ -9,6 +9,14 @@ public class FRIEND_DATA
     /// </summary>
     private const uint BIT_BATTLE_TYPE_WATCH = (1u << 10) | (1u << 15) | (1u << 16) | (1u << 25);
 
+    /// <summary>
+    /// m_GameState values named in code: NONE is not logged in.
+    /// </summary>
+    public static class eGameState
+    {
+        public const int NONE = 0;
+    }
+
     public T_FRIEND m_T_FRIEND;
     public T_USER_PROFILE m_T_USER_PROFILE;
     public int m_ArenaRank = 1;

@@ -250,7 +250,7 @@ public static class AppDateTime
     //-------------------------------------------------------------------------
     // 時間内かチェック
     //-------------------------------------------------------------------------
-    static public bool CheckInTime_FromString(string startDatetimeStr, string endDatetimeStr)
+    static public bool CheckInTime_FromString(string startDatetimeStr, string endDatetimeStr = null)
     {
         System.DateTime? startDatetime = null;
         System.DateTime? endDatetime = null;
@@ -1459,7 +1459,7 @@ public class AndroidBackFunc
     //-------------------------------------------------------------------------
     // コンストラクタ
     //-------------------------------------------------------------------------
-    public AndroidBackFunc(GameObject obj, Func func)
+    public AndroidBackFunc(GameObject obj, Func func = null)
     {
         m_Ref = obj;
         m_Func = func;

@@ -1,4 +1,3 @@
-using CommonDefinitions;
 using UnityEngine;
 using Firebase.Analytics;
 using Firebase.Crashlytics;
@@ -69,6 +68,7 @@ public class GameData : MonoBehaviour
 		DRAW = 0,
 		WIN,
 		LOSE,
+		LOSS = LOSE,
 	}
 
 	//-----------------------------------------------------------

@@ -26,6 +26,12 @@ public class HelpWindow : MonoBehaviour
 		NONE		= 0x01 << (int)RankType.NONE,
 		PROMOTED	= 0x01 << (int)RankType.PROMOTED,
 		DEMOTED		= 0x01 << (int)RankType.DEMOTED,
+		SAME			= 0x01 << 3,
+		NEXT			= 0x01 << 4,
+		NAME			= 0x01 << 5,
+		MIN_MAX_SCORE	= 0x01 << 6,
+		TYPE_BATTLE		= 0x01 << 7,
+		TYPE_TRAINING	= 0x01 << 8,
 		ALL			= 0x7FFFFFFF,
 	};
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BestHTTP;
 
 public class INTRODUCER_TASK : AppServerTask
 {

@@ -8,6 +8,8 @@ public enum ITEM_ID
     /// changes which item a stored or received id means.
     /// </summary>
     MONEAY = 1,
+    NOT_COIN = MONEAY,                                          //!< ストアで現金購入 (コインを使わない)
+    NOT_COIN_IOS = 3,                                           //!< ストアで現金購入 (iOS)
     GACHA = 2,
     ARENA_POINT = 10,
     COIN = 30,

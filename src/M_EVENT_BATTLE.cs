@@ -1,4 +1,3 @@
-using Definition;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Definition;
 using System.Collections.Generic;
 /// <summary>
 /// マスタールーレット：イベントバトル設定データ(サラ用)

@@ -37,6 +37,10 @@ public class	M_ITEM
 	/// </summary>
 	public ITEM_TYPE GetItemType()	{ return (ITEM_TYPE)(m_Attr % 10);}
 
+	// ITEM_TYPE values under the names the menus compare with.
+	public static class ITYPE		{ public const ITEM_TYPE NORMAL = ITEM_TYPE.NORMAL; }
+	public static class eItemType	{ public const ITEM_TYPE CONSUME = ITEM_TYPE.RECOVERY; }	// 使うと減る回復アイテム
+
 	public bool IsDisp()
 	{
 		if ( (m_Attr / 10) % 10 > 0 ) return true;

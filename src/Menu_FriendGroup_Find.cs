@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using eState = FRIEND_DATA.eGameState;
 
 /// <summary>
 /// Friend search tab: a single ID search result, plus a social friend list that is asked for again

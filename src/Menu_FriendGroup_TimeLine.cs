@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using System.Collections.Generic;
 
-using GalsavoTools.Extensions;
 
 public class Menu_FriendGroup_TimeLine : Menu_FriendGroup_Base
 {

@@ -5,10 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-using TALVORA.Common;
-using TALVORA.SWF;
 
-using Template;
 
 // ガチャウインドウ.
 public class Menu_GachaPopupWindow : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using TaldeRex.Sharing;
 
 //------------------------------------
 /// リーグ大会
@@ -879,11 +878,11 @@ public class Menu_GameCompetitions_window : Menu_PopupWindowBase
 		// Tickets are checked before the request is sent. If the player has no ticket item, one is
 		// made holding the shortfall. For example, a cost of 5 with 2 owned gives 3.
 		if (userData.GetHaveItemNum(ITEM_ID.HUNT_TICKET) < m_TaskUI.m_CompetitionsUI.m_UseTicketNumArray[_RewardID]) {
-			T_ITEM item = AppManager.UserData.FindHaveItemID(ITEM_ID.HUNT_TICKET);
+			T_ITEM item = AppManager.UserData.FindHaveItemID((int)ITEM_ID.HUNT_TICKET);
 			if(item == null) {
 				//　所持アイテムリストに無かった場合,チケットのT_ITEM情報を作成
 				item = new T_ITEM();
-				item.m_ItemID = ITEM_ID.HUNT_TICKET;
+				item.m_ItemID = (int)ITEM_ID.HUNT_TICKET;
 				item.m_Num = m_TaskUI.m_CompetitionsUI.m_UseTicketNumArray[_RewardID] - userData.GetHaveItemNum(ITEM_ID.HUNT_TICKET);
 			}
 			//他のアイテム用のWindowを呼ぶ

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DeviceKit;
 
 public class Menu_HighTouchWindow : Menu_PopupWindowBase
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleUIEx;
 using UnityEngine.UI;
-using USER_CODE_LIST = M_MESSAGE_MULTI_DICT.USER_CODE_LIST;
-using USER_MESSAGE = M_MESSAGE_MULTI_DICT.USER_MESSAGE;
 
 /// <summary>
 /// Shop popup listing products by category, with a pooled product list and a back stack of canvas

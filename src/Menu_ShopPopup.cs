@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using CompleteProject;
-using Serializable;
 using Firebase.Analytics;
 
 public class Menu_ShopPopup : Menu_PopupWindowBase

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using StepClassParam = M_STEP_PTN;
 
 /// <summary>
 /// 編成シーン　ユニット

@@ -59,7 +59,7 @@ public class Menu_TutorialCommon : MonoBehaviour
     }
 
     //共通初期化
-    public void StartCommon(UnityEngine.Events.UnityAction clickSkipFunc)
+    public void StartCommon(UnityEngine.Events.UnityAction clickSkipFunc = null)
     {
         SetEventMask_All();
         SetBlackMask(true);

@@ -34,7 +34,7 @@ public class PresetAnimCanvasGroup : MonoBehaviour
 	/// Each index adds 0.05 seconds of delay, so index 3 starts fading 0.15 seconds later; alpha is
 	/// zeroed at once so the item stays hidden during its delay.
 	/// </summary>
-	public void PlayFadeIn( int index )
+	public void PlayFadeIn( float index )
 	{
 		this.enabled = true;
 	

@@ -1,4 +1,3 @@
-using Stores.StoreReView;
 
 public static class RequestStoreReview
 {

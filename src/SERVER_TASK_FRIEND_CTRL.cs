@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GalsavoTools.Extensions;
 
 public class SERVER_TASK_FRIEND_CTRL : AppServerTask
 {

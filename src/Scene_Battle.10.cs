@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Stage.Task;
-using PVPResult.Task;
-using TOKOYO_NET;
-using Re;
 using SimpleSync;
 using Firebase.Analytics;
-using Stage.SaraEvent;
+using eCHANCE_TYPE = M_CHANCE_SYSTEM.eType;
 
 public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 {

@@ -6,53 +6,14 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 using SimpleSync;
+using ChanceType = M_CHANCE_SYSTEM.eType;
 
 ///<summary>
 ///対戦シーン
 ///</summary>
 public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 {
-	private Event_Battle_Guide m_Event_Battle_Guide;
-
-	private Event_Chance_Base m_Event_ChanceSystem;
-	
-	public bool m_TagMatchBattle;
-
-	// Timeoutするまでのリミット(フレーム)
-	private const float m_MatchingTimeoutLimit = 30.0f;
-
-	private int m_CBT_CharaWinUnlock = 0;
-	private static int s_StoryChapter = 0;
-
-	private eState m_State;
-
 	private Battle_Player m_MyPlayer;//自身の持ち主
-	[SerializeField] private GameObject m_TimeText;
-	private float m_StartTime = 0.0f;
-	private float m_EndTime = 0.0f;
-	private float m_NowDispTime = 0.0f;
-	private bool  m_TimePause;
-
-	private float m_StateTime;
-	private GameData.eBattleResult m_BattleResult;
-
-	[SerializeField] private GameObject m_ChatBtn;
-	[SerializeField] private GameObject m_Node_Stage;
-	[SerializeField] private GameObject m_Node_UI;
-	[SerializeField] private GameObject m_Node_Chat;
-	public bool m_TutorialSkipFlg;
-
-	private GameObject m_EventUI;
-
-	private SERVER_TASK_BATTLE_START m_TaskBattleStart;
-	private SERVER_TASK_BATTLE_RESULT m_TaskBattleResult;
-	public int m_AutoBattle;
-
-	public List<ViewUserData> m_ViewUserList;
-
-	[SerializeField] private Battle_PlayerTeam[] m_TeamFromSide;
-	[SerializeField] private AudioClip[] m_BM_SINGLE;
-	private eFieldSide m_WinnerPlayerSide;
 
 	/// <summary>
 	/// リザルト開始

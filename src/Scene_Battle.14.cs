@@ -4,13 +4,9 @@ using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
 
-using obroBex.Collisions;
 using obroBex.Common;
 using obroBex.Dynamics;
-using obroBex.Dynamics.Joints;
-using obroBex.Factories;
-
-using DB_USERROOM_STRUCT = M_USERROOM.DB_USERROOM_STRUCT;
+using SimpleSync;
 
 public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 {

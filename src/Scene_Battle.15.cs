@@ -12,6 +12,27 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		public int skill_lv;
     }
 
+	// ユニットIDごとに1件。既にあれば上書き
+	void AddTempUnitInfo(int _id, int _class_lv, int _lv, int _skill_lv)
+	{
+		TempUnitInfo info = GetTempUnitInfo(_id);
+		if (info == null)
+		{
+			info = new TempUnitInfo();
+			info.id = _id;
+			_tempUnitInfoList.Add(info);
+		}
+		info.class_lv = _class_lv;
+		info.lv = _lv;
+		info.skill_lv = _skill_lv;
+	}
+
+	// 無ければnull
+	TempUnitInfo GetTempUnitInfo(int _id)
+	{
+		return _tempUnitInfoList.Find(t => t.id == _id);
+	}
+
 	/// <summary>
 	/// Runtime state for one stage hazard, built from a GimmickInfo and advanced one step per call
 	/// to exec().
@@ -747,6 +768,20 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		BATTLE_START,
 	}
 
+	// 起動シーケンスの段階（全プレイヤーがそろうまで待つ）
+	public enum START_SEQUENCE
+	{
+		SETUP_USER_DATA = 1,    //ユーザーデータ設定済み
+		READY,                  //準備完了
+		INIT_END,               //初期化終了
+	}
+
+	// 再接続の段階（m_RejoinSetupFlag）
+	public enum REJOIN_STEP
+	{
+		REJOIN_SETUP = 1,       //再接続のセットアップ中（0は通常）
+	}
+
 	public enum STROY_STATE
 	{
 		INIT,
@@ -776,6 +811,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 	private enum eState
 	{
 		INIT,                   //初期化
+		INIT_2,                 //初期化後（以降はセットアップデータを再送できる）
 		INTRO,                  //CI表記
 		INTRO_END,              //CI表記終了
 		START,                  //スタート表示

@@ -2,9 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Photon.LoadBalancing;
 
-using Extensions;
 using ExitGames.Client.Photon;
 public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 {

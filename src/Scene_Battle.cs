@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using System.Diagnostics;
+using EventCallback = SimpleSync.SimpleSyncClient.EventCallback;
 
 //バトルシステムのスクリプト
 public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
@@ -423,8 +424,6 @@ public bool AddMouseClickEvent( GameObject _object, EventCallback _click_func ) 
 		}
 		m_WifiLow.SetActive(_flg);
 	}
-
-	Battle_Player m_MyPlayer;
 
 	//自分の格納されているプレイヤーをゲット
 	public Battle_Player GetGamePlayer() { return m_MyPlayer; }

@@ -1527,8 +1527,8 @@ public class Scene_MenuCube : SingletonSceneBase<Scene_MenuCube>
 		Scene_Battle.SetStory( chapter , episode , deckSlotNo );
 		AppManager.GameData.GetBattleRoom().m_GameStage = stageID;
 
-		// シナリオ画面追加
-		Scene_Scenario.SetScenarioEpisode( 0 , chapter , episode );
+		// シナリオ画面追加 (first half, then the battle; Scene_Battle plays the second half after a clear)
+		Scene_Scenario.SetScenarioEpisode( 0 , chapter , episode , 0 , "Battle" );
 	}
 
 	public void ClickBattleStart( int battleType ) { FuncBattleStart( battleType ); }

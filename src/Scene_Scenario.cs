@@ -55,7 +55,7 @@ public class Scene_Scenario : SingletonSceneBase<Scene_Scenario>
     /// Must be called before entering the scene: the statics it sets are read in InitScene. A null
     /// or empty backScene falls back to "MenuCube".
     /// </summary>
-    public static void SetScenarioEpisode(int typeID, int chapterID, int episodeID,int half, string backScene)
+    public static void SetScenarioEpisode(int typeID, int chapterID, int episodeID,int half = -1, string backScene = null)
     {
         s_TypeID    = typeID;
         s_ChapterID = chapterID;

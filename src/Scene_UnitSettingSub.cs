@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.EventSystems;
 using SimpleSync;
+using EventCallback = SimpleSync.SimpleSyncClient.EventCallback;
 
 /// <summary>
 /// Developer debug panel for a synced battle. IMGUI handlers only raise request flags such as

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleUIEx;
 
 /// <summary>
 /// Keeps a fixed pool of CONTENT views and binds them to the slice of the WORK list around the

@@ -423,7 +423,7 @@ public class SingletonSceneBase<T> : MonoBehaviour where T : MonoBehaviour
 	/// <summary>
 	/// WebViewPopup生成(AppManager.Nativeのバージョンによっては使用できない)
 	/// </summary>
-	public GameObject PopupWebViewCore( GameObject parent, string url, string title )
+	public GameObject PopupWebViewCore( GameObject parent, string url = null, string title = null )
 	{
 		if( parent == null )	{ parent = m_PopupNode; }
 		return WebViewPopup.CreateWebViewPopup( parent, url, title ).gameObject;

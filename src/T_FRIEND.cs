@@ -21,6 +21,8 @@ public class T_FRIEND
 	public int m_ToUserID;		// 対象ユーザー ID
 	public eStatus m_Status;
 	public int m_Favorite;				// お気に入りフラグ
+	public const int FAVORITE_OFF = 0;
+	public const int FAVORITE_ON = 1;
 	public int m_Comeback;				// 復帰プレゼントフラグ
 	public int m_Itimacy;				// 親密度
 	public string m_LinkDatetime;		// フレンド化日時

@@ -151,7 +151,8 @@ public class TIME_LINE_GROUP
     {
         NONE,       // セリフなし
         OK,         // セリフあり
-        UNKNOWN     // 不明
+        UNKNOWN,    // 不明
+        NG          // 未受け取り
     }
 
     public T_TIME_LINE m_TimeLine;

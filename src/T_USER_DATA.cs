@@ -458,7 +458,7 @@ public class T_USER_DATA
 	}
 
 	/// NEWSフラグ確認.
-	public bool SendNewsFlag( int newsFlag, bool on_off )
+	public bool SendNewsFlag( int newsFlag, bool on_off = false )
 	{
 		// Sends only when the bit actually changed. TYPE carries "1" to set and "0" to clear.
 		if( SetNewsFlag( newsFlag, on_off ) ){

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Galvitia;
 
 public class Title_LoadBackGround : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Galvitia;
 using System;
 
 public class WebViewPopup : Menu_PopupWindowBase
@@ -33,7 +32,7 @@ public class WebViewPopup : Menu_PopupWindowBase
     }
 
     //表示用プレファブ生成
-    public static WebViewPopup CreateWebViewPopup(GameObject parent ,string url,string title)
+    public static WebViewPopup CreateWebViewPopup(GameObject parent ,string url,string title = null)
     {
         //プレファブから生成
         WebViewPopup ret = CreatePrefab(parent, "WebViewPopup").GetComponent<WebViewPopup>();

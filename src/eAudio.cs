@@ -6,5 +6,8 @@ public enum eAudio
 	AUDIO_BGM,
 	AUDIO_JINGLE,
 	AUDIO_SE,
+	BGM = AUDIO_BGM,
+	Jingle = AUDIO_JINGLE,
+	SE = AUDIO_SE,
 	AUDIO_NUM
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 public enum eBattleType
 {
 	PRACTICE,
+	CPU = PRACTICE,	// 練習はCPU戦
 	STORY,
 	STORY_QUICK,
 	ARENA = 10,
@@ -16,6 +17,7 @@ public enum eBattleType
 	FRIEND_MULTI = 16,
 	EVENT_SARA = 20,
 	TOURNAMENT = 25,
+	COMPE = TOURNAMENT,	// 大会 (T_COMPETITIONS) の対戦
 	LIMITED_EVENT = 26,
 	TUTORIAL = 30,
 	NUM = 31

@@ -8,5 +8,9 @@ public enum eClassType
 	S,
 	SS,
 	Z,
-	ZZ
+	ZZ,
+
+	// Class ids by number, for comparisons against (eClassType)m_ClassID.
+	UNIT_CLASS_3 = 3,
+	UNIT_CLASS_5 = 5,
 }

@@ -5,5 +5,6 @@ public enum eMainUnit
 {
 	King,
 	Healer,
-	Guard
+	Guard,
+	MAX
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// NUM is 9, the count of server kinds above it. Keep it last.
+/// NUM is 12, the count of server kinds above it. Keep it last.
 /// </summary>
 public enum eServerType
 {
@@ -12,5 +12,8 @@ public enum eServerType
 	PTW,
 	CBT,
 	PROD,
+	STG,
+	STG_INT,
+	STG_INT_DEBUG,
 	NUM
 }

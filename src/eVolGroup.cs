@@ -7,5 +7,6 @@ public enum eVolGroup
 	VOL_BGM,
 	VOL_JINGLE,
 	VOL_SE,
-	VOL_NUM
+	VOL_NUM,
+	NUM = VOL_NUM
 }

@@ -11,6 +11,11 @@ namespace SimpleSync
         NO_REPLAY = 0,
 
         /// <summary>
+        /// NO_REPLAY under the name the battle set-up uses.
+        /// </summary>
+        NONE = NO_REPLAY,
+
+        /// <summary>
         /// リプレイ保存モード
         /// </summary>
         RECORD_REPLAY,

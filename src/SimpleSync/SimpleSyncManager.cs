@@ -1,5 +1,4 @@
 using ExitGames.Client.Photon;
-using Photon;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,6 +115,25 @@ public class SimpleSyncManager : SingletonMonoBehaviour<SimpleSyncManager>{
         if(m_Communicator != null){
             m_Communicator.OpRaiseEvent( _eventCode, _message, _reliable, _toPlayers );
         }
+    }
+    // Sent reliably to every other player of the room.
+    public void RaiseEvent(byte _eventCode, object _message){
+        RaiseEvent( _eventCode, _message, true, null );
+    }
+
+    /// <summary>
+    /// Event codes of the sync engine. The core's own codes are above 50, so they reach
+    /// OnEventDataReceived; REJOIN and WATCH_REJOIN are battle event ids, handled by the battle
+    /// scene, which calls RejoinComplete / WatchStart on the players already running.
+    /// </summary>
+    public enum EventCode : byte
+    {
+        SYNC_INPUT = 51,    // 入力(SyncedDataの列)
+        SYNC_CHECKSUM,      // チェックサム(SyncedInfo)
+        SYNC_EXIT,          // 退出連絡
+        SYNC_HISTORY,       // 全プレイヤーの全入力(途中参加、観戦者向け)
+        REJOIN = (byte)eBattleMultiEventID.CMD_REJOIN_COMPLETE,
+        WATCH_REJOIN = (byte)eBattleMultiEventID.REQUEST_OBSERVER_START,
     }
     public void OnEventDataReceived(byte _eventCode, object _content, int _senderId){
         if(m_Core != null)

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace SimpleSync
 {
     public enum SimpleSyncOwnerStatus { ClientOwned = 0, ServerOwned, ClientOwnerRequesting, ClientAskingForOwnership }
-    public enum ObjectState { Idle = 0, Active, Destroyed }
 
 
 

@@ -3,21 +3,6 @@ using UnityEngine;
 namespace obroBex.Collision
 {
     /// <summary>
-    /// 接触法線のタイプ
-    /// </summary>
-    public enum ManifoldType
-    {
-        /// <summary>
-        /// 円と円だった
-        /// </summary>
-        Circles,
-        /// <summary>
-        /// 何かの面だった
-        /// </summary>
-        Face,
-    };
-
-    /// <summary>
     /// 衝突予定の頂点
     /// </summary>
     public struct BufferedPair

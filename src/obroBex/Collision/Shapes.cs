@@ -2,17 +2,6 @@ using UnityEngine;
 using obroBex.Common;
 
 namespace obroBex.Collision {
-    //シェイプが多くないのでこの形で
-    public enum ShapeType
-    {
-        /// <summary>
-        /// This is -1, so CircleShape is 0 and PolygonShape is 1.
-        /// </summary>
-        UnknownShape = -1,
-        CircleShape,
-        PolygonShape
-    };
-	
 	public abstract class braroToShape : System.IDisposable
     {
         protected braroToShape() { }

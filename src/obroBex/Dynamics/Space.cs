@@ -1,8 +1,6 @@
 using System;
 using obroBex.Common;
 using obroBex.Collision;
-using obroBex.Collision.Shape;
-using obroBex.Dynamics.Joint;
 
 namespace obroBex.Dynamics
 {

@@ -1,0 +1,37 @@
+
+/// <summary>
+/// Colour and mark animations of a battle unit, set through Battle_StageUnit.SetColorAnim.
+/// </summary>
+public enum ColorAnim
+{
+	NONE,
+	DAMAGE,
+	DAMAGE_KING,
+	DAMAGEUP,
+	TARGET_ON,
+	TARGET_OFF,
+	HEAL_TARGET_ON,
+	HEAL_TARGET_OFF,
+	GUARD_TARGET_ON,
+	GUARD_TARGET_OFF,
+	TAP_ON,
+	TAP_OFF,
+	TAP_EXECUTE_ON,
+	TAP_EXECUTE_OFF,
+	TAP_KING_EXECUTE_ON,
+	TAP_KING_EXECUTE_OFF,
+	TAP_START,
+	SLOW_ON,
+	SLOW_OFF,
+	MOVE_WAIT_ON,
+	MOVE_WAIT_OFF,
+	STONE_ON,
+	STONE_OFF,
+	GHOST_ON,
+	GHOST_OFF,
+	DEAD,
+	DYING_KING1,
+	DYING_KING2,
+	DYING_GUARD1,
+	DYING_GUARD2,
+}
