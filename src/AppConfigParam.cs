@@ -11,6 +11,7 @@ public static class AppConfigParam
 	public const string BTL_LOG = "BTL_LOG";
 	public const string BTL_MVP = "BTL_MVP";
 	public const string BTL_OPPID = "BTL_OPPID";
+	public const string BTL_OWNER = "BTL_OWNER";
 	public const string BTL_RANK = "BTL_RANK";
 	public const string BTL_REPLAY_DATA = "BTL_REPLAY_DATA";
 	public const string BTL_REPLAY_VER = "BTL_REPLAY_VER";
@@ -19,6 +20,7 @@ public static class AppConfigParam
 	public const string BTL_SCORE = "BTL_SCORE";
 	public const string BTL_SLOT = "BTL_SLOT";
 	public const string BTL_STAR = "BTL_STAR";
+	public const string BTL_TEAM = "BTL_TEAM";
 	public const string BUNDLE_ID = "BUNDLE_ID";
 	public const string CMP_DURING = "CMP_DURING";
 	public const string CMP_PLAYER_NUM = "CMP_PLAYER_NUM";

@@ -1790,7 +1790,7 @@ public class Battle_Player : MonoBehaviour {
   }
 
   // 単体用
-  public Battle_StageUnit CmdAddStageUnit( int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info)
+  public Battle_StageUnit CmdAddStageUnit( int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info = null)
   {     
     UNIT_INFO _unitInfo = GetEntryUnit(_unitId);
     if ( _unitInfo == null ) {
@@ -1816,7 +1816,7 @@ public class Battle_Player : MonoBehaviour {
   }
 
   // 単体用
-  public Battle_StageUnit CmdAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flag, EXT_CREATE_INFO _ext_create_info)
+  public Battle_StageUnit CmdAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag = true, bool _se_flag = true, float _hp_per = 1.0f, int _hop_count = 0, bool _tap_exec_flag = true, EXT_CREATE_INFO _ext_create_info = null)
   {
     GameObject new_obj = AppManager.Resource.Scene_Prefab("Stage_Unit");
     SimpleSyncManager.Instance.RegisterObject(new_obj, _pos, Quaternion.identity);
@@ -1831,7 +1831,7 @@ public class Battle_Player : MonoBehaviour {
     return stUnit;
   }
   
-  public Battle_StageUnit CmdPartyAddStageUnit( int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info )
+  public Battle_StageUnit CmdPartyAddStageUnit( int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag = true, float _hp_per = 1.0f, int _hop_count = 0, bool _tap_exec_flg = true, EXT_CREATE_INFO _ext_create_info = null )
   {    
     UNIT_INFO _unitInfo = GetEntryUnit(_unitId);
     if ( _unitInfo == null ) {
@@ -1988,7 +1988,7 @@ public class Battle_Player : MonoBehaviour {
     }
   }
 
- public Battle_StageUnit CmdPartyAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info)
+ public Battle_StageUnit CmdPartyAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag = true, bool _se_flag = true, float _hp_per = 1.0f, int _hop_count = 0, bool _tap_exec_flg = true, EXT_CREATE_INFO _ext_create_info = null)
  {
     PutPositionInfo _put = GetPutPositionInfo(Vector3.zero, _unitInfo);
 
@@ -2049,7 +2049,7 @@ public class Battle_Player : MonoBehaviour {
     return _kingUnit;
   }
 
-  public void SyncAddStageUnit(int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info, int _slot_no)
+  public void SyncAddStageUnit(int _unitId, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count = 0, bool _tap_exec_flg = true, EXT_CREATE_INFO _ext_create_info = null, int _slot_no = -1)
   {
     object[] args = new object[9];
     args[0] = _unitId;
@@ -2082,7 +2082,7 @@ public class Battle_Player : MonoBehaviour {
     }
   }
 
-  public void SyncAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count, bool _tap_exec_flg, EXT_CREATE_INFO _ext_create_info)
+  public void SyncAddStageUnit(UNIT_INFO _unitInfo, Vector3 _pos, bool _effect_flag, bool _se_flag, float _hp_per, int _hop_count = 0, bool _tap_exec_flg = true, EXT_CREATE_INFO _ext_create_info = null)
   {
     object[] args = new object[8];
     args[0] = azSerializer.Serialize(_unitInfo);

@@ -346,7 +346,7 @@ public class Battle_StageSkill : MonoBehaviour {
 				}else
 				//指定が範囲
 				if(_select_type == eUnitSelectType.RANGE) {
-					tmp_vec = unit.GetViewPosition() - m_NowPos;
+					tmp_vec = (Vector2)unit.GetViewPosition() - m_NowPos;
 					// Range is measured to the edge of the unit: centre distance minus hit radius.
 					// Large units are therefore hit a little further out.
 					if(tmp_vec.magnitude - unit.GetUnitParamCalc().m_HitCollisionSize > m_Range) {
@@ -362,7 +362,7 @@ public class Battle_StageSkill : MonoBehaviour {
 					if(CheckDamageUnitList(unit) == true) {
 						continue;
 					}
-					tmp_vec = unit.GetViewPosition() - m_NowPos;
+					tmp_vec = (Vector2)unit.GetViewPosition() - m_NowPos;
 					if(tmp_vec.magnitude - unit.GetUnitParamCalc().m_HitCollisionSize > m_Range) {
 						continue;
 					}
@@ -381,7 +381,7 @@ public class Battle_StageSkill : MonoBehaviour {
 				}else
 				//指定が範囲（一番近い敵）
 				if(_select_type == eUnitSelectType.RANGE_NEAR) {
-					tmp_vec = unit.GetViewPosition() - m_NowPos;
+					tmp_vec = (Vector2)unit.GetViewPosition() - m_NowPos;
 					float tmp_len = tmp_vec.magnitude - unit.GetUnitParamCalc().m_HitCollisionSize;
 					if(tmp_len <= m_Range && tmp_len < tmp_len_min) {
 						tmp_len_min = tmp_len;
@@ -800,10 +800,10 @@ public class Battle_StageSkill : MonoBehaviour {
 					//親を決める
 					Transform parent_obj = GetSkillParentTransform(info.parent_index);
 					//演出の生成位置を決める
-					Vector3 vec = GetSkillCreatePos(info, hit_unit.GetViewPosBody(), hit_unit.GetViewPosition());
+					Vector3 hit_vec = GetSkillCreatePos(info, hit_unit.GetViewPosBody(), hit_unit.GetViewPosition());
 
 					//演出を生成
-					SkillCreateEffect(info.name, parent_obj, vec, m_Range, info.posset, info.oneshot, info.scale, info);
+					SkillCreateEffect(info.name, parent_obj, hit_vec, m_Range, info.posset, info.oneshot, info.scale, info);
 				}
 			}
 		}
@@ -2034,8 +2034,8 @@ public class Battle_StageSkill : MonoBehaviour {
 					EffectInfo				info = m_SkillData.m_ExtEffect[0];
 
 					Transform	parent		= GetSkillParentTransform(info.parent_index);
-					Vector3		vec			= GetSkillCreatePos(info, _unit.GetViewPosBody(), _unit.GetViewPosition());
-					GameObject	create		= SkillCreateEffect(info.name, parent, vec, m_Range, info.posset, info.oneshot, info.scale, info);
+					Vector3		eff_vec		= GetSkillCreatePos(info, _unit.GetViewPosBody(), _unit.GetViewPosition());
+					GameObject	create		= SkillCreateEffect(info.name, parent, eff_vec, m_Range, info.posset, info.oneshot, info.scale, info);
 					if(info.manage == true) {
 						EffectManageAdd(info, create);
 					}

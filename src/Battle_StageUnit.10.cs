@@ -48,7 +48,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
             bool aHitFlg = false;
             if (m_TargetUnit != null)
             {
-                Vector2 aLenU = m_TargetUnit.GetPosition() - aPos;
+                Vector2 aLenU = (Vector2)m_TargetUnit.GetPosition() - aPos;
                 // Contact means the centre distance is below the sum of both collision sizes. This
                 // lets the rush begin before the unit reaches the target's centre.
                 if (aLenU.magnitude < m_TargetUnit.m_CurrentUnitParam.m_CollisionSize + m_CurrentUnitParam.m_CollisionSize)
@@ -216,7 +216,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
             for (int i = 0; i < aHealTargetListOne.Count; i++)
             {
                 Battle_StageUnit aHealTarget = aHealTargetListOne[i];
-                float aLen = (aHealTarget.GetViewPosition() - aHealMyPosOne).magnitude - aHealTarget.m_CurrentUnitParam.m_HitCollisionSize;
+                float aLen = ((Vector2)aHealTarget.GetViewPosition() - aHealMyPosOne).magnitude - aHealTarget.m_CurrentUnitParam.m_HitCollisionSize;
                 if (aLen <= m_CurrentUnitParam.m_SubSkillRange * m_AppManagerInstance.OneGridSize)
                 {
                     if (!aHealTarget.IsKing())

@@ -327,8 +327,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		// The tap circle lights only when no tap timing or start timer is running, a tap skill
 		// exists, and it has not been used yet (m_TapCount < 1). The unit debug tap flag skips the
 		// count and timer checks.
-		if( (m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE && m_TapCount < 1) ||
-			(m_AppManagerInstance.isUnitDebugMode == true && AppGlobalParam.m_DebugTap == true && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE) )
+		if( (m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE && m_TapCount < 1) ||
+			(m_AppManagerInstance.isUnitDebugMode == true && AppGlobalParam.m_DebugTap == true && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE) )
 		{
 			SetColorAnim(ColorAnim.TAP_ON);
 			m_CircleID = eCircleType.TAP_SKILL;
@@ -532,7 +532,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				float  hp_per  = m_HpNow / m_HpMax;
 				bool skill_exec_flg = false;
 
-				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE )
+				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE )
 				{
 					if( hp_per < 0.6f && m_TapCount == 0 )
 					{
@@ -561,7 +561,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				float  hp_per  = m_HpNow / m_HpMax;
 				bool skill_exec_flg = false;
 
-				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE )
+				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE )
 				{
 					if( hp_per < 0.8f && m_TapCount == 0 )
 					{
@@ -594,7 +594,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				float  hp_per  = m_HpNow / m_HpMax;
 				bool skill_exec_flg = false;
 
-				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE )
+				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE )
 				{
 					if( hp_per < 0.9f && m_TapCount == 0 )
 					{
@@ -638,7 +638,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				m_BossTapAITimingCount += m_AppManagerInstance.FixedDeltaTime;
 
 
-				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE
+				if( m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE
 					&& m_BossTapAITimingCount > m_BossTapAITimingMax )
 				{
 					m_BossTapAITimingCount = 0.0f;
@@ -659,8 +659,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				}
 			}
 			else
-			if(	(m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE && m_TapCount < 1)
-			||	(m_AppManagerInstance.isUnitDebugMode == true && AppGlobalParam.m_DebugTap == true && m_CurrentUnitParam.m_TapSkillType != SkillType.NONE) )
+			if(	(m_TapTimingCount == 0.0f && m_TapStartTime == 0.0f && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE && m_TapCount < 1)
+			||	(m_AppManagerInstance.isUnitDebugMode == true && AppGlobalParam.m_DebugTap == true && m_CurrentUnitParam.m_TapSkillType != TapSkillType.TAP_SKILL_NONE) )
 			{
 				// Must run every step while eligible. TapStatusCheck both triggers the skill and
 				// counts down its cooldown, and it returns true only once that cooldown ends.

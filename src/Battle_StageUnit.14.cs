@@ -149,6 +149,7 @@ public partial class Battle_StageUnit : SimpleSyncObject {
     DEATH_ANIM,       //Anim撃破用
     NO_DEATH_ANIM,
     ROCKET_WAIT,
+    DEAD = DEATH,     //撃破（DEATHの別名）
 
   }
 

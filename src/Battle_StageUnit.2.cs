@@ -370,9 +370,9 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		UnityEngine.Object.Destroy(m_StatusRoot);
 	}
 
-	public Battle_StageSkill CreateSkill(SkillType _type, Battle_StageUnit _unit, Battle_StageUnit _target_unit, Vector3 _target_pos, float _range, float _speed)
+	public Battle_StageSkill CreateSkill(SkillType _type, Battle_StageUnit _unit, Battle_StageUnit _target_unit, Vector3 _target_pos, float _range, float _speed = 0f, bool _se_flg = true)
 	{
-		Battle_StageSkill battle_StageSkill = m_Player.CreateSkill(_type, _unit, _target_pos, _range, true);
+		Battle_StageSkill battle_StageSkill = m_Player.CreateSkill(_type, _unit, _target_pos, _range, _se_flg);
 		battle_StageSkill.SetTarget(_target_unit, _target_pos, _speed);
 		return battle_StageSkill;
 	}
@@ -583,7 +583,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		return GetUnitSize() * 0.5f;
 	}
 
-	public string GetSkillSE(int _mode, int _no)
+	// 省略時はタップスキルの1つ目（mode 1, no 0）
+	public string GetSkillSE(int _mode = 1, int _no = 0)
 	{
 		return m_StageUnitAnimI.GetSkillSE(_mode, _no);
 	}

@@ -747,6 +747,18 @@ public partial class Battle_StageUnit : SimpleSync.SimpleSyncObject {
         return (m_CurrentUnitParam.m_AttackType);
     }
 
+    // AttackTypeの別名
+    public static class ATTACK_TYPE {
+        public const AttackType LAND = AttackType.GROUND;   //地上のみ
+    }
+
+    /// <summary>
+    /// 反転表示のときは配置のずらし方向も反転する（-1）.
+    /// </summary>
+    public float GetReverseOffesetX() {
+        return m_SceneBattleInstance.GetReverseFlg() ? -1.0f : 1.0f;
+    }
+
 	public void SetFreezeTime(float _time, float _value) {
 		if(IsStone()) {
 			return;

@@ -14,7 +14,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		if (this.BossDivisionTime < 0f)
 		{
 			this.BossDivisionTime = this.BossDivisionTimeMax;
-			this.CreateEffectOneShot(null, "division_smoke01a", this.GetViewPosBody(), null);
+			this.CreateEffectOneShot(null, "division_smoke01a", this.GetViewPosBody());
 			int num = 3;
 			// num2 is the number of columns. For 3 copies: ceil(sqrt(3)) = 2 columns and 2 rows.
 			int num2 = Mathf.CeilToInt(Mathf.Sqrt((float)num));
@@ -24,7 +24,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			effectUnitData.m_UnitID = this.m_CurrentUnitParam.m_UnitID % 20000;
 			UNIT_INFO unitInfo = new UNIT_INFO();
 			unitInfo.SetDataParam(effectUnitData, null);
-			unitInfo.BattleCalcSetupLevelFix(this.GetUnitInfo().Level, false);
+			unitInfo.BattleCalcSetupLevelFix(this.GetUnitInfo().Level);
 			// A reaction value of 0 is treated as 1 so the spacing d never collapses to zero.
 			float num3 = this.m_CurrentUnitParam.m_TapSkillReactionValue;
 			if (num3 == 0f)
@@ -129,7 +129,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		Vector3 pos = this.m_Pos;
 		float num = (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize;
 		float num2 = (float)this.m_CurrentUnitParam.m_AttackSearchRange * this.m_AppManagerInstance.OneGridSize;
-		base.SetDensity(1f);
+		this.SetDensity(1f);
 		if (this.m_Player.m_MoveStop)
 		{
 			return;
@@ -247,7 +247,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 					{
 						// While the attack is cooling down, the unit only turns to face the
 						// target. Atan2(x, y) gives the angle from the +y axis in degrees.
-						Vector2 a = this.m_TargetUnit.GetPosition() - base.GetPosition();
+						Vector2 a = this.m_TargetUnit.GetPosition() - this.GetPosition();
 						Vector2 normalized = a.normalized;
 						float rotate = Mathf.Atan2(normalized.x, normalized.y) * 180f / 3.1415927f;
 						this.m_StageUnitAnimI.SetRotateFix(rotate);
@@ -270,7 +270,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				{
 					this.m_RushTimming = 0f;
 					this.m_RushAttackFlag = true;
-					this.m_RushAura = base.CreateSkill(SkillType.EF_RUSH_AURA, this, null, this.GetViewPosition(), this.m_CurrentUnitParam.m_AttackDamageRange, this.m_CurrentUnitParam.m_AttackThrowSpeed, false);
+					this.m_RushAura = this.CreateSkill(SkillType.EF_RUSH_AURA, this, null, this.GetViewPosition(), this.m_CurrentUnitParam.m_AttackDamageRange, this.m_CurrentUnitParam.m_AttackThrowSpeed, false);
 				}
 			}
 			Battle_StageUnit targetUnit = this.GetTargetUnit();
@@ -280,7 +280,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				if (this.m_DontMoveFukidashi == null)
 				{
 					Vector3 pos2 = new Vector3(0f, 0f, 0f);
-					this.m_DontMoveFukidashi = this.CreateEffectOneShot(this.m_StatusHp.gameObject.transform.parent, "state_silence01a", pos2, null);
+					this.m_DontMoveFukidashi = this.CreateEffectOneShot(this.m_StatusHp.gameObject.transform.parent, "state_silence01a", pos2);
 				}
 				return;
 			}
@@ -373,8 +373,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				{
 					if (debugMode == 1)
 					{
-						pos.x = base.GetPosition().x;
-						pos.y = base.GetPosition().y;
+						pos.x = this.GetPosition().x;
+						pos.y = this.GetPosition().y;
 					}
 					else if (debugMode == 2)
 					{
@@ -488,7 +488,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			{
 				// A heal target within its second-attack range grants the return-heal effects when
 				// the unit was tapped. At full HP, those effects and the heal target are cleared.
-				float num8 = Util.CalcVec2Length(base.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
+				float num8 = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
 				float num9 = (float)this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackRange * this.m_AppManagerInstance.OneGridSize;
 				if (num8 < num9)
 				{
@@ -519,7 +519,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			}
 			else
 			{
-				float num10 = Util.CalcVec2Length(base.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
+				float num10 = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
 				if (num10 < num && this.m_DebugAttack)
 				{
 					this.SetAttackState();
@@ -570,7 +570,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		// depends on the field side and the reverse view.
 		if (d > 0f && (!this.IsTowerUnit() || this.IsKing()))
 		{
-			base.UnitMoveCalc(this.m_Pos, pos, d, true, false);
+			this.UnitMoveCalc(this.m_Pos, pos, d, true);
 		}
 		else
 		{
@@ -592,7 +592,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			this.m_SprCharaScaleAnim.SetActive(true);
 		}
 		Vector3 pos = this.m_Pos;
-		base.SetDensity(1f);
+		this.SetDensity(1f);
 		Vector2 a = this.m_StartPos;
 		Vector2 a2 = this.m_TargetPos;
 		Vector2 v = this.m_MoveTargetNowPos;
@@ -632,7 +632,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				this.m_HideFlg = true;
 				this.m_HideTimer = 0.15f;
 				this.m_DeadAuraExec = false;
-				base.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID, false);
+				this.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID);
 			}
 		}
 		float d = this.m_CurrentUnitParam.m_MoveSpeed * this.m_AppManagerInstance.OneGridSize * this.m_AppManagerInstance.m_MoveSpeedAdjust;
@@ -665,7 +665,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		// and the lift is re-added afterwards. The shadow drops by the same amount so it stays on
 		// the ground.
 		this.m_Pos = this.m_MoveTargetNowPos;
-		base.UnitMoveCalc(this.m_Pos, pos, d, true, false);
+		this.UnitMoveCalc(this.m_Pos, pos, d, true);
 		this.m_MoveTargetNowPos = this.m_Pos;
 		this.m_Pos.y = this.m_Pos.y + num5 * 0.5f;
 		Vector3 localPosition = this.m_SprShadow.transform.localPosition;
@@ -689,7 +689,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		if (this.m_Pos.y >= 6.4f)
 		{
 			this.m_DeadAuraExec = false;
-			base.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID, false);
+			this.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID);
 		}
 		if (this.m_Player.m_MoveStop)
 		{
@@ -729,13 +729,13 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		}
 		if (d > 0f && (!this.IsTowerUnit() || this.IsKing()))
 		{
-			base.UnitMoveCalc(this.m_Pos, pos, d, true, false);
+			this.UnitMoveCalc(this.m_Pos, pos, d, true);
 		}
 	}
 
 		private void JumpDivision()
 	{
-		this.CreateEffectOneShot(null, "tap_jump_skill01a", this.GetViewPosition(), null);
+		this.CreateEffectOneShot(null, "tap_jump_skill01a", this.GetViewPosition());
 		int unitID = this.m_CurrentUnitParam.m_UnitID;
 		// The unit info comes from the main entry list, or from the sub list when the unit is not
 		// found there.
@@ -744,7 +744,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		{
 			unit_INFO = this.m_Player.GetEntrySubUnit(unitID);
 		}
-		PutPositionInfo putPositionDivInfo = this.m_Player.GetPutPositionDivInfo(Vector3.zero, unit_INFO, 0);
+		PutPositionInfo putPositionDivInfo = this.m_Player.GetPutPositionDivInfo(Vector3.zero, unit_INFO);
 		for (int i = 0; i < putPositionDivInfo.m_Pos.Count; i++)
 		{
 			Vector3 pos = putPositionDivInfo.m_Pos[i].m_Pos;
@@ -766,10 +766,10 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		}
 		this.m_HideFlg = true;
 		this.m_HideTimer = 0.15f;
-		this.CreateEffectOneShot(null, "tap_division_skill01a", this.GetViewPosBody(), null);
+		this.CreateEffectOneShot(null, "tap_division_skill01a", this.GetViewPosBody());
 		this.m_DeadAuraExec = false;
 		// The original unit is hidden and killed with HpMax + 1 damage after its copies are added.
-		base.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID, false);
+		this.SetDamage(this.GetUnitInfo().HpMax + 1f, true, true, false, true, true, this, this.m_CurrentUnitParam.m_UnitID);
 	}
 
 		private void UnitJumpExec()
@@ -816,13 +816,13 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			{
 				this.m_TargetUnit = null;
 			}
-			base.SetPhysicsObject(this.m_CurrentUnitParam, false, MoveType.GROUND, true, false);
+			this.SetPhysicsObject(this.m_CurrentUnitParam, false, MoveType.GROUND, true);
 			// m_JumpNextSkill picks the landing action: 0 is an effect only, 1 and 3 are jump
 			// attacks and 2 splits the unit.
 			switch (this.m_JumpNextSkill)
 			{
 			case 0:
-				this.CreateEffectOneShot(null, "tap_jump_skill01a", this.GetViewPosition(), null);
+				this.CreateEffectOneShot(null, "tap_jump_skill01a", this.GetViewPosition());
 				break;
 			case 1:
 				this.CreateSkill(SkillType.EF_TAP_SKILL_JUMP_ATTACK, this, null, this.GetViewPosition(), this.m_CurrentUnitParam.m_TapSkillAttackDamageRange, 0f, false);
@@ -875,7 +875,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				{
 					if (!battle_StageUnit.IsGhost())
 					{
-						if (Util.CalcVec2Length(base.GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize < (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize)
+						if (Util.CalcVec2Length(this.GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize < (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize)
 						{
 							flag = true;
 							break;

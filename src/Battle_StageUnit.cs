@@ -554,7 +554,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 
 		if (m_TapEntryFlg)
 		{
-			SetColorAnim(Battle_StageUnit.ColorAnim.TAP_EXECUTE_ON);
+			SetColorAnim(ColorAnim.TAP_EXECUTE_ON);
 			// Re-armed on every call while the tap stays inside; the execute highlight lasts about
 			// 0.1 s after the last call.
 			m_TapExecuteTime = 0.1f;
@@ -583,6 +583,17 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			m_SpecialUnitOpeningTime = 2.0f ;	// 特殊ユニット（キング、ガード、ヒーラー）は出現して2秒間はステータス表示
 			m_Level.SetActive( true ) ;
 		}
+	}
+
+	// SetAdvantAnimの種類（相性表示）
+	public static class eAdvantageType
+	{
+		public const int None = 0;              //DEFAULT
+		public const int AdvLv1 = 1;            //ADVANT_1
+		public const int AdvLv2 = 2;            //ADVANT_2
+		public const int UnAdvLv1 = 4;          //DISADVANT_1
+		public const int UnAdvLv2 = 5;          //DISADVANT_2
+		public const int InfUnavailable = 7;    //SKIP（攻撃できない）
 	}
 
 	public void SetAdvantAnim(int _type)

@@ -78,7 +78,7 @@ public class Battle_StageUnitAnim : MonoBehaviour
         if ( flg && SingletonSceneBase<Scene_Battle>.Instance.m_isTutorialOn == false)
         {
             
-            if(m_Unit.GetPlayer().GetFieldSide() == Battle_Player.eFieldSide.MY)
+            if(m_Unit.GetPlayer().GetFieldSide() == eFieldSide.MY)
             {
                 _unit_id = m_Unit.GetPlayer().GetUnitCharChange(_unit_id);
 
@@ -779,7 +779,7 @@ public class Battle_StageUnitAnim : MonoBehaviour
         int _sprIndex;
         bool flip = false;
         // Our side uses the front sprite index and the other side uses the back index.
-        if(m_Unit.GetPlayer().GetFieldSide() == Battle_Player.eFieldSide.MY )
+        if(m_Unit.GetPlayer().GetFieldSide() == eFieldSide.MY )
         {
             _sprIndex = m_UnitAnim.m_Tap[cnt].m_SprIndexF;
         }

@@ -4,6 +4,12 @@ using UnityEngine.UI;
 //! 発見イベント.
 public class Event_Chance_Bounus : Event_Chance_Base
 {
+    //! 再生状態（GetPlayID）。NONE は停止中
+    public static class ePlayID
+    {
+        public const int NONE = 0;
+    }
+
    //! 発見アイテム報酬
     [SerializeField] private GameObject m_Item_Reward;
     // キャラクターの発見報酬

@@ -5,6 +5,12 @@ using UnityEngine;
 [System.Serializable]
 public class M_UNIT_PARAM
 {
+	// Names for DisposeType values
+	public static class eDisposeType
+	{
+		public const DisposeType TITLE = DisposeType.TITLE;
+	}
+
 	public int m_UnitID;
 	public int m_SubUnitID;
 	public string m_Name_JP = "****";

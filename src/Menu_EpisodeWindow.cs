@@ -197,7 +197,7 @@ public class Menu_EpisodeWindow : Menu_PopupWindowBase {
         // 敵ボスユニットリスト
         int num;
         num = mStage.GetBossNum();
-        List<int> unitFeatureList = mStage.GetUnitFeatureList();
+        Dictionary<FeatureType, int> unitFeatureList = mStage.GetUnitFeatureList();
 
         if( num > 0 ) {
             Util.FindObject( m_Node_EnemyBoss, "num" ).GetComponent<Text>().text = "x" + num;

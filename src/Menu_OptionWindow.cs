@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
 
-using TownData;
 
 public class Menu_OptionWindow : Menu_PopupWindowBase
 {

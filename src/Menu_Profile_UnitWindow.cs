@@ -151,6 +151,13 @@ public class Menu_Profile_UnitWindow : Menu_PopupWindowBase
 	private List<CanvasGroup> m_CanvasGroup = new List<CanvasGroup>();
 	static int s_CurrentTab = 2;
 
+	// Tab numbers named by other menus (tab 0 is the skill tab).
+	public enum eTAB
+	{
+		STEP_UP	= 1,	// 進化 (the class-up tutorial opens this one)
+		INFO	= 2,	// 能力 (the default tab)
+	}
+
     Sprite m_CharacterSprite = null;
 
     [SerializeField] private List<GameObject> m_TextProfile = new List<GameObject>();

@@ -24,8 +24,8 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 	/// </summary>
 	public GameObject Setup( SHOP_DATA shopData ) {
 		// いったん非表示
-		foreach (GameObject node in m_NodeList) {
-			node.SetActive(false);
+		foreach (GameObject nodeItem in m_NodeList) {
+			nodeItem.SetActive(false);
 		}
 
 		// The sale data string must be parsed before any SetImage, SetText or SetPrice call, since

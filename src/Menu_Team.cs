@@ -1053,7 +1053,7 @@ public class Menu_Team : Menu_CubeBase
         DeckChanageUnit_Push(teamUnit, false);
     }
 
-    public GameObject DeckChanageUnit_Push(Menu_Team_Unit teamUnit, bool menuWindow)
+    public GameObject DeckChanageUnit_Push(Menu_Team_Unit teamUnit, bool menuWindow = false)
     {
         m_ScrollView.GetComponent<ScrollRect>().StopMovement();
         m_ScrollView.GetComponent<ScrollRect>().velocity = new Vector2(0.0f, 0.0f);

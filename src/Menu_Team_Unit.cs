@@ -392,7 +392,7 @@ public class Menu_Team_Unit : MonoBehaviour
 	/// <summary>
 	/// ユニット情報を設定.
 	/// </summary>
-	public void SetUnitData(int index, eDispType dispType, T_UNIT_DATA unitData)
+	public void SetUnitData(int index, eDispType dispType, T_UNIT_DATA unitData = null)
 	{
 		UNIT_INFO unitInfo = null;
 		if (unitData != null)

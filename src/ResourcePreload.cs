@@ -219,7 +219,7 @@ public class ResourcePreload
         }
 
         //バフ特技のスキルタイプも登録しておくように
-        if (unitP.m_TapSkillType != SkillType.NONE)
+        if (unitP.m_TapSkillType != TapSkillType.TAP_SKILL_NONE)
         {
             // The tap skill's effects are kept under a SkillType member named "EF_" plus that
             // skill's name; if no member matches, nothing is loaded.

@@ -694,6 +694,56 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 	}
 
 	/// <summary>
+	/// 戦闘開始チェック: takes this battle's room, owner, stage and deck slot, the stage data of
+	/// story, tutorial and event battles, makes the ground and sky physics worlds, and (room
+	/// owner, not a replay) asks the server for the battle's matching, which BATTLE_INIT4 waits for.
+	/// </summary>
+	private void BattleMainStart()
+	{
+		BattleRoom battle_room = AppManager.GameData.GetBattleRoom();
+		T_USER_DATA user_data = AppManager.GameData.GetUserData();
+
+		m_RoomName = battle_room.m_RoomName;
+		m_RoomOwnerID = AppManager.Instance.GetConnectManager().GetRoomOwnerUserID();
+		m_StageID = battle_room.m_GameStage;
+		m_StageData = M_STAGE_LIST.Instance.FindID(m_StageID);
+		m_SelectSlot = user_data.GetDeckSlotSelectID();
+
+		switch (battle_room.m_BattleType)
+		{
+			case eBattleType.STORY:
+				m_SelectSlot = s_StoryDeckSlot;
+				m_StoryBattleStage = AppManager.GameData.GetStoryBattleStage(s_StoryChapter, s_StoryEpisode);
+				// The story table does not run Setup when it loads, so it runs here.
+				m_StoryBattleStage.Setup();
+				break;
+			case eBattleType.TUTORIAL:
+				// The stage is named after the tutorial step that starts it (BATTLE_1, BATTLE_3), as
+				// Scene_MenuCube chooses it.
+				int tutorial = (AppGlobalParam.m_TutorialDebugNo != -1) ? AppGlobalParam.m_TutorialDebugNo : user_data.m_T_USER_PROFILE.m_TutorialFlag;
+				m_TutorialBattleStage = AppManager.GameData.GetTutorialBattleStage(((eTutorial)tutorial).ToString());
+				break;
+			case eBattleType.EVENT_SARA:
+				m_EventSara = AppManager.GameData.GetEventSara(battle_room.m_GeneralID);
+				break;
+		}
+
+		// 物理ワールド（地上・空中）。Bodies that leave this box freeze.
+		obroBex.Collision.ceP2DAABB world_aabb;
+		world_aabb.m_LowerBound = new Vector2(-20.0f, -20.0f);
+		world_aabb.m_UpperBound = new Vector2(20.0f, 20.0f);
+		m_GroundWorld = new obroBex.Dynamics.braroToWorld(world_aabb);
+		m_SkyWorld = new obroBex.Dynamics.braroToWorld(world_aabb);
+
+		// マッチング問い合わせ（ルームオーナーのみ）
+		if (m_RoomOwnerID == user_data.m_UserID && AppGlobalParam.m_ReplayMode != ReplayMode.LOAD_REPLAY)
+		{
+			m_TaskBattleMatching = new SERVER_TASK_BATTLE_MATCHING(user_data.m_UserID, (int)battle_room.m_BattleType, m_RoomName, battle_room.m_GeneralID);
+			m_TaskBattleMatching.Request();
+		}
+	}
+
+	/// <summary>
 	/// 戦闘初期化ステップから読み込むテキストIDを設定
 	/// </summary>
 	private void SetMatchingText(int _step)

@@ -363,7 +363,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
 					txt = obj.transform.Find("multi_deck/deck/0"+(i+1)+"/feature_icon").gameObject;
 					// m_Feature is 1-based and the sprite index is 0-based. Feature 1 selects
 					// index 0.
-					txt.GetComponent<Image_Change>().ChangeIndex( info.GetUnitParamCalc().m_Feature - 1 );
+					txt.GetComponent<Image_Change>().ChangeIndex( (int)info.GetUnitParamCalc().m_Feature - 1 );
 				}
 			}
 			
@@ -424,7 +424,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
 				txt.GetComponent<Menu_IconCommon>().Setup_M_UNIT( info.GetUnitParamCalc(), false );
 	
 				txt = obj.transform.Find("rental/icon_all/deck/0"+(i-num+1)+"/feature_icon").gameObject;
-				txt.GetComponent<Image_Change>().ChangeIndex( info.GetUnitParamCalc().m_Feature - 1 );
+				txt.GetComponent<Image_Change>().ChangeIndex( (int)info.GetUnitParamCalc().m_Feature - 1 );
 			}
 
 			//--- レンタル情報セット
@@ -468,7 +468,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
 				txt.GetComponent<Menu_IconCommon>().Setup_M_UNIT(info.GetUnitParamCalc(), false);
 
 				txt = obj.transform.Find(@"rental/icon_all/deck/0"+(i-num+1)+"/feature_icon").gameObject;
-				txt.GetComponent<Image_Change>().ChangeIndex(info.GetUnitParamCalc().m_Feature - 1);
+				txt.GetComponent<Image_Change>().ChangeIndex((int)info.GetUnitParamCalc().m_Feature - 1);
 			}
 
 			//--- レンタル情報セット
@@ -508,7 +508,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
 		
 		Battle_DeckUnit		info = _player.GetDeck( _id );
 		icon.transform.Find("Menu_IconCommon").gameObject.GetComponent<Menu_IconCommon>().Setup_M_UNIT( info.GetUnitParamCalc(), false );
-		icon.transform.Find("feature_icon").gameObject.GetComponent<Image_Change>().ChangeIndex( info.GetUnitParamCalc().m_Feature - 1 );
+		icon.transform.Find("feature_icon").gameObject.GetComponent<Image_Change>().ChangeIndex( (int)info.GetUnitParamCalc().m_Feature - 1 );
 
 		Util.SetParentAndLayer( icon, rental_icon );
 		// The clone is activated explicitly because the template it copies from stays hidden.

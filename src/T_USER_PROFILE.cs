@@ -6,6 +6,11 @@ using System;
 [Serializable]
 public class T_USER_PROFILE
 {
+    // ゲーム状況（フレンドの m_GameState）。2, 10, 11 are display codes of the friend list
+    public const int GAME_STATE_DICONNECT = 0;          // 切断
+    public const int GAME_STATE_WAIT = 1;               // 待機中
+    public const int GAME_STATE_BATTLE = 3;             // 対戦中
+
     public int m_UserID;                                // ログインユーザーID
 
     public string m_DisplayName = "";                   // 表示名

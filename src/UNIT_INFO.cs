@@ -58,7 +58,7 @@ public class UNIT_INFO
 	/// Clones the data first so raising the level never changes the shared T_UNIT_DATA passed to
 	/// SetDataParam.
 	/// </summary>
-	public void BattleCalcSetup(int addLevel)
+	public void BattleCalcSetup(int addLevel = 0)
 	{
 		UnitDataClone();
 

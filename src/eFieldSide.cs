@@ -5,5 +5,14 @@ public enum eFieldSide
 {
 	FRONT,
 	BACK,
-	NUM
+	NUM,
+
+	/// <summary>
+	/// Other names: the FRONT side is the player's own (its units face up), BACK the enemy's.
+	/// </summary>
+	Player = FRONT,
+	MY = FRONT,
+	UP = FRONT,
+	Enemy = BACK,
+	ENEMY = BACK,
 }

@@ -16,5 +16,9 @@ public enum eTutorial
 	CLASSUP_REWARD = 0x50,
 	CLASSUP = 0x55,
 	CLASSUP_END = 0x5A,
-	FINISH = 0x64
+	FINISH = 0x64,
+
+	// Flags that mean no tutorial is running: 0 and the last step.
+	OFF = END,
+	ALL_END = FINISH,
 }

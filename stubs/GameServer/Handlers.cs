@@ -34,10 +34,12 @@ static partial class Server
 		},
 		["Signup/Linkage"] = r =>
 		{
+			// The account linked to the social ID, or else the device's account gets linked to it.
 			string sid = r.S("SOCIAL_ID");
-			var u = sid == "" ? null : Users.Values.FirstOrDefault(x => x.Social == sid);
+			Need(sid != "", "no social account", 2);
+			var u = Users.Values.FirstOrDefault(x => x.Social == sid);
 			if (u == null && Users.TryGetValue(r.I("USER_ID"), out u) && u.Cnet == r.S("CNET_ID")) u.Social = sid;
-			return u == null || u.Social != sid ? new { m_UserID = 0 } : Data(u);
+			return u?.Social == sid ? Data(u) : new { m_UserID = 0 };
 		},
 		["Login"] = r =>
 		{
@@ -306,7 +308,30 @@ static partial class Server
 		["Story/TB2Clear"] = r => { r.U.TB2 = Math.Max(r.U.TB2, Math.Min(r.I("NUM"), TB2Max())); return TB2(r.U); },
 
 		//	Battles: results as the client reports them, the story quick battle, history and the reward-count reset.
-		["Battle/Result"] = r => BattleResult(r),
+		["Battle/Start"] = r =>
+		{
+			var u = r.U;
+			int type = r.I("ID");
+			string room = r.S("BTL_ROOM");
+			// A story battle costs the episode's coins.
+			if (type == 1 && !r.Cpu)
+			{
+				int c = r.I("BTL_CHAPTER"), e = r.I("BTL_EPISODE");
+				var m = Episode(c, e);
+				Need(m != null && e >= 1 && e <= States(u, c).Length && States(u, c)[e - 1] >= 1, "episode not open");
+				Need(Pay(u, 30, N(m, "m_CoinNum")), "not enough coins");
+			}
+			var logs = Starts.TryGetValue(room, out var l) ? l : Starts[room] = new List<LogStart>();
+			int id = r.Cpu ? r.I("USER_ID") : u.Id;
+			logs.RemoveAll(x => x.m_UserID == id);
+			logs.Add(new LogStart { m_UserID = id, m_Emblem = r.Cpu ? 1 : u.Prof.m_Emblem, m_TeamID = r.I("BTL_TEAM"), m_DisplayName = r.Cpu ? NpcName(id) : u.Prof.m_DisplayName, m_RoomName = room, m_DeckUnitJson = r.S("BTL_DECK") });
+			var opp = Ints(r.S("BTL_FOLLOW")).Where(Users.ContainsKey).Select(i => Users[i]).FirstOrDefault();
+			return r.Cpu ? null : new { m_BattlePoint = Points(u, type, r.I("BTL_RANK")), m_OppBattlePoint = opp == null ? 0 : Points(opp, type, r.I("BTL_RANK")) };
+		},
+		["Battle/AiUser"] = r => new { m_NPCData = Enumerable.Range(0, Math.Max(1, r.I("NUM", 1))).Select(i => Npc(r.U, i)).ToList() },
+		["Battle/Matching"] = r => new { m_NPCData = Npc(r.U, Rnd.Next(M["NPC_NAMES"].AsArray().Count)) },
+		["Battle/Log"] = r => { BattleLogs.Add(r.S("BTL_LOG")); return null; },
+		["Battle/Result"] = r => r.Cpu ? null : BattleResult(r),
 		["Battle/Watch"] = r => new { m_mainRewardData = None },
 		["Battle/Quick"] = r =>
 		{
@@ -341,7 +366,7 @@ static partial class Server
 			return null;
 		},
 		["WorldBattle"] = r => new { m_RecordList = Records.Where(x => x.m_WORLD_BATTLE_LOG.m_LogID > 0).Reverse().Take(10).ToList() },
-		["BattleSeasonTime"] = r => new { m_RewardDatetime = Fmt(DateTime.Today.AddDays(((int)DayOfWeek.Monday - (int)DateTime.Today.DayOfWeek + 7) % 7 + 1).AddHours(4)) },
+		["BattleSeasonTime"] = r => new { m_RewardDatetime = Fmt(DateTime.Today.AddDays(7 - ((int)DateTime.Today.DayOfWeek + 6) % 7).AddHours(4)) },
 
 		//	Events.
 		["EventBattle/GetStartUpData"] = r => new
@@ -885,6 +910,26 @@ static partial class Server
 			m_CanFriendList = Ints(r.S("BTL_FOLLOW")).Where(i => i != u.Id && Users.ContainsKey(i) && RelOf(u.Id, i) == null).Select(i => Users[i].Prof).ToList(),
 		};
 	}
+
+	//	CPU players: their profile and units, at the level of the user's strongest unit.
+	static object Npc(User u, int i)
+	{
+		int id = 900001 + i % M["NPC_NAMES"].AsArray().Count, level = u.Units.Max(x => x.m_Level);
+		Unit Make(int unit) => new() { m_UnitID = unit, m_ClassID = Math.Max(1, N(Row("M_UNIT_PARAM", "m_UnitID", unit), "m_ClassID")), m_Level = level };
+		int[] main = Ints(u.Prof.m_MainUnitIDJson);
+		return new
+		{
+			m_T_USER_PROFILE = new Prof { m_UserID = id, m_DisplayName = NpcName(id), m_Emblem = 1 },
+			m_T_ARENA_RANK = new Arena { m_UserID = id, m_RankID = u.Arena.m_RankID, m_Point = u.Arena.m_Point, m_TacNameID = N(M["NEW_USER"], "tac") },
+			m_ArenaPoint = u.Arena.m_Point,
+			m_KGH = new[] { main[0], main[2], main[1] }.Select(Make).ToList(),
+			m_Deck = Ints(M["NEW_USER"]["deck"].ToJsonString()).Select(Make).ToList(),
+		};
+	}
+	static string NpcName(int id) => id > 900000 ? (string)M["NPC_NAMES"][(id - 900001) % M["NPC_NAMES"].AsArray().Count] : "CPU";
+	// The points a battle shows: event points, tournament points, else arena points.
+	static int Points(User u, int type, int general) => type == 26 ? u.EventPoint
+		: type == 25 ? Parts.FirstOrDefault(x => x.m_UserID == u.Id && x.m_CompetitionsID == general)?.m_WinPoint ?? 0 : u.Arena.m_Point;
 
 	//	Helpers of the handlers above.
 	static Deck DeckOf(Req r)

@@ -16,6 +16,7 @@ class Req
 	public string Api;
 	public Dictionary<string, string> P;
 	public User U;
+	public bool Cpu;	// a CPU player's battle, reported by the signed-in user
 	public string S(string k, string d = "") => P.TryGetValue(k, out var v) && v != null ? v : d;
 	public int I(string k, int d = 0) => int.TryParse(S(k), out var v) ? v : d;
 	// Free text (names, codes, URLs) comes Base64Url-encoded.
@@ -27,7 +28,8 @@ class Req
 	}
 }
 
-// An answer with a non-zero statusCode and dispMessage.
+// An answer with a non-zero statusCode and dispMessage: 1 unknown user, 2 bad request, 3 a rule the
+// request breaks (too little to pay, not open, full), 4 purchase not available, 9 unknown API.
 class Err : Exception
 {
 	public int Code;
@@ -118,9 +120,10 @@ static partial class Server
 			o["statusCode"] = 0;
 			o["dispMessage"] = "";
 		}
-		catch (Err e)
+		catch (Exception e)
 		{
-			o = new JsonObject { ["statusCode"] = e.Code, ["dispMessage"] = e.Message };
+			// A request the handler cannot read (missing or broken parameters) is a bad request.
+			o = new JsonObject { ["statusCode"] = e is Err err ? err.Code : 2, ["dispMessage"] = e.Message };
 		}
 		o["DateTime"] = Now();
 		o["ToastDataList"] = new JsonArray();
@@ -128,10 +131,16 @@ static partial class Server
 		return o.ToJsonString(Opt);
 	}
 
-	// Later requests name the user by USER_ID + CNET_ID.
+	// Later requests name the user by USER_ID + CNET_ID. The battle start and result of a CPU player
+	// come with the CPU's USER_ID and the reporting user's CNET_ID.
 	static User Auth(Req r)
 	{
-		if (!Users.TryGetValue(r.I("USER_ID"), out var u) || u.Cnet != r.S("CNET_ID")) throw new Err(1, "unknown user");
+		if (!Users.TryGetValue(r.I("USER_ID"), out var u) || u.Cnet != r.S("CNET_ID"))
+		{
+			u = r.Api == "Battle" && !Users.ContainsKey(r.I("USER_ID")) ? Users.Values.FirstOrDefault(x => x.Cnet == r.S("CNET_ID")) : null;
+			if (u == null) throw new Err(1, "unknown user");
+			r.Cpu = true;
+		}
 		Tick(u);
 		return u;
 	}

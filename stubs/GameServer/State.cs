@@ -13,10 +13,10 @@ class Prof
 	public int m_Emblem, m_DeckSelected, m_TotalArenaPoint, m_Donation_Num;
 	public string m_DonationDatetime = "", m_PresentDatetime = "";
 	public uint m_NewsFlag;
-	public int m_TutorialFlag, m_OneshotTutorialFlag, m_DeveloperID;
+	public int m_TutorialFlag, m_OneshotTutorialFlag;
 	public string m_TwitterProfileImageURL = "";
 }
-class Personal { public int m_UserID; public string m_Birthday = "0001-01-01"; public int m_TotalPayment, m_MonthlyPayment, m_WeeklyPayment; public string m_UpdateDatetime = ""; }
+class Personal { public int m_UserID; public string m_Birthday = "0001-01-01"; }
 class Deck { public int m_DeckID; public string m_Name = "", m_UnitIDJson = "[]"; }
 class Unit
 {
@@ -30,14 +30,13 @@ class Item
 	public string m_ExpireDatetime = "";
 	public Item Copy() => (Item)MemberwiseClone();
 }
-class Rec { public int m_UserID, m_BattleType, m_DataType, m_WeeklyCount, m_Win, m_Lose, m_Draw, m_WinningStreak, m_LossingStreak, m_MaxWinPoint; public string m_UpdateDatetime = ""; }
+class Rec { public int m_UserID, m_BattleType, m_WeeklyCount, m_Win, m_Lose, m_Draw, m_WinningStreak, m_LossingStreak; public string m_UpdateDatetime = ""; }
 class Arena
 {
-	public int m_UserID, m_RankID = 1, m_Ranking, m_ProvisionalRankings, m_Point, m_PreRankID, m_PreRanking, m_PrePoint, m_MaxRankID = 1, m_MaxRankID_Check,
-		m_MaxRanking, m_MaxPoint, m_LastSeasonRank, m_LastSeasonRanking, m_LastSeasonPoint, m_TacNameID, m_RankingRewardFlag;
+	public int m_UserID, m_RankID = 1, m_Ranking, m_Point, m_PreRankID, m_PrePoint, m_MaxRankID = 1, m_MaxPoint, m_TacNameID, m_RankingRewardFlag;
 	public string m_UpdateDatetime = "";
 }
-class ReqItem { public int m_UserID, m_ItemID, m_TimeLine, m_Num, m_Value, m_ComeBy; public string m_RequestDatetime = ""; }
+class ReqItem { public int m_UserID, m_ItemID, m_TimeLine, m_Num, m_Value; public string m_RequestDatetime = ""; }
 class ReqBattle { public int m_UserID, m_ToUserID, m_TimeLine; public string m_RoomName = "", m_RequestDatetime = ""; }
 class Sns
 {
@@ -48,7 +47,7 @@ class Sns
 class Block { public int m_UserID, m_BlockID, m_Value, m_Reference, m_Step; public string m_UpdateDatetime = ""; }
 class Present
 {
-	public int m_PresentID, m_PresentStatus, m_ReferenceId, m_ReasonVariation;
+	public int m_PresentID, m_PresentStatus;
 	public string m_StartDatetime = "", m_EndDatetime = "", m_UpdateDatetime = "", m_ApplyTypeJson = "[]", m_ApplyIDJson = "[]", m_ApplyNumJson = "[]";
 	[JsonIgnore] public string Title = "";
 }
@@ -56,10 +55,10 @@ class FInfo { public int m_MaxFriend, m_MaxPending, m_NumFrined, m_NumApplying, 
 class Rel
 {
 	// m_Status: 1 I applied, 2 they applied, 3 friends (T_FRIEND.eStatus)
-	public int m_UserID, m_ToUserID, m_Status, m_Favorite, m_Comeback, m_Itimacy;
+	public int m_UserID, m_ToUserID, m_Status, m_Favorite;
 	public string m_LinkDatetime = "", m_UpdateDatetime = "";
 }
-class TL { public int m_AutoID, m_UserID, m_Action, m_ToUserID, m_GroupID, m_ReID, m_Value, m_Reference; public string m_Datetime = "", m_String = ""; }
+class TL { public int m_AutoID, m_UserID, m_Action, m_ToUserID, m_Value, m_Reference; public string m_Datetime = "", m_String = ""; }
 class Comp
 {
 	public int m_CompetitionsID, m_UserID, m_MaxPlayerNum, m_MinimumPlayerNum, m_TotalReward, m_TotalRewardID, m_PowerLimitClass, m_PowerLimitLevel,
@@ -71,7 +70,7 @@ class LogStart { public int m_UserID, m_Emblem, m_TeamID; public string m_Displa
 class LogResult { public int m_UserID, m_BattleType, m_Result, m_Score, m_ReplayVer; public string m_Datetime = "", m_RoomName = ""; }
 class Player { public LogStart m_LOG; public Prof m_T_USER_PROFILE; }
 class WorldLog { public int m_RankID; public long m_LogID; public int m_ViewCount; public string m_UpdateDatetime = ""; }
-class Record { public LogResult m_LOG_RESULT; public List<Player> m_PLAYER_LIST = new(); public bool m_IsCooperation; public WorldLog m_WORLD_BATTLE_LOG = new(); }
+class Record { public LogResult m_LOG_RESULT; public List<Player> m_PLAYER_LIST = new(); public WorldLog m_WORLD_BATTLE_LOG = new(); }
 
 class User
 {

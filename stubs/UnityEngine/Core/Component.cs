@@ -46,9 +46,7 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 	}
 
-	public class ScriptableObject : Object
-	{
-	}
+	public class ScriptableObject : Object { }
 
 	// Base of animator state scripts: the animator calls these when a state is entered or left.
 	public class StateMachineBehaviour : ScriptableObject

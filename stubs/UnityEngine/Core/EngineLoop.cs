@@ -322,6 +322,12 @@ namespace UnityEngine
 						else if (typeof(Transform).IsAssignableFrom(ft)) f.SetValue(c, go.transform);
 						else f.SetValue(c, AddToPlaceholder(go, ft));
 					}
+					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						var o = (Object)Activator.CreateInstance(ft);	// a blank asset (sprite, clip, mixer...)
+						o.name = f.Name;
+						f.SetValue(c, o);
+					}
 				}
 		}
 

@@ -15,10 +15,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -50,23 +46,22 @@ namespace UnityEngine
 			Engine.HierarchyChanged(this, was);
 		}
 
-		public Component AddComponent(Type type) { return Engine.AddComponent(this, type, true); }
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T), true); }
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
 			return m_Placeholder ? Engine.AddToPlaceholder(this, type) : null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type)
+		internal Component[] GetComponents(Type type)
 		{
 			var l = new List<Component>();
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) l.Add(c);
 			return l.ToArray();
 		}
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
+		internal Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			return FindInChildren(type, includeInactive) ?? (m_Placeholder ? Engine.AddToPlaceholder(this, type) : null);
 		}
@@ -88,7 +83,7 @@ namespace UnityEngine
 			Collect(typeof(T), includeInactive, c => l.Add((T)(object)c));
 			return l.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		internal Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			var l = new List<Component>();
 			Collect(type, includeInactive, l.Add);
@@ -100,7 +95,7 @@ namespace UnityEngine
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) add(c);
 			foreach (var t in m_Transform.m_Children) t.gameObject.Collect(type, includeInactive, add);
 		}
-		public Component GetComponentInParent(Type type)
+		internal Component GetComponentInParent(Type type)
 		{
 			for (var t = m_Transform; t != null; t = t.m_Parent)
 				if (t.gameObject.activeInHierarchy)

@@ -64,7 +64,7 @@ namespace UnityEngine
 			}
 			set { this = Euler(value); }
 		}
-		static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; return a; }
+		static float Norm(float a) { a %= 360f; return a < 0 ? a + 360f : a + 0f; }
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)

@@ -10,6 +10,7 @@ namespace UnityEngine
 		readonly byte[] m_Bytes;
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+		public override string ToString() { return text; }
 	}
 
 	public class ResourceRequest : AsyncOperation
@@ -48,6 +49,11 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return (Object)LoadText(path) ?? Load(path, typeof(GameObject)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			var o = Load<T>(path);
+			return o == null ? new T[0] : new[] { o };
+		}
 		static Object Load(string path, Type type)
 		{
 			if (type == typeof(TextAsset)) return LoadText(path);
