@@ -14,16 +14,7 @@ public static class Program
 	{
 		long frameLimit = args.Length > 0 ? long.Parse(args[0]) : long.MaxValue;
 
-		EngineLoop.RegisterScene("Boot", "AppManager", typeof(AppManager), typeof(PhotonConnectManager));
-		EngineLoop.RegisterScene("Boot", "Scene_Boot", typeof(Scene_Boot));
-		EngineLoop.RegisterScene("LoginTitle", "Scene_LoginTitle", typeof(Scene_LoginTitle));
-		EngineLoop.RegisterScene("MenuCube", "Scene_MenuCube", typeof(Scene_MenuCube));
-		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
-		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
-		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
-		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
-		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));
-		EngineLoop.RegisterScene("UnitSetting", "Scene_UnitTest", typeof(Scene_UnitTest));
+		RegisterScenes();
 
 		Console.WriteLine("game server: " + AppConfig.cServerHost);
 		SceneManager.LoadScene("Boot");
@@ -38,5 +29,22 @@ public static class Program
 		}
 		Console.WriteLine("stopped at frame " + Time.frameCount + " in scene " + SceneManager.GetActiveScene().name);
 		return 0;
+	}
+
+	// The scenes src/ loads by name, each with the script types on its root objects (also called by the tests).
+	public static void RegisterScenes()
+	{
+		EngineLoop.RegisterScene("Boot", "AppManager", typeof(AppManager), typeof(PhotonConnectManager), typeof(CompleteProject.Purchaser), typeof(TwitterAPI), typeof(ScreenShot));
+		EngineLoop.RegisterScene("Boot", "Scene_Boot", typeof(Scene_Boot));
+		EngineLoop.RegisterScene("LoginTitle", "Scene_LoginTitle", typeof(Scene_LoginTitle));
+		EngineLoop.RegisterScene("MenuCube", "Scene_MenuCube", typeof(Scene_MenuCube), typeof(Menu_Banner));
+		// The cube's faces, in Scene_MenuCube.eMenu order.
+		EngineLoop.RegisterFieldScripts(typeof(Scene_MenuCube), "m_CameraMenuList", typeof(Menu_Team), typeof(Menu_Battle), typeof(Menu_Story), typeof(Menu_Gacha), typeof(Menu_Shop));
+		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
+		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
+		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
+		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
+		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));
+		EngineLoop.RegisterScene("UnitSetting", "Scene_UnitSetting", typeof(Scene_UnitSetting));
 	}
 }

@@ -16,14 +16,22 @@ namespace UnityEngine
 			l.Add(new KeyValuePair<string, Type[]>(rootObjectName, components));
 		}
 		public static void RunFrame() { Engine.RunFrame(); }
+		// The scripts on the scene objects that a script's GameObject field holds, one per slot of an
+		// array field (e.g. the menu cube's faces), where a scene would have them.
+		public static void RegisterFieldScripts(Type owner, string field, params Type[] scripts)
+		{
+			Engine.s_FieldScripts[new KeyValuePair<Type, string>(owner, field)] = scripts;
+		}
 	}
 
 	internal static class Engine
 	{
 		const int MaxPlaceholderDepth = 3;
+		const int PlaceholderSlots = 16;	// covers the fixed and enum indexes src/ uses on scene arrays
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		internal static readonly Dictionary<string, List<KeyValuePair<string, Type[]>>> s_Scenes = new Dictionary<string, List<KeyValuePair<string, Type[]>>>();
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
+		internal static readonly Dictionary<KeyValuePair<Type, string>, Type[]> s_FieldScripts = new Dictionary<KeyValuePair<Type, string>, Type[]>();
 		internal static string s_ActiveScene = "";
 		internal static float s_LevelLoadTime;
 		static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
@@ -289,11 +297,13 @@ namespace UnityEngine
 			return new GameObject(name, false) { m_Placeholder = true, m_Asset = true, m_PlaceholderDepth = 1 };
 		}
 
-		internal static Component AddToPlaceholder(GameObject go, Type type)
+		// A component asked for on a blank object (depth -1) gets blank fields three levels deep, as a
+		// scene's top objects do; only the eager filling of fields counts the depth down.
+		internal static Component AddToPlaceholder(GameObject go, Type type, int depth = -1)
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
 			var c = AddComponent(go, type, false);
-			Fill(c, go.m_PlaceholderDepth);
+			Fill(c, depth < 0 ? 0 : depth);
 			Wake(c);
 			return c;
 		}
@@ -308,27 +318,70 @@ namespace UnityEngine
 			for (var t = c.GetType(); t != null && !s_CoreTypes.Contains(t); t = t.BaseType)
 				foreach (var f in t.GetFields(Inst))
 				{
-					if (!IsSerialized(f) || f.IsInitOnly || f.GetValue(c) != null) continue;
+					if (!IsSerialized(f) || f.IsInitOnly) continue;
 					var ft = f.FieldType;
+					var v = f.GetValue(c);
+					s_FieldScripts.TryGetValue(new KeyValuePair<Type, string>(t, f.Name), out var scripts);
+					if (v == null && ft.IsArray)	// an unsized array of objects gets a few slots, as a scene would give it
+						f.SetValue(c, v = Array.CreateInstance(ft.GetElementType(), typeof(Object).IsAssignableFrom(ft.GetElementType()) ? PlaceholderSlots : 0));
+					if (v is Array a && a.Rank == 1)	// a sized array of nulls gets a placeholder in each slot
+					{
+						for (int i = 0; i < a.Length; i++)
+							if (a.GetValue(i) == null) a.SetValue(Placeholder(c, ft.GetElementType(), f.Name + i, depth, scripts != null && i < scripts.Length ? scripts[i] : null), i);
+						continue;
+					}
+					if (v != null) continue;
 					if (ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (depth < MaxPlaceholderDepth && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
-					{
-						var go = new GameObject(f.Name, false) { m_Placeholder = true, m_PlaceholderDepth = depth + 1 };
-						go.transform.m_Parent = c.transform;
-						c.transform.m_Children.Add(go.transform);
-						if (ft == typeof(GameObject)) f.SetValue(c, go);
-						else if (typeof(Transform).IsAssignableFrom(ft)) f.SetValue(c, go.transform);
-						else f.SetValue(c, AddToPlaceholder(go, ft));
-					}
-					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && ft.GetConstructor(Type.EmptyTypes) != null)
-					{
-						var o = (Object)Activator.CreateInstance(ft);	// a blank asset (sprite, clip, mixer...)
-						o.name = f.Name;
-						f.SetValue(c, o);
-					}
+					else f.SetValue(c, Placeholder(c, ft, f.Name, depth, scripts?[0]));
 				}
+		}
+
+		static readonly Dictionary<string, bool> s_ScriptNames = new Dictionary<string, bool>();
+		internal static bool IsScriptName(string name)
+		{
+			if (s_ScriptNames.TryGetValue(name, out var r)) return r;
+			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+				if (a.GetType(name, false) is Type t && typeof(MonoBehaviour).IsAssignableFrom(t)) r = true;
+			return s_ScriptNames[name] = r;
+		}
+
+		internal static GameObject NewChildPlaceholder(Transform parent, string name, int depth)
+		{
+			var go = new GameObject(name, false) { m_Placeholder = true, m_PlaceholderDepth = depth };
+			go.transform.m_Parent = parent;
+			parent.m_Children.Add(go.transform);
+			return go;
+		}
+
+		static object Placeholder(Component c, Type ft, string name, int depth, Type script = null)
+		{
+			// A game script asked for by a script below it is that one (a back reference, e.g. to the scene).
+			if (typeof(MonoBehaviour).IsAssignableFrom(ft) && !(ft.Namespace ?? "").StartsWith("UnityEngine"))
+				for (var t = c.transform; t != null; t = t.m_Parent)
+					foreach (var o in t.gameObject.m_Components)
+						if (ft.IsInstanceOfType(o)) return o;
+			// ... or the one on a scene's own top object (the scene script, AppManager), from anywhere.
+			if (typeof(MonoBehaviour).IsAssignableFrom(ft) && !(ft.Namespace ?? "").StartsWith("UnityEngine"))
+				foreach (var r in s_Roots)
+					if (!r.m_Placeholder && !r.m_Destroyed)
+						foreach (var o in r.m_Components)
+							if (ft.IsInstanceOfType(o)) return o;
+			if (depth < MaxPlaceholderDepth && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
+			{
+				var go = NewChildPlaceholder(c.transform, name, depth + 1);
+				if (script != null) AddToPlaceholder(go, script, depth + 1);
+				if (ft == typeof(GameObject)) return go;
+				if (typeof(Transform).IsAssignableFrom(ft)) return go.transform;
+				return AddToPlaceholder(go, ft, depth + 1);
+			}
+			if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && ft.GetConstructor(Type.EmptyTypes) != null)
+			{
+				var o = (Object)Activator.CreateInstance(ft);	// a blank asset (sprite, clip, mixer...)
+				o.name = name;
+				return o;
+			}
+			return null;
 		}
 
 		// ---- Instantiate ----

@@ -51,7 +51,12 @@ namespace UnityEngine
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
 		internal Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
-		public Transform GetChild(int index) { return m_Children[index]; }
+		public Transform GetChild(int index)
+		{
+			while (gameObject.m_Placeholder && index >= m_Children.Count)	// a blank scene object has the children asked for
+				Engine.NewChildPlaceholder(this, "child" + m_Children.Count, gameObject.m_PlaceholderDepth + 1);
+			return m_Children[index];
+		}
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -83,7 +88,7 @@ namespace UnityEngine
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		// Finds a child by name, or a descendant by a path "a/b/c".
+		// Finds a child by name, or a descendant by a path "a/b/c" (made blank under a placeholder).
 		public Transform Find(string n)
 		{
 			var t = this;
@@ -93,6 +98,10 @@ namespace UnityEngine
 				Transform next = null;
 				if (part == "..") next = t.m_Parent;
 				else foreach (var c in t.m_Children) if (c.name == part) { next = c; break; }
+				// A blank scene object has the child asked for, unless it is named as a game script: such
+				// objects (popups...) are prefabs the game places itself, and it looks for them to know.
+				if (next == null && part != ".." && t.gameObject.m_Placeholder && !Engine.IsScriptName(part))
+					next = Engine.NewChildPlaceholder(t, part, t.gameObject.m_PlaceholderDepth + 1).transform;
 				if (next == null) return null;
 				t = next;
 			}

@@ -25,11 +25,10 @@ namespace UnityEngine.Networking
 		volatile bool m_Done;
 		readonly string m_Url, m_Method;
 		public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-		public long responseCode { get; private set; }
-		public string error { get; private set; }
+		long m_ResponseCode;
 		public bool isDone { get { return m_Done; } }
 		public bool isNetworkError { get; private set; }
-		public bool isHttpError { get { return responseCode >= 400; } }
+		public bool isHttpError { get { return m_ResponseCode >= 400; } }
 		public float downloadProgress { get { return m_Done ? 1f : 0f; } }
 
 		UnityWebRequest(string url, string method) { m_Url = url; m_Method = method; }
@@ -69,14 +68,12 @@ namespace UnityEngine.Networking
 					foreach (var h in res.Content.Headers) hs[h.Key.ToLowerInvariant()] = string.Join(",", h.Value);
 					m_ResponseHeaders = hs;
 					downloadHandler.m_Data = await res.Content.ReadAsByteArrayAsync();
-					responseCode = (long)res.StatusCode;
-					if (responseCode >= 400) error = "HTTP/1.1 " + responseCode + " " + res.ReasonPhrase;
+					m_ResponseCode = (long)res.StatusCode;
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				isNetworkError = true;
-				error = e.Message;
 			}
 			m_Done = true;
 		}

@@ -1,0 +1,147 @@
+// The shared test fixture: runs the game server stand-in on a free 127.0.0.1 port, points the game at it,
+// at a fresh data dir and at the repo's Resources, registers the scenes as the start does, loads "Boot"
+// and runs frames.
+// The engine is static, so there is one harness for all tests (collection "Game", run serially).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public sealed class GameHarness : IDisposable
+{
+	readonly Process m_Server;
+	readonly List<string> m_ServerLog = new List<string>();
+	readonly LogWriter m_Log;
+
+	public int Port { get; }
+	public string DataDir { get; }
+
+	public GameHarness()
+	{
+		Port = FreePort();
+		DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Port.ToString());
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.Combine(RepoDir(), "Resources"));
+
+		string dll = typeof(GameHarness).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
+		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+		psi.ArgumentList.Add(dll);
+		psi.ArgumentList.Add("--port");
+		psi.ArgumentList.Add(Port.ToString());
+		m_Server = Process.Start(psi);
+		m_Server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_ServerLog) m_ServerLog.Add(e.Data); };
+		m_Server.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_ServerLog) m_ServerLog.Add(e.Data); };
+		m_Server.BeginOutputReadLine();
+		m_Server.BeginErrorReadLine();
+		WaitListening();
+
+		Console.SetOut(m_Log = new LogWriter(Console.Out));
+		Program.RegisterScenes();
+		SceneManager.LoadScene("Boot");
+	}
+
+	// The game's console lines (Debug.Log*, caught exceptions) since the last call.
+	public string[] TakeLog() { return m_Log.Take(); }
+
+	// The server's lines so far, one a request: "<API> <MODE> user=<id> -> <status> <message>".
+	public string[] ServerLog { get { lock (m_ServerLog) return m_ServerLog.ToArray(); } }
+
+	public string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+	// Runs frames until the condition holds (checked before each frame); false if maxFrames ran out.
+	// Each frame sleeps a millisecond so the server's answers can arrive.
+	public bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames; i++)
+		{
+			if (condition()) return true;
+			EngineLoop.RunFrame();
+			Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	// Loads "Boot" again, as the game's own restart does (AppManager stays, the boot runs anew).
+	public void Reboot()
+	{
+		SceneManager.LoadScene("Boot");
+		RunFrames(1);
+	}
+
+	public void RunFrames(int frames)
+	{
+		RunUntil(() => false, frames);
+	}
+
+	public void Dispose()
+	{
+		try { m_Server.Kill(); m_Server.WaitForExit(5000); } catch (InvalidOperationException) { }
+		m_Server.Dispose();
+		try { Directory.Delete(DataDir, true); } catch (IOException) { }
+	}
+
+	static string RepoDir([CallerFilePath] string here = "")
+	{
+		return Path.GetDirectoryName(Path.GetDirectoryName(here));
+	}
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	void WaitListening()
+	{
+		var clock = Stopwatch.StartNew();
+		while (true)
+		{
+			try
+			{
+				using (var c = new TcpClient()) { c.Connect(IPAddress.Loopback, Port); return; }
+			}
+			catch (SocketException)
+			{
+				if (m_Server.HasExited || clock.ElapsedMilliseconds > 30000)
+					throw new InvalidOperationException("game server stand-in did not start:\n" + string.Join("\n", ServerLog));
+				Thread.Sleep(50);
+			}
+		}
+	}
+}
+
+// Keeps the lines written to the console and passes them on.
+sealed class LogWriter : TextWriter
+{
+	readonly TextWriter m_Out;
+	readonly List<string> m_Lines = new List<string>();
+	readonly System.Text.StringBuilder m_Line = new System.Text.StringBuilder();
+	public LogWriter(TextWriter output) { m_Out = output; }
+	public override System.Text.Encoding Encoding { get { return m_Out.Encoding; } }
+	public override void Write(char c) { Write(c.ToString()); }
+	public override void Write(string s)
+	{
+		m_Out.Write(s);
+		lock (m_Lines)
+			foreach (char c in s ?? "")
+				if (c != '\n') m_Line.Append(c);
+				else { m_Lines.Add(m_Line.ToString()); m_Line.Clear(); }
+	}
+	public string[] Take() { lock (m_Lines) { var a = m_Lines.ToArray(); m_Lines.Clear(); return a; } }
+}
+
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameHarness> { }
