@@ -4,6 +4,7 @@
 // first argument is reached. The game server's address comes from the game's own AppConfig.
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -40,8 +41,31 @@ public static class Program
 		EngineLoop.RegisterScene("MenuCube", "Scene_MenuCube", typeof(Scene_MenuCube), typeof(Menu_Banner));
 		// The cube's faces, in Scene_MenuCube.eMenu order.
 		EngineLoop.RegisterFieldScripts(typeof(Scene_MenuCube), "m_CameraMenuList", typeof(Menu_Team), typeof(Menu_Battle), typeof(Menu_Story), typeof(Menu_Gacha), typeof(Menu_Shop));
+		// The tutorial popup holds the full and the one-shot tutorial, each started by its own Setup.
+		EngineLoop.RegisterPrefab("Menu_Tutorial");
+		// The friend window's tab programs, in Menu_FriendWindow.eTAB_MAIN order.
+		EngineLoop.RegisterFieldScripts(typeof(Menu_FriendWindow), "m_TabMain", typeof(Menu_FriendGroup_TimeLine), typeof(Menu_FriendGroup_List), typeof(Menu_FriendGroup_Find), typeof(Menu_FriendGroup_Invite));
+		// Popups are placed by the game, which looks them up by name to know whether one is open.
+		EngineLoop.RegisterPlacedScripts(typeof(Menu_PopupWindowBase));
+		// The reward window's line layouts (one per reward count) with their slots; the login bonus board's days
+		// and its reward layouts with their slots.
+		EngineLoop.RegisterFieldChildren(typeof(Battle_ResultRewardWindow), "m_ItemNode", 8, 8);
+		EngineLoop.RegisterFieldChildren(typeof(Menu_LoginBonusCommon), "m_BonusNode", 7);
+		EngineLoop.RegisterFieldChildren(typeof(Menu_LoginBonusCommon), "m_MultiItemNode", 4, 4);
 		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
 		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
+		EngineLoop.RegisterScene("Battle", "SimpleSync", typeof(SimpleSync.SimpleSyncManager), typeof(SimpleSync.StateTracker));
+		// The battle's two teams: the player's side (FRONT) and the opponent's (BACK), each facing the other.
+		EngineLoop.RegisterSceneSetup("Battle", roots =>
+		{
+			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
+			var teams = (Battle_PlayerTeam[])typeof(Scene_Battle).GetField("m_TeamFromSide", Field).GetValue(roots[0].GetComponent<Scene_Battle>());
+			for (int i = 0; i < 2; i++)
+			{
+				typeof(Battle_PlayerTeam).GetField("m_FieldSide", Field).SetValue(teams[i], (eFieldSide)i);
+				typeof(Battle_PlayerTeam).GetField("m_OpponentTeam", Field).SetValue(teams[i], teams[1 - i]);
+			}
+		});
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));

@@ -61,12 +61,7 @@ public static class Util
 	/// </summary>
 	public static T GetComponentFirst<T>( this GameObject obj ) where T : Component
 	{
-		T[] list = obj.GetComponentsInChildren<T>( true );
-		if( list.Length == 0 )
-		{
-			return null;
-		}
-		return list[0];
+		return obj.GetComponentInChildren<T>( true );
 	}
 
 	/// <summary>

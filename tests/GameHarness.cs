@@ -83,6 +83,31 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
+	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
+	// registration popup, taps the title and waits until the menu cube runs.
+	public Scene_MenuCube NewUserInMenu(string name)
+	{
+		AppPlayerPrefs.UserID = 0;
+		AppPlayerPrefs.ConnectionID = "";
+		AppPlayerPrefs.SaveData();
+		Reboot();
+		Login_RegistPopup popup = null;
+		Assert.True(RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType(typeof(Login_RegistPopup)) as Login_RegistPopup) != null), "no regist popup in " + Scene);
+		RunFrames(1);
+		popup.ClickNewGame();
+		popup.ClickAgreement(0);
+		popup.ClickAgreement(1);
+		((UnityEngine.UI.InputField)typeof(Login_RegistPopup).GetField("m_Input_NikeName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popup)).text = name;
+		popup.ClickRegist();
+		Scene_MenuCube menu = null;
+		Assert.True(RunUntil(() =>
+		{
+			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
+			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
+		}), "scene " + Scene);
+		return menu;
+	}
+
 	public void Dispose()
 	{
 		try { m_Server.Kill(); m_Server.WaitForExit(5000); } catch (InvalidOperationException) { }

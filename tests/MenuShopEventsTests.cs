@@ -4,51 +4,194 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
+// The menu's shop, missions, login bonus, ranking, tournaments and event windows, each opened as the menu
+// opens it and tapped through its own methods, against the game server stand-in.
 [Collection("Game")]
 public class MenuShopEventsTests
 {
 	readonly GameHarness h;
-	readonly ITestOutputHelper o;
-	public MenuShopEventsTests(GameHarness harness, ITestOutputHelper output) { h = harness; o = output; }
+	public MenuShopEventsTests(GameHarness harness) { h = harness; }
 
-	static object F(object x, string name)
+	static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+	static object Field(object o, string name)
 	{
-		for (var t = x.GetType(); t != null; t = t.BaseType)
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(o);
+		throw new MissingFieldException(name);
+	}
+	static int Coins { get { return AppManager.UserData.GetHaveItemNum(30); } }
+
+	// Runs frames while the user taps away the one-shot tutorial guides a first visit shows.
+	bool RunTapping(Func<bool> done, int frames = 300)
+	{
+		return h.RunUntil(() =>
 		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(x);
-		}
-		return null;
+			foreach (var g in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (Field(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
+			return done();
+		}, frames);
 	}
 
-	void ToMenu(string name)
+	string[] ServerSince(int mark) { return h.ServerLog.Skip(mark).ToArray(); }
+
+	// The header's shortcut turns the cube to the shop and opens the list; the user taps the product's price.
+	Menu_ShopPopup OpenProduct(Action shortcut, int shopId)
 	{
-		AppPlayerPrefs.UserID = 0;
-		AppPlayerPrefs.ConnectionID = "";
-		AppPlayerPrefs.SaveData();
-		h.Reboot();
-		Login_RegistPopup popup = null;
-		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType(typeof(Login_RegistPopup)) as Login_RegistPopup) != null), "no regist popup in " + h.Scene);
-		h.RunFrames(1);
-		popup.ClickNewGame();
-		popup.ClickAgreement(0);
-		popup.ClickAgreement(1);
-		((InputField)F(popup, "m_Input_NikeName")).text = name;
-		popup.ClickRegist();
-		Assert.True(h.RunUntil(() => { (UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart(); return UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
+		shortcut();
+		Assert.True(RunTapping(() => Find<Menu_ShopListWindow>() != null && UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Length > 0), "no shop list");
+		UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Single(c => ((SHOP_DATA)Field(c, "m_ShopData")).m_M_SHOP.m_ShopID == shopId).PriceClick();
+		Assert.True(h.RunUntil(() => Find<Menu_ShopPopup>() != null, 30));
+		return Find<Menu_ShopPopup>();
+	}
+
+	// The reward window lists what the server paid; once its last entry is shown the user taps OK.
+	void TapRewardsAway()
+	{
+		Battle_ResultRewardWindow reward = null;
+		bool ok = RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)Field(reward, "m_RewardEnd")
+			&& (Field(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150);
+		Assert.True(ok, "no rewards shown " + reward + " " + (reward == null ? "" : Field(reward, "m_RewardEnd") + " step " + Field(reward, "m_RewardStep") + " last " + Field(reward, "m_LastContent") + " " + (Field(reward, "m_LastContent") == null ? "" : Field(Field(reward, "m_LastContent"), "m_State")) + " list " + Field(reward, "m_RewardList")) + string.Join("\n", h.TakeLog()));
+		reward.ClickOk();
+		Assert.True(h.RunUntil(() => !reward, 60), "reward window still open");
 	}
 
 	[Fact]
-	public void Explore()
+	public void ShopExchangePaysEnergyForCoins()
 	{
-		ToMenu("Tester");
-		h.RunFrames(100);
-		var m = Scene_MenuCube.Instance;
-		var cams = (GameObject[])F(m, "m_CameraMenuList");
-		foreach (var c in cams) o.WriteLine("cam " + c + " " + string.Join(",", ((System.Collections.Generic.List<Component>)F(c, "m_Components")).ConvertAll(x => x.GetType().Name)));
-		foreach (var l in h.TakeLog()) o.WriteLine(l);
-		foreach (var l in h.ServerLog) o.WriteLine(l);
+		h.NewUserInMenu("Trader");
+		int coins = Coins, energy = AppManager.UserData.GetEnergy(), mark = h.ServerLog.Length;
+		var popup = OpenProduct(Scene_MenuCube.Instance.Click_Shortcut_Coin, 11);
+		h.TakeLog();
+		popup.ClickOk();
+		TapRewardsAway();
+		Assert.True(h.RunUntil(() => !popup, 60), "product window still open");
+		Assert.Contains(ServerSince(mark), l => l.StartsWith("Shop Buy ") && l.EndsWith("-> 0 "));
+		Assert.Equal(coins + 1000, Coins);
+		Assert.Equal(energy - 5, AppManager.UserData.GetEnergy());
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void ShopPurchaseEndsUnpaid()
+	{
+		h.NewUserInMenu("Buyer");
+		int energy = AppManager.UserData.GetEnergy(), mark = h.ServerLog.Length;
+		var popup = OpenProduct(Scene_MenuCube.Instance.Click_Shortcut_Energy, 1);
+		// A new user has no birthday yet: the price check sends the user to the age check first.
+		popup.ClickOk();
+		Menu_ShopAgeCheckWindow age = null;
+		Assert.True(h.RunUntil(() => (age = Find<Menu_ShopAgeCheckWindow>()) != null && age.IsOpenEnd(), 60), "no age check");
+		age.ClickOk();
+		age.ClickOk();
+		age.ClickOk();
+		age.ClickReturn();
+		Assert.True(h.RunUntil(() => !age, 60));
+		popup.ClickOk();
+		Assert.True(h.RunUntil(() => CompleteProject.Purchaser.Instance.IsFailed && !popup, 120), "purchase did not fail");
+		Assert.Equal(new[] { "Shop Payment", "Shop SetAge", "Shop Payment", "Shop PaymentError" },
+			ServerSince(mark).Where(l => l.StartsWith("Shop ")).Select(l => string.Join(" ", l.Split(' ').Take(2))));
+		Assert.Equal(energy, AppManager.UserData.GetEnergy());
+		// The failure popup's OK restarts the game, as the purchase error's recovery says.
+		Find<Menu_MessagePopup>().ClickOk();
+		Assert.True(h.RunUntil(() => h.Scene == "Boot", 60));
+	}
+
+	[Fact]
+	public void MissionRewardIsPaidForTheReachedStep()
+	{
+		h.NewUserInMenu("Quester");
+		int coins = Coins;
+		Scene_MenuCube.Instance.PopMissionListWindow();
+		Menu_MissionContent login = null;
+		Assert.True(RunTapping(() => (login = UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().FirstOrDefault(c => ((QUEST_DATA)Field(c, "m_QuestData")).m_M_QUEST.m_QuestID == 1)) != null));
+		Assert.True(((QUEST_DATA)Field(login, "m_QuestData")).IsReward());
+		h.TakeLog();
+		login.ClickSetup();
+		TapRewardsAway();
+		Assert.Equal(coins + 300, Coins);
+		var quest = (QUEST_DATA)Field(login, "m_QuestData");
+		Assert.Equal(1, quest.m_T_BLOCK.m_Step);
+		Assert.False(quest.IsReward());
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void LoginBonusStampsTheDay()
+	{
+		h.NewUserInMenu("Daily");
+		int coins = Coins;
+		// What SetupAfter queues when the server flags a bonus.
+		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
+		Menu_LoginBonusWindow window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_LoginBonusWindow>()) != null, 120), "no bonus window");
+		var gift = (GIFT_DATA)Field(window, "m_GiftData");
+		Assert.Equal(1, gift.m_T_BLOCK.m_Value);
+		Assert.Equal(coins + gift.m_M_GIFT.m_ApplyNumArray[0], Coins);
+	}
+
+	[Fact]
+	public void LoginBonusAlreadyTakenClosesItself()
+	{
+		h.NewUserInMenu("Twice");
+		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
+		Assert.True(RunTapping(() => Find<Menu_LoginBonusWindow>() != null, 120));
+		int coins = Coins;
+		// The same day again: the server lists no bonus and the content removes itself.
+		Scene_MenuCube.Instance.PopLoginBonusWindow();
+		var contents = UnityEngine.Object.FindObjectsOfType<Menu_LoginBonusContent>();
+		Assert.Equal(2, contents.Length);
+		Assert.True(h.RunUntil(() => contents.Count(c => c) == 1, 120));
+		Assert.Equal(coins, Coins);
+	}
+
+	[Fact]
+	public void RankingShowsANewPlayerThePromotionReward()
+	{
+		h.NewUserInMenu("Rookie");
+		int mark = h.ServerLog.Length;
+		// A player in the first two ranks has no ranking yet: the ranking button shows what a promotion pays.
+		Scene_MenuCube.Instance.PopRankingWindow("-1:-1:0");
+		Menu_PromotionRewardWindow window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_PromotionRewardWindow>()) != null && Field(window, "m_Task") == null, 120));
+		Assert.Contains(ServerSince(mark), l => l.StartsWith("UserRanking PromotionReward ") && l.EndsWith("-> 0 "));
+		var first = ((GameObject[])Field(window, "m_ItemReward"))[0];
+		Assert.True(first.activeSelf);
+		Assert.Equal("x10", first.transform.Find("item_num").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void TournamentIsCreatedWithATicket()
+	{
+		h.NewUserInMenu("Host");
+		int mark = h.ServerLog.Length;
+		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
+		Menu_GameCompetitions_window window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && Field(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		window.EventCreate();
+		Menu_MessagePopup confirm = null;
+		Assert.True(h.RunUntil(() => (confirm = Find<Menu_MessagePopup>()) != null, 30));
+		confirm.ClickOk();
+		Assert.True(RunTapping(() => Field(window, "_Mode").ToString() == "Participation", 120), "not created");
+		Assert.Contains(ServerSince(mark), l => l.StartsWith("Competitions Create ") && l.EndsWith("-> 0 "));
+		var task = (SERVER_TASK_COMPETITIONS)Field(window, "m_Task");
+		Assert.True(task.m_CompetitionsData.m_Competitions.m_CompetitionsID > 0);
+		Assert.Equal(AppManager.UserData.m_UserID, Assert.Single(task.m_CompeParticipantData).m_UserProfile.m_UserID);
+	}
+
+	[Fact]
+	public void EventBannerOpensTheEventBattle()
+	{
+		h.NewUserInMenu("Eventer");
+		int mark = h.ServerLog.Length;
+		h.TakeLog();
+		// The user taps the battle face's banner, whose link the server's event banner list gives.
+		Find<Menu_BannerSlide>().Click();
+		Menu_EventBattle_window window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && Field(window, "m_Mode").ToString() == "Update", 120), "no event window");
+		Assert.Contains(ServerSince(mark), l => l.StartsWith("EventBattle GetStartUpData ") && l.EndsWith("-> 0 "));
+		Assert.Equal("x1", ((Text)Field(window, "m_WinStartText")).text);
+		Assert.True(((System.Collections.Generic.List<GameObject>)Field(window, "m_RewardItemList"))[0].activeSelf);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 }

@@ -1,57 +1,173 @@
+// The menu's friend and option windows and the battle against other players through Photon, each
+// opened and tapped through the game's own methods, against the game server and Photon stand-ins.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("Game")]
 public class MenuSocialTests
 {
 	readonly GameHarness h;
-	readonly ITestOutputHelper o;
-	public MenuSocialTests(GameHarness harness, ITestOutputHelper output) { h = harness; o = output; }
-	static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-	static object Get(object x, string f)
+	public MenuSocialTests(GameHarness harness) { h = harness; }
+
+	static T F<T>(object o, string name)
 	{
-		for (var t = x.GetType(); t != null; t = t.BaseType)
-		{
-			var fi = t.GetField(f, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-			if (fi != null) return fi.GetValue(x);
-		}
-		throw new MissingFieldException(f);
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
+				return (T)f.GetValue(o);
+		throw new KeyNotFoundException(name);
 	}
 
-	void ToMenu(string name)
+	// Opens a menu popup as the menu does and returns the prefab's script.
+	T Popup<T>(Action open) where T : Component
 	{
-		AppPlayerPrefs.UserID = 0;
-		AppPlayerPrefs.ConnectionID = "";
-		AppPlayerPrefs.SaveData();
-		h.Reboot();
-		Login_RegistPopup p = null;
-		Assert.True(h.RunUntil(() => (p = Find<Login_RegistPopup>()) != null), "scene " + h.Scene);
-		h.RunFrames(1);
-		p.ClickNewGame();
-		p.ClickAgreement(0);
-		p.ClickAgreement(1);
-		((InputField)Get(p, "m_Input_NikeName")).text = name;
-		p.ClickRegist();
-		Assert.True(h.RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
-		h.RunFrames(30);
+		open();
+		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
+		var win = node.GetChild(node.childCount - 1).GetComponent<T>();
+		h.RunFrames(5);
+		return win;
+	}
+
+	bool Asked(string api, int from) { return h.ServerLog.Skip(from).Any(l => l.StartsWith(api + " ") && l.Contains("-> 0 ")); }
+
+	// Alice looks Bob up by his user code in the friend window's search tab; returns the result row.
+	Menu_FriendListContent AliceFindsBob(out Menu_FriendWindow win, out int bobId)
+	{
+		h.NewUserInMenu("Bob");
+		string code = AppManager.UserData.m_UserCode;
+		bobId = AppManager.UserData.m_UserID;
+		h.NewUserInMenu("Alice");
+		win = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		var list = win.GetComponentGroup_List();
+		Assert.True(h.RunUntil(() => F<object>(list, "m_Task") == null, 300));
+		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
+		var find = win.GetComponentGroup_Find();
+		F<InputField>(find, "m_InputText").text = code;
+		find.Click_Find();
+		var row = F<GameObject>(find, "m_SearchContent");
+		Assert.True(h.RunUntil(() => row.activeSelf, 300));
+		return row.GetComponent<Menu_FriendListContent>();
 	}
 
 	[Fact]
-	public void Scratch()
+	public void FriendFoundByCodeIsRequestedAndListedAsApplying()
 	{
-		ToMenu("Alice");
-		o.WriteLine("alice " + AppManager.UserData.m_UserID + " code " + AppManager.UserData.m_UserCode);
-		foreach (var l in h.TakeLog()) o.WriteLine(l);
-		Scene_MenuCube.Instance.PopFriendWindow();
-		var node = Scene_MenuCube.Instance.GetPopupNode();
-		var win = node.transform.GetChild(node.transform.childCount - 1).gameObject.GetComponent<Menu_FriendWindow>();
-		h.RunFrames(60);
-		foreach (var l in h.TakeLog()) o.WriteLine(l);
-		foreach (var l in h.ServerLog) o.WriteLine(l);
+		var row = AliceFindsBob(out var win, out int bobId);
+		Assert.Equal("Bob", row.GetFriendData().m_T_USER_PROFILE.m_DisplayName);
+		Assert.Equal(T_FRIEND.eStatus.NONE, row.GetFriendData().m_T_FRIEND.m_Status);
+		int from = h.ServerLog.Length;
+		row.Click_Standby_Applying();
+		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
+		// The list tab asks the server again: Bob comes back as applied to, and counts against the slots.
+		from = h.ServerLog.Length;
+		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.LIST);
+		var list = win.GetComponentGroup_List();
+		Assert.True(h.RunUntil(() => Asked("Friend List", from) && F<object>(list, "m_Task") == null, 300));
+		Assert.Equal(T_FRIEND.eStatus.APPLYING, list.FindFriendData(bobId).m_T_FRIEND.m_Status);
+		Assert.Equal(1, AppManager.UserData.m_FRIEND_INFO.m_NumApplying);
+	}
+
+	[Fact]
+	public void FullFriendSlotsSendNoRequest()
+	{
+		var row = AliceFindsBob(out _, out _);
+		var info = AppManager.UserData.m_FRIEND_INFO;
+		info.m_NumFrined = info.m_MaxFriend;
+		int from = h.ServerLog.Length;
+		row.Click_Standby_Applying();
+		h.RunFrames(30);
+		Assert.False(Asked("Friend Push", from));
+		Assert.Equal(T_FRIEND.eStatus.NONE, row.GetFriendData().m_T_FRIEND.m_Status);
+	}
+
+	[Fact]
+	public void OptionIsSavedToPlayerPrefsAndReadBack()
+	{
+		h.NewUserInMenu("Listener");
+		var win = Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
+		bool muted = AppManager.Audio.IsMute(eVolGroup.VOL_BGM);
+		win.ClickBtn_Option(1);
+		Assert.Equal(!muted, AppManager.Audio.IsMute(eVolGroup.VOL_BGM));
+		// Read back from PlayerPrefs as the title does at the next start.
+		AppPlayerPrefs.LoadData();
+		Assert.Equal(!muted, AppPlayerPrefs.Data.m_Option_MuteBGM);
+		win.ClickBtn_Option(1);
+	}
+
+	[Fact]
+	public void SignInFailsWithItsMessageAndShareSendsTheServersLink()
+	{
+		h.NewUserInMenu("Sharer");
+		var options = Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
+		options.ClickBtn_TransferData();
+		string failed = M_MESSAGE_MULTI_DICT.GetText("mesCom_Account_ConnectionFailed");
+		Assert.True(h.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Any(p => F<List<string>>(p, "m_MessageList").Contains(failed)), 30));
+
+		var friends = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		int from = h.ServerLog.Length;
+		h.TakeLog();
+		var log = new List<string>();
+		friends.Click_Share();
+		Assert.True(h.RunUntil(() => { log.AddRange(h.TakeLog()); return log.Any(l => l.StartsWith("[Log] [SocialConnector] share:")); }, 300));
+		Assert.True(Asked("UserProfile m_DynamicLink", from));
+		string link = AppManager.UserData.m_DynamicLink;
+		Assert.False(string.IsNullOrEmpty(link));
+		Assert.Contains(log, l => l.EndsWith(" " + link));
+	}
+
+	// The battle itself is not these tests' part: leave Photon as the battle does, so the next test starts unconnected.
+	static void LeaveBattle()
+	{
+		PhotonNetwork.isMessageQueueRunning = true;
+		AppManager.Instance.GetConnectManager().Disconnect();
+	}
+
+	[Fact]
+	public void ArenaAtFirstRankGoesOnAloneAgainstTheCpu()
+	{
+		var menu = h.NewUserInMenu("Gladiator");
+		Assert.Equal(1, AppManager.UserData.m_T_ARENA_RANK.m_RankID);
+		menu.ClickBattleStart((int)eBattleType.ARENA);
+		Assert.True(h.RunUntil(() => h.Scene == "Battle", 600), "scene " + h.Scene);
+		Assert.True(AppGlobalParam.m_SinglePlay);
+		Assert.Equal(1, PhotonNetwork.room.PlayerCount);
+		Assert.Equal("1", PhotonNetwork.room.CustomProperties["SinglePlay"]);
+		Assert.Equal("init", PhotonNetwork.room.CustomProperties["Acceptance"]);
+		LeaveBattle();
+	}
+
+	[Fact]
+	public void ArenaBeginnerWaitsWithoutRoomThenMeetsTheCpu()
+	{
+		var menu = h.NewUserInMenu("Rookie");
+		AppManager.UserData.m_T_ARENA_RANK.m_RankID = 2;	// past the first rank, with no arena battle yet
+		menu.ClickBattleStart((int)eBattleType.ARENA);
+		var pcm = AppManager.Instance.GetConnectManager();
+		Assert.True(h.RunUntil(() => pcm.GetServingBattleFlag() == 1, 300));
+		Assert.False(PhotonNetwork.inRoom);
+		Assert.True(h.RunUntil(() => h.Scene == "Battle", 900), "scene " + h.Scene);
+		Assert.True(AppGlobalParam.m_SinglePlay);
+		LeaveBattle();
+	}
+
+	[Fact]
+	public void FreeMatchAloneTimesOutIntoANewRoomAndCancelReturnsToMenu()
+	{
+		var menu = h.NewUserInMenu("Loner");
+		menu.ClickBattleStart((int)eBattleType.FREE_MULTI);
+		Assert.True(h.RunUntil(() => PhotonNetwork.inRoom, 300));
+		string first = PhotonNetwork.room.Name;
+		Assert.Equal("open", PhotonNetwork.room.CustomProperties["Acceptance"]);
+		Assert.Equal("0", PhotonNetwork.room.CustomProperties["RetryCount"]);
+		// Nobody joins: the time-out closes and leaves the room, and the search starts over in a new one.
+		Assert.True(h.RunUntil(() => PhotonNetwork.inRoom && PhotonNetwork.room.Name != first, 600));
+		Assert.Equal("1", PhotonNetwork.room.CustomProperties["RetryCount"]);
+		((Scene_Matching)UnityEngine.Object.FindObjectOfType(typeof(Scene_Matching))).OnClickCancel();
+		Assert.True(h.RunUntil(() => h.Scene == "MenuCube", 300), "scene " + h.Scene);
+		Assert.False(PhotonNetwork.inRoom);
 	}
 }

@@ -255,7 +255,15 @@ static partial class Server
 			b.m_Value += n;
 			return With(Data(u), new { m_RewardBindList = rw, m_LimitPayment = -1, m_ShopData = new { m_M_SHOP = s, m_T_BLOCK = b }, m_UserPersonal = u.Personal });
 		},
-		["Shop/Payment"] = r => throw new Err(4, "purchases are not available"),
+		// TYPE 1 is the check before the store purchase (the monthly limit, -1 none, and the birthday the
+		// age check reads); a payment itself is never taken as paid.
+		["Shop/Payment"] = r =>
+		{
+			Need(r.I("TYPE") == 1, "purchases are not available", 4);
+			var s = Row("M_SHOP", "m_ShopID", r.I("ID"));
+			Need(s != null, "no such product", 2);
+			return new { m_LimitPayment = -1, m_ShopData = new { m_M_SHOP = s, m_T_BLOCK = ShopBlock(r.U, s) }, m_UserPersonal = r.U.Personal };
+		},
 		["Shop/PaymentError"] = r => null,
 		["Shop/SetAge"] = r => { r.U.Personal.m_Birthday = r.S("DATE"); return null; },
 		["Shop/Reset"] = r =>
@@ -270,7 +278,7 @@ static partial class Server
 			return new { m_T_SHOP_BLOCK = b, m_T_ITEM_ENERGY_PAY = u.It(111), m_T_ITEM_ENERGY_FREE = u.It(120) };
 		},
 
-		//	Missions: progress by m_TypeMajor (1 login days, 2 battle wins, 3 units held), one reward per step.
+		//	Missions: progress by m_TypeMajor (1 login days, 2 battle wins, 3 units held), each step paying its own reward.
 		["Quest/List"] = r => new { m_QuestList = Quests(r.U), m_RewardList = None },
 		["Quest/StepUp"] = r =>
 		{
@@ -283,12 +291,11 @@ static partial class Server
 				var b = QuestBlock(u, q);
 				int[] goal = A(q, "m_TypeNumJson");
 				Need(b.m_Step < goal.Length && goal[b.m_Step] <= b.m_Value, "mission not achieved");
-				int[] t = A(q, "m_ApplyTypeJson"), ids = A(q, "m_ApplyIDJson"), n = A(q, "m_ApplyNumJson");
-				for (int k = 0; k < t.Length; k++) Grant(u, t[k], ids[k], n[k], rw);
+				Grant(u, A(q, "m_ApplyTypeJson")[b.m_Step], A(q, "m_ApplyIDJson")[b.m_Step], A(q, "m_ApplyNumJson")[b.m_Step], rw);
 				b.m_Step++;
 				b.m_UpdateDatetime = Now();
 			}
-			return new { m_QuestList = Quests(u), m_RewardBindList = rw };
+			return With(Data(u), new { m_QuestList = Quests(u), m_RewardBindList = rw });
 		},
 
 		//	Story.
@@ -395,7 +402,8 @@ static partial class Server
 		["UserRanking/Top"] = r => Ranking(r, false),
 		["UserRanking/User"] = r => Ranking(r, true),
 		["UserRanking/Reward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_RANK_REWARD").Where(x => N(x, "m_RankID") == r.I("ID")).ToList() },
-		["UserRanking/PromotionReward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == r.I("ID")).ToList() },
+		// What the next promotion out of rank ID pays (the rows are keyed by the rank reached).
+		["UserRanking/PromotionReward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == r.I("ID") + 1).ToList() },
 		// A promotion (flag 1) is paid once here, then the flag goes back to 0 (given).
 		["UserRankingResult"] = r =>
 		{
@@ -412,7 +420,7 @@ static partial class Server
 			return With(Data(r.U), new { m_RewardList = rw, m_RankingRewardFlag = flag, m_PromotedValue = N(Row("M_ARENA_BATTLE", "m_RankID", a.m_PreRankID), "m_PromotedValue") });
 		},
 
-		//	Friends (state 1 applied, 2 applied to, 3 friends) and the time line they write.
+		//	Friends (state 1 they applied, 2 I applied, 3 friends) and the time line they write.
 		["Friend/List"] = r => new
 		{
 			m_FriendList = FriendsOf(r.U, 3).Select(o => FriendData(r.U, o)).ToList(),
@@ -433,7 +441,7 @@ static partial class Server
 			var (u, o) = Other(r);
 			int max = N(M, "FRIEND_MAX");
 			var mine = RelOf(u.Id, o.Id);
-			if (mine?.m_Status == 2)
+			if (mine?.m_Status == 1)
 			{
 				Need(FriendInfo(u).m_NumFrined < max && FriendInfo(o).m_NumFrined < max, "friend list is full");
 				SetRel(u.Id, o.Id, 3);
@@ -442,9 +450,9 @@ static partial class Server
 			}
 			else if (mine == null)
 			{
-				Need(FriendInfo(u).m_NumFrined + FriendInfo(u).m_NumPending < max, "friend list is full");
-				SetRel(u.Id, o.Id, 1);
-				SetRel(o.Id, u.Id, 2);
+				Need(FriendInfo(u).m_NumFrined + FriendInfo(u).m_NumApplying < max, "friend list is full");
+				SetRel(u.Id, o.Id, 2);
+				SetRel(o.Id, u.Id, 1);
 				Line(u.Id, 100, o.Id);
 			}
 			return new { m_FRIEND_DATA = FriendData(u, o), m_FRIEND_INFO = FriendInfo(u) };
@@ -619,7 +627,7 @@ static partial class Server
 			int k = r.I("CMP_TOTAL");
 			int[] tickets = A(ui, "m_UseTicketNum"), totals = A(ui, "m_TotalList");
 			Need(k >= 0 && k < tickets.Length && k < totals.Length, "no such prize", 2);
-			if (!Pay(u, 300, tickets[k])) return new { m_ReturnState = 3 };
+			if (!Pay(u, 302, tickets[k])) return new { m_ReturnState = 3 };
 			var start = DateTime.Now.AddMinutes(r.I("CMP_START_TIME"));
 			var c = new Comp
 			{

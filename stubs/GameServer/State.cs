@@ -54,7 +54,8 @@ class Present
 class FInfo { public int m_MaxFriend, m_MaxPending, m_NumFrined, m_NumApplying, m_NumPending; }
 class Rel
 {
-	// m_Status: 1 I applied, 2 they applied, 3 friends (T_FRIEND.eStatus)
+	// m_Status: 1 they applied (PENDING: awaiting my approval), 2 I applied (APPLYING), 3 friends (T_FRIEND.eStatus,
+	// as the friend list, its rows and the time line read it)
 	public int m_UserID, m_ToUserID, m_Status, m_Favorite;
 	public string m_LinkDatetime = "", m_UpdateDatetime = "";
 }

@@ -22,6 +22,20 @@ namespace UnityEngine
 		{
 			Engine.s_FieldScripts[new KeyValuePair<Type, string>(owner, field)] = scripts;
 		}
+		// The scripts a prefab carries where its name does not tell (one named after a game script carries that one).
+		public static void RegisterPrefab(string name, params Type[] scripts) { Engine.s_PrefabScripts[name] = scripts; }
+		// Scripts (and those derived) whose objects the game places itself and looks for by name (popups): a
+		// blank object does not hold a child so named, while other script-named children are parts of a prefab.
+		public static void RegisterPlacedScripts(params Type[] scripts) { Engine.s_PlacedScripts.AddRange(scripts); }
+		// The blank children (per level: how many, each holding the next level's) that a script's field object
+		// holds where its scene or prefab gives it some to count (e.g. a window's slots).
+		public static void RegisterFieldChildren(Type owner, string field, params int[] counts)
+		{
+			Engine.s_FieldChildren[new KeyValuePair<Type, string>(owner, field)] = counts;
+		}
+		// What a scene sets on its objects beyond blank fields (e.g. which of two like objects faces which): called
+		// with the scene's top objects once they are made, before they wake.
+		public static void RegisterSceneSetup(string sceneName, Action<GameObject[]> setup) { Engine.s_SceneSetups[sceneName] = setup; }
 	}
 
 	internal static class Engine
@@ -31,6 +45,10 @@ namespace UnityEngine
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		internal static readonly Dictionary<string, List<KeyValuePair<string, Type[]>>> s_Scenes = new Dictionary<string, List<KeyValuePair<string, Type[]>>>();
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
+		internal static readonly Dictionary<string, Type[]> s_PrefabScripts = new Dictionary<string, Type[]>();
+		internal static readonly List<Type> s_PlacedScripts = new List<Type>();
+		internal static readonly Dictionary<KeyValuePair<Type, string>, int[]> s_FieldChildren = new Dictionary<KeyValuePair<Type, string>, int[]>();
+		internal static readonly Dictionary<string, Action<GameObject[]>> s_SceneSetups = new Dictionary<string, Action<GameObject[]>>();
 		internal static readonly Dictionary<KeyValuePair<Type, string>, Type[]> s_FieldScripts = new Dictionary<KeyValuePair<Type, string>, Type[]>();
 		internal static string s_ActiveScene = "";
 		internal static float s_LevelLoadTime;
@@ -287,6 +305,7 @@ namespace UnityEngine
 				foreach (var c in go.m_Components.ToArray()) Fill(c, 0);
 				made.Add(go);
 			}
+			if (s_SceneSetups.TryGetValue(name, out var setup)) setup(made.ToArray());
 			foreach (var go in made) go.SetActive(true);
 			op?.Complete();
 		}
@@ -294,7 +313,10 @@ namespace UnityEngine
 		// ---- blank placeholders ----
 		internal static GameObject NewPrefab(string name)
 		{
-			return new GameObject(name, false) { m_Placeholder = true, m_Asset = true, m_PlaceholderDepth = 1 };
+			var go = new GameObject(name, false) { m_Placeholder = true, m_Asset = true, m_PlaceholderDepth = 1 };
+			if (!s_PrefabScripts.TryGetValue(name, out var scripts)) scripts = ScriptType(name) is Type named ? new[] { named } : new Type[0];
+			foreach (var t in scripts) AddToPlaceholder(go, t);	// e.g. a popup window named after its script
+			return go;
 		}
 
 		// A component asked for on a blank object (depth -1) gets blank fields three levels deep, as a
@@ -316,34 +338,68 @@ namespace UnityEngine
 		static void Fill(Component c, int depth)
 		{
 			for (var t = c.GetType(); t != null && !s_CoreTypes.Contains(t); t = t.BaseType)
-				foreach (var f in t.GetFields(Inst))
-				{
-					if (!IsSerialized(f) || f.IsInitOnly) continue;
-					var ft = f.FieldType;
-					var v = f.GetValue(c);
-					s_FieldScripts.TryGetValue(new KeyValuePair<Type, string>(t, f.Name), out var scripts);
-					if (v == null && ft.IsArray)	// an unsized array of objects gets a few slots, as a scene would give it
-						f.SetValue(c, v = Array.CreateInstance(ft.GetElementType(), typeof(Object).IsAssignableFrom(ft.GetElementType()) ? PlaceholderSlots : 0));
-					if (v is Array a && a.Rank == 1)	// a sized array of nulls gets a placeholder in each slot
-					{
-						for (int i = 0; i < a.Length; i++)
-							if (a.GetValue(i) == null) a.SetValue(Placeholder(c, ft.GetElementType(), f.Name + i, depth, scripts != null && i < scripts.Length ? scripts[i] : null), i);
-						continue;
-					}
-					if (v != null) continue;
-					if (ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else f.SetValue(c, Placeholder(c, ft, f.Name, depth, scripts?[0]));
-				}
+				FillFields(c, t, c, depth, null, 0);
 		}
 
-		static readonly Dictionary<string, bool> s_ScriptNames = new Dictionary<string, bool>();
-		internal static bool IsScriptName(string name)
+		// The fields of a script, or of a [Serializable] class value it holds (Unity's serializer gives those a
+		// value; a slot's script goes to the value's field it fits, e.g. a tab's program).
+		static void FillFields(object target, Type t, Component c, int depth, Type slot, int nest)
+		{
+			foreach (var f in t.GetFields(Inst))
+			{
+				if (!IsSerialized(f) || f.IsInitOnly) continue;
+				var ft = f.FieldType;
+				var v = f.GetValue(target);
+				s_FieldScripts.TryGetValue(new KeyValuePair<Type, string>(t, f.Name), out var scripts);
+				if (scripts == null && slot != null && (ft.IsArray ? ft.GetElementType() : ft).IsAssignableFrom(slot)) scripts = new[] { slot };
+				if (v == null && ft.IsArray)	// an unsized array of objects gets a few slots, as a scene would give it
+					f.SetValue(target, v = Array.CreateInstance(ft.GetElementType(), typeof(Object).IsAssignableFrom(ft.GetElementType()) ? PlaceholderSlots : 0));
+				if (v is Array a && a.Rank == 1)	// a sized array of nulls gets a placeholder in each slot
+				{
+					for (int i = 0; i < a.Length; i++)
+						if (a.GetValue(i) == null) a.SetValue(Value(c, ft.GetElementType(), f.Name + i, depth, scripts != null && i < scripts.Length ? scripts[i] : null, nest), i);
+					continue;
+				}
+				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
+				{	// an empty list of objects gets a few, as a scene would give it
+					var l = (IList)v;
+					if (l == null) f.SetValue(target, l = (IList)Activator.CreateInstance(ft));
+					if (l.Count == 0)
+						for (int i = 0; i < PlaceholderSlots; i++) l.Add(Value(c, ft.GetGenericArguments()[0], f.Name + i, depth, scripts != null && i < scripts.Length ? scripts[i] : null, nest));
+					continue;
+				}
+				if (v != null) continue;
+				if (ft == typeof(string)) f.SetValue(target, "");
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+				else f.SetValue(target, Value(c, ft, f.Name, depth, scripts?[0], nest));
+				if (s_FieldChildren.TryGetValue(new KeyValuePair<Type, string>(t, f.Name), out var counts)) Children(f.GetValue(target), counts, 0);
+			}
+		}
+
+		static object Value(Component c, Type ft, string name, int depth, Type script, int nest)
+		{
+			if (!ft.IsClass || typeof(Object).IsAssignableFrom(ft) || !ft.IsDefined(typeof(SerializableAttribute), false)) return Placeholder(c, ft, name, depth, script);
+			if (nest >= MaxPlaceholderDepth || ft.IsAbstract || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			var v = Activator.CreateInstance(ft, true);
+			for (var t = ft; t != null && t != typeof(object); t = t.BaseType) FillFields(v, t, c, depth, script, nest + 1);
+			return v;
+		}
+
+		static readonly Dictionary<string, Type> s_ScriptNames = new Dictionary<string, Type>();
+		internal static bool IsPlacedName(string name) { var t = ScriptType(name); return t != null && s_PlacedScripts.Exists(p => p.IsAssignableFrom(t)); }
+		static Type ScriptType(string name)
 		{
 			if (s_ScriptNames.TryGetValue(name, out var r)) return r;
 			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-				if (a.GetType(name, false) is Type t && typeof(MonoBehaviour).IsAssignableFrom(t)) r = true;
+				if (a.GetType(name, false) is Type t && typeof(MonoBehaviour).IsAssignableFrom(t)) r = t;
 			return s_ScriptNames[name] = r;
+		}
+
+		static void Children(object o, int[] counts, int level)
+		{
+			var t = (o as GameObject)?.transform ?? (o as Component)?.transform;
+			if (t == null || level >= counts.Length) return;
+			for (int i = 0; i < counts[level]; i++) Children(NewChildPlaceholder(t, "child" + i, t.gameObject.m_PlaceholderDepth + 1), counts, level + 1);
 		}
 
 		internal static GameObject NewChildPlaceholder(Transform parent, string name, int depth)
@@ -370,7 +426,8 @@ namespace UnityEngine
 			if (depth < MaxPlaceholderDepth && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
 			{
 				var go = NewChildPlaceholder(c.transform, name, depth + 1);
-				if (script != null) AddToPlaceholder(go, script, depth + 1);
+				var s = script != null ? AddToPlaceholder(go, script, depth + 1) : null;
+				if (ft.IsInstanceOfType(s)) return s;
 				if (ft == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(ft)) return go.transform;
 				return AddToPlaceholder(go, ft, depth + 1);

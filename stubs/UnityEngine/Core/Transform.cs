@@ -98,9 +98,9 @@ namespace UnityEngine
 				Transform next = null;
 				if (part == "..") next = t.m_Parent;
 				else foreach (var c in t.m_Children) if (c.name == part) { next = c; break; }
-				// A blank scene object has the child asked for, unless it is named as a game script: such
-				// objects (popups...) are prefabs the game places itself, and it looks for them to know.
-				if (next == null && part != ".." && t.gameObject.m_Placeholder && !Engine.IsScriptName(part))
+				// A blank scene object has the child asked for, unless it is named as a script the game places
+				// itself (a popup) and looks for to know (EngineLoop.RegisterPlacedScripts).
+				if (next == null && part != ".." && t.gameObject.m_Placeholder && !Engine.IsPlacedName(part))
 					next = Engine.NewChildPlaceholder(t, part, t.gameObject.m_PlaceholderDepth + 1).transform;
 				if (next == null) return null;
 				t = next;

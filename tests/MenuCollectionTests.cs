@@ -1,0 +1,210 @@
+// The menu's story, team, unit, gacha and present windows, each opened and tapped through the
+// game's own methods as a player would, against the game server stand-in.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Game")]
+public class MenuCollectionTests
+{
+	readonly GameHarness h;
+	public MenuCollectionTests(GameHarness harness) { h = harness; }
+
+	static T F<T>(object o, string name)
+	{
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
+				return (T)f.GetValue(o);
+		throw new KeyNotFoundException(name);
+	}
+
+	static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
+
+	// A new user in the menu, turned to the given face and settled.
+	Scene_MenuCube Menu(Scene_MenuCube.eMenu face)
+	{
+		var menu = h.NewUserInMenu("Collector");
+		menu.ChangeMenuTab((int)face);
+		Assert.True(h.RunUntil(() => menu.GetCurrentMenu() == face), "face " + menu.GetCurrentMenu());
+		TapThroughGuides();
+		h.RunFrames(30);
+		return menu;
+	}
+
+	// A first visit shows one-shot guides; the player taps each page away.
+	void TapThroughGuides()
+	{
+		Assert.True(h.RunUntil(() =>
+		{
+			if (Find<Menu_OneshotTutorial>() == null) return true;
+			if (Time.frameCount % 20 == 0) Find<Event_Battle_Guide>()?.HISO_MESSAGE_Click();
+			return false;
+		}), "guide still open");
+	}
+
+	bool Asked(string api, int from) { return h.ServerLog.Skip(from).Any(l => l.StartsWith(api + " ") && l.Contains("-> 0 ")); }
+
+	[Fact]
+	public void StoryEpisodeListAndWindowComeFromServerAndStartStoryBattle()
+	{
+		Menu(Scene_MenuCube.eMenu.STORY);
+		// The chapter page shows the user's progress on chapter 1 ([1,0,0]): episode 1 reached, the rest locked.
+		var chapter = Find<Menu_StoryChapter>();
+		Transform icons = chapter.transform.Find("root/menu_icon");
+		Assert.Equal(4, icons.GetChild(0).GetComponent<Animator>().GetInteger("EP_state"));
+		Assert.Equal(0, icons.GetChild(1).GetComponent<Animator>().GetInteger("EP_state"));
+
+		int from = h.ServerLog.Length;
+		chapter.Click_Btn(1);
+		Menu_EpisodeWindow window = null;
+		Assert.True(h.RunUntil(() => (window = Find<Menu_EpisodeWindow>()) != null && F<bool>(window, "m_TaskSetup")));
+		Assert.True(Asked("Story Episode", from));
+		Assert.Equal(M_STORY_BATTLE_LIST.Instance.FindID(1, 1).GetTitle(), F<Text>(window, "m_Title").text);
+		// The enemy list comes from the local stage table: two units in 1-1.
+		Transform enemies = F<GameObject>(window, "m_Node_EnemyDeck").transform;
+		Assert.True(enemies.GetChild(1).gameObject.activeSelf);
+		Assert.False(enemies.GetChild(2).gameObject.activeSelf);
+
+		window.Click_Coin();
+		Assert.True(h.RunUntil(() => h.Scene == "Scenario"), "scene " + h.Scene);
+		Assert.Equal(eBattleType.STORY, AppManager.GameData.GetBattleRoom().m_BattleType);
+	}
+
+	[Fact]
+	public void TeamDeckChangeAndRenameAreInTheNextLoadUser()
+	{
+		var menu = Menu(Scene_MenuCube.eMenu.TEAM);
+		var team = menu.GetMenuTeam();
+		var slots = F<List<Menu_Team_Unit>>(team, "m_ListDeck");
+		int first = AppManager.UserData.GetSelectedDeckUnitID(0), second = AppManager.UserData.GetSelectedDeckUnitID(1);
+
+		// Tap slot 1, choose "use", tap slot 2: the two units change places.
+		slots[0].ClickMode(0);
+		F<Menu_Team_Unit_Select>(team, "m_FocusUnit").Click_Used();
+		slots[1].ClickMode(0);
+		Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd()));
+
+		team.ClickNameChange();
+		h.RunFrames(2);
+		var popup = Find<Menu_DeckNameChangePopup>();
+		F<InputField>(popup, "m_Input_DeckName").text = "Vanguard";
+		popup.ClickOk();
+		Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd() && !popup));
+
+		// The next boot loads the user from the server.
+		h.Reboot();
+		Assert.True(h.RunUntil(() => h.Scene == "LoginTitle" && F<object>(Scene_LoginTitle.Instance, "m_Step").ToString() == "TAP_WAIT"));
+		Assert.Equal(second, AppManager.UserData.GetSelectedDeckUnitID(0));
+		Assert.Equal(first, AppManager.UserData.GetSelectedDeckUnitID(1));
+		Assert.Equal("Vanguard", AppManager.UserData.GetDeckSelect().m_Name);
+	}
+
+	[Fact]
+	public void DeckRenameWithAnEmptyNameSendsNothing()
+	{
+		var team = Menu(Scene_MenuCube.eMenu.TEAM).GetMenuTeam();
+		team.ClickNameChange();
+		h.RunFrames(2);
+		var popup = Find<Menu_DeckNameChangePopup>();
+		F<InputField>(popup, "m_Input_DeckName").text = "";
+		int from = h.ServerLog.Length;
+
+		popup.ClickOk();
+		h.RunFrames(30);
+
+		Assert.False(Asked("UserDeck Name", from));
+		Assert.True(popup);
+	}
+
+	[Fact]
+	public void UnitLevelUpIsPaidWithItemsAndCoins()
+	{
+		var menu = Menu(Scene_MenuCube.eMenu.TEAM);
+		var step = AppManager.GameData.FindUnitInfo(21).GetStepPtnLevel();
+		int item = JsonHelper.ArryFromJson<int>(step.m_Material_ItemIDJson)[0], need = JsonHelper.ArryFromJson<int>(step.m_Material_ItemNumJson)[0];
+		int items = AppManager.UserData.GetHaveItemNum(item), coins = AppManager.UserData.GetCoin();
+
+		menu.PopProfileUnit(21, 0);
+		Menu_Profile_UnitWindow window = null;
+		Assert.True(h.RunUntil(() => (window = Find<Menu_Profile_UnitWindow>()) != null && AppManager.Server.IsTaskEnd()));
+		h.RunFrames(10);
+		window.ClickBtn_LevelUp(true);
+		h.RunFrames(10);
+		window.ClickStepup();
+
+		Assert.True(h.RunUntil(() => AppManager.UserData.FindHaveUnitID(21).m_Level == 2), "level " + AppManager.UserData.FindHaveUnitID(21).m_Level);
+		Assert.Equal(items - need, AppManager.UserData.GetHaveItemNum(item));
+		Assert.Equal(coins - step.m_Material_Coin_Num, AppManager.UserData.GetCoin());
+	}
+
+	Menu_GachaPopupWindow OpenGacha()
+	{
+		Menu(Scene_MenuCube.eMenu.GACHA);
+		var gacha = Find<Menu_Gacha>();
+		Assert.True(h.RunUntil(() => gacha.m_GachaDetailList.Count > 0));
+		gacha.Click_Banner(gacha.m_GachaDetailList.First(g => g.m_GachaData.m_M_GACHA.m_GachaID == 1));
+		Menu_GachaPopupWindow window = null;
+		Assert.True(h.RunUntil(() => (window = Find<Menu_GachaPopupWindow>()) != null));
+		return window;
+	}
+
+	// Taps a price button and answers yes.
+	void Draw(Menu_GachaPopupWindow window, int price)
+	{
+		var before = Object.FindObjectsOfType<Menu_MessagePopup>();
+		window.ClickPrice(price);
+		h.RunFrames(2);
+		Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).Single().ClickOk();
+		h.RunFrames(2);
+	}
+
+	[Fact]
+	public void GachaDrawIsPaidWithEnergy()
+	{
+		var window = OpenGacha();
+		int energy = AppManager.UserData.GetEnergy(), price = window.GetGachaData().m_M_GACHA.m_ConsumeNumArray[0];
+
+		Draw(window, 0);
+
+		AppServerTask task = null;
+		Assert.True(h.RunUntil(() => (task = F<AppServerTask>(Find<Menu_GachaResultWindow>(), "m_ServerTask")).IsStateOK()));
+		Assert.Equal(energy - price, AppManager.UserData.GetEnergy());
+		Assert.NotEmpty(F<List<M_REWARD_APPLY>>(task, "m_RewardList"));
+	}
+
+	[Fact]
+	public void GachaWithTooLittleEnergyShowsTheShortageAndDrawsNothing()
+	{
+		var window = OpenGacha();
+		Draw(window, 0);
+		Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd()));
+		int price = window.GetGachaData().m_M_GACHA.m_ConsumeNumArray[1], from = h.ServerLog.Length;
+		Assert.True(AppManager.UserData.GetEnergy() < price);
+
+		Draw(window, 1);
+		h.RunFrames(30);
+
+		Assert.NotNull(Find<Menu_LackWarningWindow>());
+		Assert.False(Asked("Gacha Buy", from));
+	}
+
+	[Fact]
+	public void PresentsClaimedAllAtOnceArriveInTheUsersItems()
+	{
+		var menu = Menu(Scene_MenuCube.eMenu.BATTLE);
+		int coins = AppManager.UserData.GetCoin(), energy = AppManager.UserData.GetEnergy();
+		menu.PopPresentBoxWindow();
+		Menu_PresentBoxWindow box = null;
+		Assert.True(h.RunUntil(() => (box = Find<Menu_PresentBoxWindow>()) != null && F<object>(box, "m_Task") == null));
+		Assert.Equal(2, F<PAGE_DATA[]>(box, "m_PageData")[0].m_Count);
+
+		box.ClickReceivePage();
+
+		Assert.True(h.RunUntil(() => h.ServerLog.Any(l => l.StartsWith("Present Receive")) && AppManager.Server.IsTaskEnd()));
+		Assert.Equal(coins + 1000, AppManager.UserData.GetCoin());
+		Assert.Equal(energy + 10, AppManager.UserData.GetEnergy());
+	}
+}
