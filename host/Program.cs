@@ -54,10 +54,12 @@ public static class Program
 		EngineLoop.RegisterFieldChildren(typeof(Menu_LoginBonusCommon), "m_MultiItemNode", 4, 4);
 		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
 		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
-		EngineLoop.RegisterScene("Battle", "SimpleSync", typeof(SimpleSync.SimpleSyncManager), typeof(SimpleSync.StateTracker));
-		// The battle's two teams: the player's side (FRONT) and the opponent's (BACK), each facing the other.
+		EngineLoop.RegisterScene("Battle", "SimpleSync", typeof(SimpleSync.SimpleSyncManager), typeof(SimpleSync.StateTracker), typeof(BattleGameManager));
+		// The battle's two teams: the player's side (FRONT) and the opponent's (BACK), each facing the other; the
+		// sync's player prefab, made once for each player, carries the player's synced part.
 		EngineLoop.RegisterSceneSetup("Battle", roots =>
 		{
+			roots[1].GetComponent<SimpleSync.SimpleSyncManager>().m_PlayerPrefabs = new[] { Resources.Load<GameObject>("SyncPlayer") };
 			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
 			var teams = (Battle_PlayerTeam[])typeof(Scene_Battle).GetField("m_TeamFromSide", Field).GetValue(roots[0].GetComponent<Scene_Battle>());
 			for (int i = 0; i < 2; i++)

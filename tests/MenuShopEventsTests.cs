@@ -41,17 +41,27 @@ public class MenuShopEventsTests
 		shortcut();
 		Assert.True(RunTapping(() => Find<Menu_ShopListWindow>() != null && UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Length > 0), "no shop list");
 		UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Single(c => ((SHOP_DATA)Field(c, "m_ShopData")).m_M_SHOP.m_ShopID == shopId).PriceClick();
-		Assert.True(h.RunUntil(() => Find<Menu_ShopPopup>() != null, 30));
-		return Find<Menu_ShopPopup>();
+		Menu_ShopPopup popup = null;
+		Assert.True(h.RunUntil(() => (popup = Find<Menu_ShopPopup>()) != null && popup.IsOpenEnd(), 60), "no product window");
+		return popup;
 	}
+
+	// The user taps OK on the message popup that came up after the given ones, once it is shown, and it goes.
+	void TapOk(Menu_MessagePopup[] before)
+	{
+		Menu_MessagePopup popup = null;
+		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).FirstOrDefault()) != null && popup.IsOpenEnd(), 60), "no message");
+		popup.ClickOk();
+		Assert.True(h.RunUntil(() => !popup, 60), "message still open");
+	}
+	static Menu_MessagePopup[] Messages() { return UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>(); }
 
 	// The reward window lists what the server paid; once its last entry is shown the user taps OK.
 	void TapRewardsAway()
 	{
 		Battle_ResultRewardWindow reward = null;
-		bool ok = RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)Field(reward, "m_RewardEnd")
-			&& (Field(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150);
-		Assert.True(ok, "no rewards shown " + reward + " " + (reward == null ? "" : Field(reward, "m_RewardEnd") + " step " + Field(reward, "m_RewardStep") + " last " + Field(reward, "m_LastContent") + " " + (Field(reward, "m_LastContent") == null ? "" : Field(Field(reward, "m_LastContent"), "m_State")) + " list " + Field(reward, "m_RewardList")) + string.Join("\n", h.TakeLog()));
+		Assert.True(RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)Field(reward, "m_RewardEnd")
+			&& (Field(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150), "no rewards shown");
 		reward.ClickOk();
 		Assert.True(h.RunUntil(() => !reward, 60), "reward window still open");
 	}
@@ -73,6 +83,31 @@ public class MenuShopEventsTests
 	}
 
 	[Fact]
+	public void ShopCheckLimitsWhatCanBeBought()
+	{
+		h.NewUserInMenu("Checker");
+		var user = AppManager.UserData;
+		Assert.Equal(50, user.GetEnergy());
+		// Copies of the products as the server listed them to the shop face.
+		SHOP_DATA Product(eShopType type, int id)
+		{
+			return JsonUtility.FromJson<SHOP_DATA>(JsonUtility.ToJson(Scene_MenuCube.Instance.GetMenuShop().GetShopList(type).Single(x => x.m_M_SHOP.m_ShopID == id)));
+		}
+		// A product sold in bulk: as many as the energy pays for (50 / 5); another one at a time.
+		Assert.Equal(10, user.CheckShopBuy(Product(eShopType.COIN, 11)).m_BuyMax);
+		var coins = Product(eShopType.COIN, 12);
+		Assert.Equal(1, user.CheckShopBuy(coins).m_BuyMax);
+		coins.m_M_SHOP.m_ConsumeNum = 51;
+		Assert.Equal(eShopCheck.NOT_PRICE, user.CheckShopBuy(coins).m_Check);
+		// The day's limit used up: the product offers the reset it has a price for, else it is just blocked.
+		var books = Product(eShopType.CHIP, 201);
+		books.m_T_BLOCK.m_Value = books.m_M_SHOP.m_BlockNum;
+		Assert.Equal(eShopCheck.RESET_BLOCK, user.CheckShopBuy(books).m_Check);
+		books.m_M_SHOP.m_ResetEnergy = 0;
+		Assert.Equal(eShopCheck.BLOCK, user.CheckShopBuy(books).m_Check);
+	}
+
+	[Fact]
 	public void ShopPurchaseEndsUnpaid()
 	{
 		h.NewUserInMenu("Buyer");
@@ -87,14 +122,20 @@ public class MenuShopEventsTests
 		age.ClickOk();
 		age.ClickReturn();
 		Assert.True(h.RunUntil(() => !age, 60));
+		var before = Messages();
 		popup.ClickOk();
 		Assert.True(h.RunUntil(() => CompleteProject.Purchaser.Instance.IsFailed && !popup, 120), "purchase did not fail");
 		Assert.Equal(new[] { "Shop Payment", "Shop SetAge", "Shop Payment", "Shop PaymentError" },
 			ServerSince(mark).Where(l => l.StartsWith("Shop ")).Select(l => string.Join(" ", l.Split(' ').Take(2))));
 		Assert.Equal(energy, AppManager.UserData.GetEnergy());
 		// The failure popup's OK restarts the game, as the purchase error's recovery says.
-		Find<Menu_MessagePopup>().ClickOk();
+		TapOk(before);
 		Assert.True(h.RunUntil(() => h.Scene == "Boot", 60));
+	}
+
+	static QUEST_DATA Mission(int id)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Select(c => (QUEST_DATA)Field(c, "m_QuestData")).FirstOrDefault(q => q.m_M_QUEST.m_QuestID == id);
 	}
 
 	[Fact]
@@ -103,16 +144,16 @@ public class MenuShopEventsTests
 		h.NewUserInMenu("Quester");
 		int coins = Coins;
 		Scene_MenuCube.Instance.PopMissionListWindow();
-		Menu_MissionContent login = null;
-		Assert.True(RunTapping(() => (login = UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().FirstOrDefault(c => ((QUEST_DATA)Field(c, "m_QuestData")).m_M_QUEST.m_QuestID == 1)) != null));
-		Assert.True(((QUEST_DATA)Field(login, "m_QuestData")).IsReward());
+		var window = Find<Menu_MissionListWindow>();
+		// The list loads, then the first visit's tutorial is tapped through.
+		Assert.True(RunTapping(() => (bool)Field(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(1) != null));
+		Assert.True(Mission(1).IsReward());
 		h.TakeLog();
-		login.ClickSetup();
+		UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Single(c => Field(c, "m_QuestData") == Mission(1)).ClickSetup();
 		TapRewardsAway();
 		Assert.Equal(coins + 300, Coins);
-		var quest = (QUEST_DATA)Field(login, "m_QuestData");
-		Assert.Equal(1, quest.m_T_BLOCK.m_Step);
-		Assert.False(quest.IsReward());
+		Assert.True(h.RunUntil(() => Mission(1)?.m_T_BLOCK.m_Step == 1, 30), "list not refreshed");
+		Assert.False(Mission(1).IsReward());
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
@@ -168,15 +209,35 @@ public class MenuShopEventsTests
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
 		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && Field(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		var before = Messages();
 		window.EventCreate();
-		Menu_MessagePopup confirm = null;
-		Assert.True(h.RunUntil(() => (confirm = Find<Menu_MessagePopup>()) != null, 30));
-		confirm.ClickOk();
+		TapOk(before);
 		Assert.True(RunTapping(() => Field(window, "_Mode").ToString() == "Participation", 120), "not created");
 		Assert.Contains(ServerSince(mark), l => l.StartsWith("Competitions Create ") && l.EndsWith("-> 0 "));
 		var task = (SERVER_TASK_COMPETITIONS)Field(window, "m_Task");
 		Assert.True(task.m_CompetitionsData.m_Competitions.m_CompetitionsID > 0);
 		Assert.Equal(AppManager.UserData.m_UserID, Assert.Single(task.m_CompeParticipantData).m_UserProfile.m_UserID);
+	}
+
+	[Fact]
+	public void TournamentNeedsTheTicketsItsPrizeCosts()
+	{
+		h.NewUserInMenu("Poor");
+		int mark = h.ServerLog.Length, tickets = AppManager.UserData.GetHaveItemNum(ITEM_ID.HUNT_TICKET);
+		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
+		Menu_GameCompetitions_window window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && Field(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		// The biggest prize costs more tickets than a new player holds.
+		window.EventRewardSelect(1);
+		window.EventRewardSelect(1);
+		Assert.True(((SERVER_TASK_COMPETITIONS_UI)Field(window, "m_TaskUI")).m_CompetitionsUI.m_UseTicketNumArray[(int)Field(window, "_RewardID")] > tickets);
+		var before = Messages();
+		window.EventCreate();
+		TapOk(before);
+		Assert.True(h.RunUntil(() => Find<Menu_LackWarningWindow>() != null, 60), "no lack warning");
+		h.RunFrames(30);
+		Assert.DoesNotContain(ServerSince(mark), l => l.StartsWith("Competitions Create"));
+		Assert.Equal("Normal", Field(window, "_Mode").ToString());
 	}
 
 	[Fact]

@@ -62,7 +62,7 @@ public class MenuSocialTests
 		int from = h.ServerLog.Length;
 		row.Click_Standby_Applying();
 		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
-		// The list tab asks the server again: Bob comes back as applied to, and counts against the slots.
+		// The list tab asks the server again: Bob comes back in the list of Alice's own requests, which take her slots.
 		from = h.ServerLog.Length;
 		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.LIST);
 		var list = win.GetComponentGroup_List();
@@ -105,7 +105,11 @@ public class MenuSocialTests
 		var options = Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
 		options.ClickBtn_TransferData();
 		string failed = M_MESSAGE_MULTI_DICT.GetText("mesCom_Account_ConnectionFailed");
-		Assert.True(h.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Any(p => F<List<string>>(p, "m_MessageList").Contains(failed)), 30));
+		Menu_MessagePopup popup = null;
+		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().FirstOrDefault(p => F<List<string>>(p, "m_MessageList").Contains(failed))) != null, 30));
+		Assert.True(h.RunUntil(popup.IsOpenEnd, 60));
+		popup.ClickOk();
+		Assert.True(h.RunUntil(() => !popup, 120));
 
 		var friends = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
 		int from = h.ServerLog.Length;
@@ -119,11 +123,13 @@ public class MenuSocialTests
 		Assert.Contains(log, l => l.EndsWith(" " + link));
 	}
 
-	// The battle itself is not these tests' part: leave Photon as the battle does, so the next test starts unconnected.
+	// The battle itself is not these tests' part: leave Photon as the battle does, so the next test starts
+	// unconnected, and drop the single-play mark the next matching would drop (SimpleSync reads it).
 	static void LeaveBattle()
 	{
 		PhotonNetwork.isMessageQueueRunning = true;
 		AppManager.Instance.GetConnectManager().Disconnect();
+		AppGlobalParam.m_SinglePlay = false;
 	}
 
 	[Fact]

@@ -379,8 +379,10 @@ namespace UnityEngine
 		static object Value(Component c, Type ft, string name, int depth, Type script, int nest)
 		{
 			if (!ft.IsClass || typeof(Object).IsAssignableFrom(ft) || !ft.IsDefined(typeof(SerializableAttribute), false)) return Placeholder(c, ft, name, depth, script);
-			if (nest >= MaxPlaceholderDepth || ft.IsAbstract || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
-			var v = Activator.CreateInstance(ft, true);
+			if (nest >= MaxPlaceholderDepth || ft.IsAbstract) return null;
+			// Unity's serializer makes a value of a class with no parameterless constructor without calling one.
+			var v = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(ft, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ft);
 			for (var t = ft; t != null && t != typeof(object); t = t.BaseType) FillFields(v, t, c, depth, script, nest + 1);
 			return v;
 		}
