@@ -68,6 +68,15 @@ public static class Program
 				typeof(Battle_PlayerTeam).GetField("m_OpponentTeam", Field).SetValue(teams[i], teams[1 - i]);
 			}
 		});
+		// A battle unit's sprite sits three levels below it: unit / size / scale animation / sprite.
+		EngineLoop.RegisterPrefab("Stage_Unit", typeof(Battle_StageUnit));
+		EngineLoop.RegisterPrefabSetup("Stage_Unit", unit =>
+		{
+			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
+			GameObject Part(string name) { return (GameObject)typeof(Battle_StageUnit).GetField(name, Field).GetValue(unit.GetComponent<Battle_StageUnit>()); }
+			Part("m_SprCharaScaleAnim").transform.SetParent(Part("m_SprCharaSize").transform);
+			Part("m_SprChara").transform.SetParent(Part("m_SprCharaScaleAnim").transform);
+		});
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));

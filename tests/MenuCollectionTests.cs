@@ -40,7 +40,8 @@ public class MenuCollectionTests
 		Assert.True(h.RunUntil(() =>
 		{
 			if (Find<Menu_OneshotTutorial>() == null) return true;
-			if (Time.frameCount % 20 == 0) Find<Event_Battle_Guide>()?.HISO_MESSAGE_Click();
+			foreach (var g in Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (F<string[]>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
 			return false;
 		}), "guide still open");
 	}

@@ -36,6 +36,8 @@ namespace UnityEngine
 		// What a scene sets on its objects beyond blank fields (e.g. which of two like objects faces which): called
 		// with the scene's top objects once they are made, before they wake.
 		public static void RegisterSceneSetup(string sceneName, Action<GameObject[]> setup) { Engine.s_SceneSetups[sceneName] = setup; }
+		// The same for a prefab (e.g. which of its parts holds which), called once its scripts are on.
+		public static void RegisterPrefabSetup(string name, Action<GameObject> setup) { Engine.s_PrefabSetups[name] = setup; }
 	}
 
 	internal static class Engine
@@ -49,6 +51,7 @@ namespace UnityEngine
 		internal static readonly List<Type> s_PlacedScripts = new List<Type>();
 		internal static readonly Dictionary<KeyValuePair<Type, string>, int[]> s_FieldChildren = new Dictionary<KeyValuePair<Type, string>, int[]>();
 		internal static readonly Dictionary<string, Action<GameObject[]>> s_SceneSetups = new Dictionary<string, Action<GameObject[]>>();
+		internal static readonly Dictionary<string, Action<GameObject>> s_PrefabSetups = new Dictionary<string, Action<GameObject>>();
 		internal static readonly Dictionary<KeyValuePair<Type, string>, Type[]> s_FieldScripts = new Dictionary<KeyValuePair<Type, string>, Type[]>();
 		internal static string s_ActiveScene = "";
 		internal static float s_LevelLoadTime;
@@ -316,6 +319,7 @@ namespace UnityEngine
 			var go = new GameObject(name, false) { m_Placeholder = true, m_Asset = true, m_PlaceholderDepth = 1 };
 			if (!s_PrefabScripts.TryGetValue(name, out var scripts)) scripts = ScriptType(name) is Type named ? new[] { named } : new Type[0];
 			foreach (var t in scripts) AddToPlaceholder(go, t);	// e.g. a popup window named after its script
+			if (s_PrefabSetups.TryGetValue(name, out var setup)) setup(go);
 			return go;
 		}
 
