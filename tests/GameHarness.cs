@@ -58,6 +58,17 @@ public sealed class GameHarness : IDisposable
 
 	public string Scene { get { return SceneManager.GetActiveScene().name; } }
 
+	// A field of a game object, public or not, declared in its class or a base class.
+	public static T F<T>(object o, string name)
+	{
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
+				return (T)f.GetValue(o);
+		throw new KeyNotFoundException(name);
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
 	// Runs frames until the condition holds (checked before each frame); false if maxFrames ran out.
 	// Each frame sleeps a millisecond so the server's answers can arrive.
 	public bool RunUntil(Func<bool> condition, int maxFrames = 3000)

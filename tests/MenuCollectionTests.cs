@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 [Collection("Game")]
 public class MenuCollectionTests
@@ -13,15 +14,7 @@ public class MenuCollectionTests
 	readonly GameHarness h;
 	public MenuCollectionTests(GameHarness harness) { h = harness; }
 
-	static T F<T>(object o, string name)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
-				return (T)f.GetValue(o);
-		throw new KeyNotFoundException(name);
-	}
 
-	static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
 
 	// A new user in the menu, turned to the given face and settled.
 	Scene_MenuCube Menu(Scene_MenuCube.eMenu face)

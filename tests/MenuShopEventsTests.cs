@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // The menu's shop, missions, login bonus, ranking, tournaments and event windows, each opened as the menu
 // opens it and tapped through its own methods, against the game server stand-in.
@@ -13,13 +14,6 @@ public class MenuShopEventsTests
 	readonly GameHarness h;
 	public MenuShopEventsTests(GameHarness harness) { h = harness; }
 
-	static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-	static object Field(object o, string name)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-			if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(o);
-		throw new MissingFieldException(name);
-	}
 	static int Coins { get { return AppManager.UserData.GetHaveItemNum(30); } }
 
 	// Runs frames while the user taps away the one-shot tutorial guides a first visit shows.
@@ -28,7 +22,7 @@ public class MenuShopEventsTests
 		return h.RunUntil(() =>
 		{
 			foreach (var g in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
-				if (Field(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
+				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
 			return done();
 		}, frames);
 	}
@@ -40,7 +34,7 @@ public class MenuShopEventsTests
 	{
 		shortcut();
 		Assert.True(RunTapping(() => Find<Menu_ShopListWindow>() != null && UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Length > 0), "no shop list");
-		UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Single(c => ((SHOP_DATA)Field(c, "m_ShopData")).m_M_SHOP.m_ShopID == shopId).PriceClick();
+		UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Single(c => ((SHOP_DATA)F<object>(c, "m_ShopData")).m_M_SHOP.m_ShopID == shopId).PriceClick();
 		Menu_ShopPopup popup = null;
 		Assert.True(h.RunUntil(() => (popup = Find<Menu_ShopPopup>()) != null && popup.IsOpenEnd(), 60), "no product window");
 		return popup;
@@ -60,8 +54,8 @@ public class MenuShopEventsTests
 	void TapRewardsAway()
 	{
 		Battle_ResultRewardWindow reward = null;
-		Assert.True(RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)Field(reward, "m_RewardEnd")
-			&& (Field(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150), "no rewards shown");
+		Assert.True(RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)F<object>(reward, "m_RewardEnd")
+			&& (F<object>(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150), "no rewards shown");
 		reward.ClickOk();
 		Assert.True(h.RunUntil(() => !reward, 60), "reward window still open");
 	}
@@ -135,7 +129,7 @@ public class MenuShopEventsTests
 
 	static QUEST_DATA Mission(int id)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Select(c => (QUEST_DATA)Field(c, "m_QuestData")).FirstOrDefault(q => q.m_M_QUEST.m_QuestID == id);
+		return UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Select(c => (QUEST_DATA)F<object>(c, "m_QuestData")).FirstOrDefault(q => q.m_M_QUEST.m_QuestID == id);
 	}
 
 	[Fact]
@@ -146,10 +140,10 @@ public class MenuShopEventsTests
 		Scene_MenuCube.Instance.PopMissionListWindow();
 		var window = Find<Menu_MissionListWindow>();
 		// The list loads, then the first visit's tutorial is tapped through.
-		Assert.True(RunTapping(() => (bool)Field(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(1) != null));
+		Assert.True(RunTapping(() => (bool)F<object>(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(1) != null));
 		Assert.True(Mission(1).IsReward());
 		h.TakeLog();
-		UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Single(c => Field(c, "m_QuestData") == Mission(1)).ClickSetup();
+		UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Single(c => F<object>(c, "m_QuestData") == Mission(1)).ClickSetup();
 		TapRewardsAway();
 		Assert.Equal(coins + 300, Coins);
 		Assert.True(h.RunUntil(() => Mission(1)?.m_T_BLOCK.m_Step == 1, 30), "list not refreshed");
@@ -166,7 +160,7 @@ public class MenuShopEventsTests
 		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
 		Menu_LoginBonusWindow window = null;
 		Assert.True(RunTapping(() => (window = Find<Menu_LoginBonusWindow>()) != null, 120), "no bonus window");
-		var gift = (GIFT_DATA)Field(window, "m_GiftData");
+		var gift = (GIFT_DATA)F<object>(window, "m_GiftData");
 		Assert.Equal(1, gift.m_T_BLOCK.m_Value);
 		Assert.Equal(coins + gift.m_M_GIFT.m_ApplyNumArray[0], Coins);
 	}
@@ -194,9 +188,9 @@ public class MenuShopEventsTests
 		// A player in the first two ranks has no ranking yet: the ranking button shows what a promotion pays.
 		Scene_MenuCube.Instance.PopRankingWindow("-1:-1:0");
 		Menu_PromotionRewardWindow window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_PromotionRewardWindow>()) != null && Field(window, "m_Task") == null, 120));
+		Assert.True(RunTapping(() => (window = Find<Menu_PromotionRewardWindow>()) != null && F<object>(window, "m_Task") == null, 120));
 		Assert.Contains(ServerSince(mark), l => l.StartsWith("UserRanking PromotionReward ") && l.EndsWith("-> 0 "));
-		var first = ((GameObject[])Field(window, "m_ItemReward"))[0];
+		var first = ((GameObject[])F<object>(window, "m_ItemReward"))[0];
 		Assert.True(first.activeSelf);
 		Assert.Equal("x10", first.transform.Find("item_num").GetComponent<Text>().text);
 	}
@@ -208,13 +202,13 @@ public class MenuShopEventsTests
 		int mark = h.ServerLog.Length;
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && Field(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
 		var before = Messages();
 		window.EventCreate();
 		TapOk(before);
-		Assert.True(RunTapping(() => Field(window, "_Mode").ToString() == "Participation", 120), "not created");
+		Assert.True(RunTapping(() => F<object>(window, "_Mode").ToString() == "Participation", 120), "not created");
 		Assert.Contains(ServerSince(mark), l => l.StartsWith("Competitions Create ") && l.EndsWith("-> 0 "));
-		var task = (SERVER_TASK_COMPETITIONS)Field(window, "m_Task");
+		var task = (SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task");
 		Assert.True(task.m_CompetitionsData.m_Competitions.m_CompetitionsID > 0);
 		Assert.Equal(AppManager.UserData.m_UserID, Assert.Single(task.m_CompeParticipantData).m_UserProfile.m_UserID);
 	}
@@ -226,18 +220,18 @@ public class MenuShopEventsTests
 		int mark = h.ServerLog.Length, tickets = AppManager.UserData.GetHaveItemNum(ITEM_ID.HUNT_TICKET);
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && Field(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
 		// The biggest prize costs more tickets than a new player holds.
 		window.EventRewardSelect(1);
 		window.EventRewardSelect(1);
-		Assert.True(((SERVER_TASK_COMPETITIONS_UI)Field(window, "m_TaskUI")).m_CompetitionsUI.m_UseTicketNumArray[(int)Field(window, "_RewardID")] > tickets);
+		Assert.True(((SERVER_TASK_COMPETITIONS_UI)F<object>(window, "m_TaskUI")).m_CompetitionsUI.m_UseTicketNumArray[(int)F<object>(window, "_RewardID")] > tickets);
 		var before = Messages();
 		window.EventCreate();
 		TapOk(before);
 		Assert.True(h.RunUntil(() => Find<Menu_LackWarningWindow>() != null, 60), "no lack warning");
 		h.RunFrames(30);
 		Assert.DoesNotContain(ServerSince(mark), l => l.StartsWith("Competitions Create"));
-		Assert.Equal("Normal", Field(window, "_Mode").ToString());
+		Assert.Equal("Normal", F<object>(window, "_Mode").ToString());
 	}
 
 	[Fact]
@@ -249,10 +243,10 @@ public class MenuShopEventsTests
 		// The user taps the battle face's banner, whose link the server's event banner list gives.
 		Find<Menu_BannerSlide>().Click();
 		Menu_EventBattle_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && Field(window, "m_Mode").ToString() == "Update", 120), "no event window");
+		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update", 120), "no event window");
 		Assert.Contains(ServerSince(mark), l => l.StartsWith("EventBattle GetStartUpData ") && l.EndsWith("-> 0 "));
-		Assert.Equal("x1", ((Text)Field(window, "m_WinStartText")).text);
-		Assert.True(((System.Collections.Generic.List<GameObject>)Field(window, "m_RewardItemList"))[0].activeSelf);
+		Assert.Equal("x1", ((Text)F<object>(window, "m_WinStartText")).text);
+		Assert.True(((System.Collections.Generic.List<GameObject>)F<object>(window, "m_RewardItemList"))[0].activeSelf);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 }

@@ -7,6 +7,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 [Collection("Game")]
 public class MenuSocialTests
@@ -14,13 +15,6 @@ public class MenuSocialTests
 	readonly GameHarness h;
 	public MenuSocialTests(GameHarness harness) { h = harness; }
 
-	static T F<T>(object o, string name)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f)
-				return (T)f.GetValue(o);
-		throw new KeyNotFoundException(name);
-	}
 
 	// Opens a menu popup as the menu does and returns the prefab's script.
 	T Popup<T>(Action open) where T : Component
