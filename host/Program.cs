@@ -55,10 +55,13 @@ public static class Program
 		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
 		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
 		EngineLoop.RegisterScene("Battle", "SimpleSync", typeof(SimpleSync.SimpleSyncManager), typeof(SimpleSync.StateTracker), typeof(BattleGameManager));
-		// The battle's two teams: the player's side (FRONT) and the opponent's (BACK), each facing the other; the
-		// sync's player prefab, made once for each player, carries the player's synced part.
+		// The battle's two teams: the player's side (FRONT) and the opponent's (BACK), each facing the other, each
+		// with its star counter in the battle's UI (laid out for 2 or 3 stars, a slot each); the sync's player
+		// prefab, made once for each player, carries the player's synced part. The scene's public unit references
+		// (who speaks, the boss that fell) are the battle's state: empty at the start.
 		EngineLoop.RegisterSceneSetup("Battle", roots =>
 		{
+			EmptyPublicReferences(roots[0].GetComponent<Scene_Battle>());
 			roots[1].GetComponent<SimpleSync.SimpleSyncManager>().m_PlayerPrefabs = new[] { Resources.Load<GameObject>("SyncPlayer") };
 			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
 			var teams = (Battle_PlayerTeam[])typeof(Scene_Battle).GetField("m_TeamFromSide", Field).GetValue(roots[0].GetComponent<Scene_Battle>());
@@ -66,20 +69,44 @@ public static class Program
 			{
 				typeof(Battle_PlayerTeam).GetField("m_FieldSide", Field).SetValue(teams[i], (eFieldSide)i);
 				typeof(Battle_PlayerTeam).GetField("m_OpponentTeam", Field).SetValue(teams[i], teams[1 - i]);
+				teams[i].m_StarCountObj.transform.SetParent(roots[0].transform);
+				for (int max = 2; max <= 3; max++)
+				{
+					var layout = new GameObject("num_" + max);
+					layout.transform.SetParent(teams[i].m_StarCountObj.transform);
+					for (int star = 0; star < max; star++) new GameObject("star" + star).transform.SetParent(layout.transform);
+				}
 			}
 		});
-		// A battle unit's sprite sits three levels below it: unit / size / scale animation / sprite.
+		// A battle unit's sprite sits three levels below it: unit / size / scale animation / sprite. The public
+		// references of a player, a unit and a skill (targets, skills, sounds) are their state in play: empty in
+		// the prefab.
+		EngineLoop.RegisterPrefab("Player", typeof(Battle_Player));
+		EngineLoop.RegisterPrefabSetup("Player", player => EmptyPublicReferences(player.GetComponent<Battle_Player>()));
 		EngineLoop.RegisterPrefab("Stage_Unit", typeof(Battle_StageUnit));
 		EngineLoop.RegisterPrefabSetup("Stage_Unit", unit =>
 		{
-			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-			GameObject Part(string name) { return (GameObject)typeof(Battle_StageUnit).GetField(name, Field).GetValue(unit.GetComponent<Battle_StageUnit>()); }
+			var script = unit.GetComponent<Battle_StageUnit>();
+			GameObject Part(string name) { return (GameObject)typeof(Battle_StageUnit).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script); }
 			Part("m_SprCharaScaleAnim").transform.SetParent(Part("m_SprCharaSize").transform);
 			Part("m_SprChara").transform.SetParent(Part("m_SprCharaScaleAnim").transform);
+			EmptyPublicReferences(script);
 		});
+		EngineLoop.RegisterPrefab("Stage_Skill", typeof(Battle_StageSkill));
+		EngineLoop.RegisterPrefabSetup("Stage_Skill", skill => EmptyPublicReferences(skill.GetComponent<Battle_StageSkill>()));
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));
 		EngineLoop.RegisterScene("UnitSetting", "Scene_UnitSetting", typeof(Scene_UnitSetting));
+	}
+
+	static void EmptyPublicReferences(Component script)
+	{
+		foreach (var f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			if (f.GetValue(script) is Component c)
+			{
+				f.SetValue(script, null);
+				if (c.gameObject != script.gameObject) UnityEngine.Object.DestroyImmediate(c.gameObject);
+			}
 	}
 }

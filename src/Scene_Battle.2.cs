@@ -659,6 +659,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
         m_PlaySE.SetDestroy(false);
         BattleInfoClear();
         SetPostEffect(false);
+        SoundTableInit();
     }
 
     public void AddSoundTable(eBTSEID _id, string _name)

@@ -703,7 +703,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		BattleRoom battle_room = AppManager.GameData.GetBattleRoom();
 		T_USER_DATA user_data = AppManager.GameData.GetUserData();
 
-		m_RoomName = battle_room.m_RoomName;
+		m_RoomName = AppManager.Instance.GetConnectManager().GetRoomName();
 		m_RoomOwnerID = AppManager.Instance.GetConnectManager().GetRoomOwnerUserID();
 		m_StageID = battle_room.m_GameStage;
 		m_StageData = M_STAGE_LIST.Instance.FindID(m_StageID);

@@ -85,6 +85,7 @@ public class SimpleSyncTests
 	[Fact]
 	public void TwoClientsStepTheSameInputsInPlayerOrder()
 	{
+		AppGlobalParam.m_SinglePlay = false;	// a game with players, as the matching leaves it (a CPU battle before sets it)
 		SimpleSyncWorldManager.CreateInstance(0.05f).Init();
 		ssRandom.rand_init(77);
 		Queue<System.Action> wire = new Queue<System.Action>();
@@ -180,7 +181,9 @@ public class SimpleSyncTests
 
 			Assert.Equal(30, played.Count);
 			Assert.Contains("1:UNIT_SET_TARGET_POS(14,1,1.5,0) 2:UNIT_SET_TARGET_POS(24,1,1.5,0)", played[4]);
-			Assert.Equal(played, replayed);
+			// the recorded steps again, then (past the record) empty inputs, so the game plays on to its end
+			Assert.Equal(played, replayed.GetRange(0, played.Count));
+			Assert.All(replayed.GetRange(played.Count, replayed.Count - played.Count), s => Assert.Equal("1: 2: ", Inputs(s)));
 
 			// a replay of another version does not play
 			ReplayUtils.SetReplayVersion(AppGlobalParam.m_ReplayVersion + 1);

@@ -210,7 +210,9 @@ namespace SimpleSync
                     ReplayRecord.PlayerRecord _record = value.m_Players[i];
                     SimpleSyncPlayer _player = NewPlayer(_record.m_ID, _record.m_Name, _record.m_Local);
                     AddInputs(_player, _record.m_Inputs);
-                    _player.SetLastTick(value.m_LastTick);
+                    // Every tick counts as known: those after the record are empty, so the game
+                    // plays on to its result.
+                    _player.SetLastTick(int.MaxValue);
                 }
             }
         }
@@ -514,6 +516,8 @@ namespace SimpleSync
         /// </summary>
         public int LatenessTick()
         {
+            // A replay (no communicator) receives nothing, so it is never behind.
+            if (m_Communicator == null) { return 0; }
             int _ahead = m_Ticks;
             for (int i = 0; i < m_PlayerList.Count; i++)
             {

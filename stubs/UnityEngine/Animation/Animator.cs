@@ -1,8 +1,8 @@
 // Stand-in for Unity's Animator (+AnimatorStateInfo, AnimatorControllerParameter, AnimatorClipInfo, AnimationClip): there is no controller and no state machine.
 // It keeps the parameters set on it and the state last played; a state always counts as played through (normalizedTime 1),
 // and before any Play (or after Play of hash 0) the current state answers IsName for any name, so code that waits for a state ends.
-// The game's controllers raise the Bool "end" when their animation is over (through ParamController); with no controller
-// every animation is over, so "end" reads true until code sets it.
+// The game's controllers raise the Bool "end" when their animation is over (through ParamController), a battle unit's
+// "dead_close" when its death animation is; with no controller every animation is over, so these read true until code sets them.
 using System.Collections.Generic;
 namespace UnityEngine
 {
@@ -39,7 +39,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-		static readonly int s_End = StringToHash("end");
+		static readonly int s_End = StringToHash("end"), s_DeadClose = StringToHash("dead_close");
 		readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 		readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
 		int m_State;
@@ -68,7 +68,7 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return m_Values.ContainsKey(id) || id != s_End ? Get<bool>(id) : true; }
+		public bool GetBool(int id) { return m_Values.ContainsKey(id) || (id != s_End && id != s_DeadClose) ? Get<bool>(id) : true; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }

@@ -1,0 +1,124 @@
+// Battles against the CPU, started from the menu as a player does and played by the CPU's own AI (the player
+// only watches): the result goes to the game server stand-in, a recorded arena battle replays from the
+// server's copy to the same end, and the battle's rules decide who won.
+using System.Linq;
+using Xunit;
+
+[Collection("Game")]
+public class BattleTests
+{
+	readonly GameHarness h;
+	public BattleTests(GameHarness harness) { h = harness; }
+
+	static Scene_Battle Battle { get { return Scene_Battle.Instance; } }
+	static string State { get { return GameHarness.F<object>(Battle, "m_State").ToString(); } }
+	static GameData.eBattleResult Result { get { return GameHarness.F<GameData.eBattleResult>(Battle, "m_BattleResult"); } }
+
+	bool InBattle(string state, int frames)
+	{
+		return h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && State == state, frames);
+	}
+
+	// The player taps the result screen, then waits for the menu.
+	void TapResultToMenu()
+	{
+		Assert.True(h.RunUntil(() =>
+		{
+			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && State == "RESULT_WAIT") Battle.SetResultNext();
+			return h.Scene == "MenuCube" && GameHarness.Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
+		}, 3000), "scene " + h.Scene);
+	}
+
+	// Each side's units, as unit ID and HP left.
+	static string Field(eFieldSide side)
+	{
+		return string.Join(" ", Battle.GetTeamFromSide(side).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.GetHpRemain()));
+	}
+
+	[Fact]
+	public void PracticeBattleRunsToItsEndAndTheResultReachesTheServer()
+	{
+		var menu = h.NewUserInMenu("Practice");
+		int mark = h.ServerLog.Length;
+		h.TakeLog();
+		menu.ClickPracticeBattle();
+		GameHarness.Find<Menu_MessagePopup>().ClickOk();
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		Assert.True(InBattle("RESULT_WAIT", 8000), "state " + State);
+
+		// At the time limit the side with more of its first units (IDs up to 12: king, healer, guard) standing wins.
+		int mine = Battle.GetTeamFromSide(eFieldSide.FRONT).GetBattleUnitList().Count(u => u.GetUnitParamCalc().m_UnitID <= 12);
+		int cpu = Battle.GetTeamFromSide(eFieldSide.BACK).GetBattleUnitList().Count(u => u.GetUnitParamCalc().m_UnitID <= 12);
+		var result = Result;
+		Assert.Equal(mine > cpu ? GameData.eBattleResult.WIN : mine < cpu ? GameData.eBattleResult.LOSE : GameData.eBattleResult.DRAW, result);
+		string user = "user=" + AppManager.UserData.m_UserID + " -> 0 ";
+		var asked = h.ServerLog.Skip(mark).ToArray();
+		Assert.Contains(asked, l => l.StartsWith("Battle Start ") && l.EndsWith(user));
+		Assert.Contains(asked, l => l.StartsWith("Battle Result ") && l.EndsWith(user));
+		Assert.True(GameHarness.F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
+		TapResultToMenu();
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void ArenaBattleReplaysToTheSameEnd()
+	{
+		var menu = h.NewUserInMenu("Replayer");
+		menu.ClickBattleStart((int)eBattleType.ARENA);
+		Assert.True(InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
+		var result = Result;
+		int winner = GameHarness.F<int>(Battle, "m_WinnerUserID");
+		string mine = Field(eFieldSide.FRONT), cpu = Field(eFieldSide.BACK);
+		int ticks = SimpleSync.SimpleSyncManager.Instance.Ticks;
+		TapResultToMenu();
+
+		// The player opens the battle history and plays the battle back from the copy the result uploaded.
+		GameHarness.Find<Scene_MenuCube>().PopReplayWindow();
+		Menu_BattleRecordContent record = null;
+		Assert.True(h.RunUntil(() => (record = GameHarness.Find<Menu_BattleRecordContent>()) != null, 600));
+		Assert.Equal((int)result, GameHarness.F<BATTLE_RECORD>(record, "m_Record").m_LOG_RESULT.m_Result);
+		record.Click_Seek();
+		Assert.True(InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
+		Assert.Equal(SimpleSync.ReplayMode.LOAD_REPLAY, AppGlobalParam.m_ReplayMode);
+		Assert.Equal(result, Result);
+		Assert.Equal(winner, GameHarness.F<int>(Battle, "m_WinnerUserID"));
+		Assert.Equal(mine, Field(eFieldSide.FRONT));
+		Assert.Equal(cpu, Field(eFieldSide.BACK));
+		// played at the recorded pace (the live battle waited one tick more for the players' start step)
+		Assert.InRange(SimpleSync.SimpleSyncManager.Instance.Ticks, ticks - 1, ticks);
+		TapResultToMenu();
+		Assert.Equal(SimpleSync.ReplayMode.NO_REPLAY, AppGlobalParam.m_ReplayMode);
+	}
+
+	[Fact]
+	public void FallOfTheCpuKingWinsAtOnceAndTheArenaPaysItsReward()
+	{
+		var menu = h.NewUserInMenu("Kingslayer");
+		menu.ClickBattleStart((int)eBattleType.ARENA);
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		h.RunFrames(30);
+
+		// A deadly blow to the CPU's king goes through the CPU's own synced commands, as the game's own forced damage does.
+		var cpu = Battle.GetOpponentTeam().GetPlayerList()[0];
+		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
+		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, Result);
+		Assert.Equal(AppManager.UserData.m_UserID, GameHarness.F<int>(Battle, "m_WinnerUserID"));
+
+		// The arena's win reward (coins, and the treasure capsule the result task adds to the list) is shown.
+		var task = GameHarness.F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
+		Battle.SetResultNext();
+		Assert.True(h.RunUntil(() => GameHarness.Find<Battle_ResultRewardWindow>() != null, 600), "state " + State);
+		Assert.True(task.m_ArenaPoint > 0);
+		Assert.Contains(task.m_rewardCapsuleObj, task.m_mainRewardData);
+		Assert.Contains(task.m_mainRewardData, r => r.m_ApplyType == eApplyType.ITEM && r.m_ApplyID == 30);
+
+		// The player taps the reward window until it closes and the menu comes back.
+		Assert.True(h.RunUntil(() =>
+		{
+			GameHarness.Find<Battle_ResultRewardWindow>()?.ClickOk();
+			return h.Scene == "MenuCube" && GameHarness.Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
+		}, 3000), "scene " + h.Scene);
+	}
+}
