@@ -155,18 +155,31 @@ public class MenuCollectionTests
 		h.RunFrames(2);
 	}
 
+	// Each unit held counts once, and once more for each duplicate (its DNA).
+	static int UnitCopies() { return AppManager.UserData.m_T_UNIT.Sum(u => 1 + u.m_Overlap); }
+
+	// A 10-draw is paid, its result screen is tapped through to its end, and each pick is among the user's units: a new one, or a duplicate's DNA.
 	[Fact]
 	public void GachaDrawIsPaidWithEnergy()
 	{
 		var window = OpenGacha();
-		int energy = AppManager.UserData.GetEnergy(), price = window.GetGachaData().m_M_GACHA.m_ConsumeNumArray[0];
+		int energy = AppManager.UserData.GetEnergy(), price = window.GetGachaData().m_M_GACHA.m_ConsumeNumArray[1], copies = UnitCopies();
 
-		Draw(window, 0);
+		h.TakeLog();
+		Draw(window, 1);
 
+		var result = Find<Menu_GachaResultWindow>();
 		AppServerTask task = null;
-		Assert.True(h.RunUntil(() => (task = F<AppServerTask>(Find<Menu_GachaResultWindow>(), "m_ServerTask")).IsStateOK()));
+		Assert.True(h.RunUntil(() => (task = F<AppServerTask>(result, "m_ServerTask")).IsStateOK()));
 		Assert.Equal(energy - price, AppManager.UserData.GetEnergy());
-		Assert.NotEmpty(F<List<M_REWARD_APPLY>>(task, "m_RewardList"));
+		var picks = F<List<M_REWARD_APPLY>>(task, "m_RewardList");
+		Assert.Equal(10, picks.Count);
+		Assert.True(h.RunUntil(() => { result.ClickTap(); return F<object>(result, "m_State").ToString() == "BTN_WAIT"; }), "state " + F<object>(result, "m_State"));
+		result.ClickEnd();
+		Assert.True(h.RunUntil(() => Find<Menu_GachaResultWindow>() == null));
+		Assert.All(picks, p => Assert.NotNull(AppManager.UserData.FindHaveUnitID(p.GetUnitData().m_UnitID)));
+		Assert.Equal(copies + 10, UnitCopies());
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
 	[Fact]
