@@ -143,12 +143,13 @@ static partial class Server
 	}
 
 	// Time-driven changes, applied before each request: stars come back one per hour up to the cap
-	// (as Menu_StarRecovery counts them), and the daily arena reward count starts over each day.
+	// (as Menu_StarRecovery counts them), the hour counted from when they fell below it (at the cap
+	// the clock stands at now), and the daily arena reward count starts over each day.
 	static void Tick(User u)
 	{
 		var star = u.It(40);
 		int cap = N(Row("M_ITEM", "m_ItemID", 40), "m_TypeValue");
-		if (star.m_ExpireDatetime == "") star.m_ExpireDatetime = Now();
+		if (star.m_ExpireDatetime == "" || star.m_Num >= cap) star.m_ExpireDatetime = Now();
 		int hours = (int)(DateTime.Now - DateTime.Parse(star.m_ExpireDatetime)).TotalHours;
 		if (star.m_Num < cap && hours > 0)
 		{
