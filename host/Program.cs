@@ -52,6 +52,14 @@ public static class Program
 		EngineLoop.RegisterFieldChildren(typeof(Battle_ResultRewardWindow), "m_ItemNode", 8, 8);
 		EngineLoop.RegisterFieldChildren(typeof(Menu_LoginBonusCommon), "m_BonusNode", 7);
 		EngineLoop.RegisterFieldChildren(typeof(Menu_LoginBonusCommon), "m_MultiItemNode", 4, 4);
+		// The tournament filter's player-count button is the template of its own row, which its copies join.
+		EngineLoop.RegisterPrefabSetup("Menu_GameCompetitions_window", window =>
+		{
+			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
+			var filter = (Component)typeof(Menu_GameCompetitions_window).GetField("_RecommendFilter", Field).GetValue(window.GetComponent<Menu_GameCompetitions_window>());
+			var button = (GameObject)typeof(Menu_CompetitionsPop_Filter).GetField("m_MemberButton", Field).GetValue(filter);
+			button.transform.SetParent(filter.transform.Find("member_row"), false);
+		});
 		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
 		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
 		EngineLoop.RegisterScene("Battle", "SimpleSync", typeof(SimpleSync.SimpleSyncManager), typeof(SimpleSync.StateTracker), typeof(BattleGameManager));

@@ -23,6 +23,71 @@ public class MenuWindowsTests
 		}, frames);
 	}
 
+	string[] ServerSince(int mark) { return h.ServerLog.Skip(mark).ToArray(); }
+
+	// The user taps OK (or yes) on the message popup that came up after the given ones, and it goes.
+	void TapOk(Menu_MessagePopup[] before)
+	{
+		Menu_MessagePopup popup = null;
+		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).FirstOrDefault()) != null && popup.IsOpenEnd(), 60), "no message");
+		popup.ClickOk();
+		Assert.True(h.RunUntil(() => !popup, 60), "message still open");
+	}
+	static Menu_MessagePopup[] Messages() { return UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>(); }
+
+	Menu_GameCompetitions_window OpenTournaments()
+	{
+		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
+		Menu_GameCompetitions_window window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		return window;
+	}
+	static string Mode(object window) { return F<object>(window, "_Mode").ToString(); }
+
+	[Fact]
+	public void SecondUserJoinsANewTournamentAndLeavesIt()
+	{
+		h.NewUserInMenu("Organizer");
+		var window = OpenTournaments();
+		var before = Messages();
+		window.EventCreate();
+		TapOk(before);
+		Assert.True(RunTapping(() => Mode(window) == "Participation", 120), "not created");
+		int id = ((SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task")).m_CompetitionsData.m_Competitions.m_CompetitionsID;
+
+		h.NewUserInMenu("Entrant");
+		int mark = h.ServerLog.Length;
+		h.TakeLog();
+		window = OpenTournaments();
+		// The recommended tab lists the tournament just made; its row opens the information window.
+		window.ClickHeaderTab(1);
+		Menu_RecommendedContent row = null;
+		Assert.True(RunTapping(() => (row = UnityEngine.Object.FindObjectsOfType<Menu_RecommendedContent>()
+			.FirstOrDefault(c => F<COMPETITIONS_DATA>(c, "_CompetitionsData").m_Competitions?.m_CompetitionsID == id)) != null, 120), "not listed");
+		row.ClickEntry();
+		Menu_GameCompetitions_information_window info = null;
+		Assert.True(RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
+		before = Messages();
+		info.ClickEntry();
+		TapOk(before);
+		Assert.True(RunTapping(() => !info && Mode(window) == "Participation", 120), "not joined");
+		var task = (SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task");
+		Assert.Equal(id, task.m_CompetitionsData.m_Competitions.m_CompetitionsID);
+		Assert.Contains(task.m_CompeParticipantData, p => p.m_UserProfile.m_UserID == AppManager.UserData.m_UserID);
+		Assert.Equal(2, task.m_CompeParticipantData.Count);
+
+		// From the tournament's information the entrant leaves it, and the window goes back to making one.
+		window.EventInfomation();
+		Assert.True(RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
+		before = Messages();
+		info.ClickSecession();
+		TapOk(before);
+		Assert.True(RunTapping(() => !info && Mode(window) == "Normal", 120), "not left");
+		Assert.Equal(new[] { "Competitions Participation", "Competitions Secession" },
+			ServerSince(mark).Where(l => l.StartsWith("Competitions Participation") || l.StartsWith("Competitions Secession")).Select(l => l.Substring(0, l.IndexOf(" user="))));
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
 	[Fact]
 	public void SpecialWindowOpensTheEpisode()
 	{
