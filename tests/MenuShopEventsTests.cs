@@ -151,18 +151,33 @@ public class MenuShopEventsTests
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
+	// The bonus window of the kind shows its stamp; then the user taps until it has closed. Its gift is returned.
+	GIFT_DATA TapBonusAway<T>() where T : Menu_LoginBonusCommon
+	{
+		T window = null;
+		Assert.True(RunTapping(() => (window = Find<T>()) != null, 120), "no " + typeof(T).Name);
+		Assert.True(h.RunUntil(() => F<int>(window, "m_StampNo") == F<int>(window, "m_EndStampPoint"), 60), "not stamped");
+		Assert.True(h.RunUntil(() => { if (window) window.ScreenTapClicl(); return !window; }, 120), typeof(T).Name + " still open");
+		return F<GIFT_DATA>(window, "m_GiftData");
+	}
+
 	[Fact]
-	public void LoginBonusStampsTheDay()
+	public void LoginBonusesStampPayAndCloseByATap()
 	{
 		h.NewUserInMenu("Daily");
-		int coins = Coins;
-		// What SetupAfter queues when the server flags a bonus.
+		var user = AppManager.UserData;
+		int coins = Coins, books = user.GetHaveItemNum(20001), scrolls = user.GetHaveItemNum(20101);
+		// What SetupAfter queues when the server flags a bonus: on a new player's first day the start dash,
+		// the running campaign and the login bonus each stamp their first day.
+		h.TakeLog();
 		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
-		Menu_LoginBonusWindow window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_LoginBonusWindow>()) != null, 120), "no bonus window");
-		var gift = (GIFT_DATA)F<object>(window, "m_GiftData");
-		Assert.Equal(1, gift.m_T_BLOCK.m_Value);
-		Assert.Equal(coins + gift.m_M_GIFT.m_ApplyNumArray[0], Coins);
+		var gifts = new[] { TapBonusAway<Menu_StartDashBonusWindow>(), TapBonusAway<Menu_CampaignBonusWindow>(), TapBonusAway<Menu_LoginBonusWindow>() };
+		Assert.True(h.RunUntil(() => Find<Menu_LoginBonusContent>() == null, 30), "bonus still open");
+		Assert.All(gifts, g => Assert.Equal(1, g.m_T_BLOCK.m_Value));
+		Assert.Equal(books + gifts[0].m_M_GIFT.m_ApplyNumArray[0], user.GetHaveItemNum(20001));
+		Assert.Equal(scrolls + gifts[1].m_M_GIFT.m_ApplyNumArray[0], user.GetHaveItemNum(20101));
+		Assert.Equal(coins + gifts[2].m_M_GIFT.m_ApplyNumArray[0], Coins);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
 	[Fact]
@@ -170,7 +185,7 @@ public class MenuShopEventsTests
 	{
 		h.NewUserInMenu("Twice");
 		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
-		Assert.True(RunTapping(() => Find<Menu_LoginBonusWindow>() != null, 120));
+		Assert.True(RunTapping(() => Find<Menu_StartDashBonusWindow>() != null, 120));
 		int coins = Coins;
 		// The same day again: the server lists no bonus and the content removes itself.
 		Scene_MenuCube.Instance.PopLoginBonusWindow();

@@ -190,11 +190,12 @@ static partial class Server
 		},
 
 		//	Login bonus: one stamp per day; the time bonus gives a chest per m_RequirementWork hours (two at most).
+		//	Campaigns (m_RequirementType 3) in their period and the start dash (4) stamp a day each until their board is full.
 		["LoginBonus/LoginList"] = r =>
 		{
 			var u = r.U;
 			var g = Row("M_GIFT", "m_GiftID", 1);
-			var list = new List<object>();
+			List<object> list = new(), campaign = new(), dash = new();
 			if (u.BonusDay != Today())
 			{
 				u.BonusDay = Today();
@@ -205,8 +206,18 @@ static partial class Server
 				int slot = b.m_Reference % A(g, "m_ApplyIDJson").Length;
 				Grant(u, A(g, "m_ApplyTypeJson")[slot], A(g, "m_ApplyIDJson")[slot], A(g, "m_ApplyNumJson")[slot], new List<object>());
 				list.Add(new { m_M_GIFT = g, m_T_BLOCK = b });
+				foreach (var c in T("M_GIFT").Where(x => N(x, "m_RequirementType") >= 3 && InTime(Str(x, "m_StartDatetime"), Str(x, "m_EndDatetime"))))
+				{
+					var cb = u.Blk("gift" + N(c, "m_GiftID"));
+					if (cb.m_Value >= A(c, "m_ApplyIDJson").Length) continue;
+					cb.m_BlockID = N(c, "m_GiftID");
+					cb.m_Reference = cb.m_Value++;
+					cb.m_UpdateDatetime = Now();
+					Grant(u, A(c, "m_ApplyTypeJson")[cb.m_Reference], A(c, "m_ApplyIDJson")[cb.m_Reference], A(c, "m_ApplyNumJson")[cb.m_Reference], new List<object>());
+					(N(c, "m_RequirementType") == 3 ? campaign : dash).Add(new { m_M_GIFT = c, m_T_BLOCK = cb });
+				}
 			}
-			return With(Data(u), new { m_LoginBonusList = list, m_CampaignBonusList = None, m_StartDashBonusList = None, m_LoginBonusPeriod = None,
+			return With(Data(u), new { m_LoginBonusList = list, m_CampaignBonusList = campaign, m_StartDashBonusList = dash, m_LoginBonusPeriod = None,
 				m_LoginBonusReward = None, m_CampaignBonusReward = None, m_StartDashBonusReward = None });
 		},
 		["LoginBonus/TimeList"] = r => TimeBonus(r.U, false),
