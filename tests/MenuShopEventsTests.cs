@@ -136,19 +136,30 @@ public class MenuShopEventsTests
 	public void MissionRewardIsPaidForTheReachedStep()
 	{
 		h.NewUserInMenu("Quester");
-		int coins = Coins;
+		int coins = Coins, energy = AppManager.UserData.GetEnergy();
 		Scene_MenuCube.Instance.PopMissionListWindow();
 		var window = Find<Menu_MissionListWindow>();
-		// The list loads, then the first visit's tutorial is tapped through.
-		Assert.True(RunTapping(() => (bool)F<object>(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(1) != null));
-		Assert.True(Mission(1).IsReward());
+		// The list loads on the daily tab, which holds today's mission, then the first visit's tutorial is tapped through.
+		Assert.True(RunTapping(() => (bool)F<object>(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(4) != null));
+		Assert.Equal(0, F<int>(window, "m_CurrentTab"));
 		h.TakeLog();
-		UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Single(c => F<object>(c, "m_QuestData") == Mission(1)).ClickSetup();
-		TapRewardsAway();
+		Claim(4);
+		Assert.Equal(energy + 5, AppManager.UserData.GetEnergy());
+		Assert.True(h.RunUntil(() => Mission(4) == null, 30), "daily mission still listed");
+		// The normal tab: the login mission pays its first step.
+		window.ClickTab(1);
+		Assert.True(h.RunUntil(() => Mission(1) != null, 60), "no login mission");
+		Assert.True(Mission(1).IsReward());
+		Claim(1);
 		Assert.Equal(coins + 300, Coins);
 		Assert.True(h.RunUntil(() => Mission(1)?.m_T_BLOCK.m_Step == 1, 30), "list not refreshed");
 		Assert.False(Mission(1).IsReward());
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+	void Claim(int id)
+	{
+		UnityEngine.Object.FindObjectsOfType<Menu_MissionContent>().Single(c => F<object>(c, "m_QuestData") == Mission(id)).ClickSetup();
+		TapRewardsAway();
 	}
 
 	// The bonus window of the kind shows its stamp; then the user taps until it has closed. Its gift is returned.

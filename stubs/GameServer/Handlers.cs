@@ -1044,10 +1044,20 @@ static partial class Server
 	{
 		var b = u.Blk("quest" + N(q, "m_QuestID"));
 		b.m_BlockID = N(q, "m_QuestID");
+		// A daily, weekly or monthly mission (m_BlockType 2, 3, 4) starts over once its period has turned since the last claim.
+		if (b.m_UpdateDatetime != "" && DateTime.Parse(b.m_UpdateDatetime) < PeriodStart(N(q, "m_BlockType"))) b.m_Step = 0;
 		b.m_Value = N(q, "m_TypeMajor") switch { 1 => u.Login.m_LoginDayNum, 2 => u.Battles.Values.Sum(x => x.m_Win), 3 => u.Units.Count, _ => 0 };
 		return b;
 	}
-	static List<object> Quests(User u) => T("M_QUEST").Select(q => (object)new { m_M_QUEST = q, m_T_BLOCK = QuestBlock(u, q) }).ToList();
+	static DateTime PeriodStart(int blockType) => blockType switch
+	{
+		2 => DateTime.Today,
+		3 => DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)),
+		4 => DateTime.Today.AddDays(1 - DateTime.Today.Day),
+		_ => DateTime.MinValue,
+	};
+	// The missions open now (a period mission only between its dates).
+	static List<object> Quests(User u) => T("M_QUEST").Where(q => InTime(Str(q, "m_StartDatetime"), Str(q, "m_EndDatetime"))).Select(q => (object)new { m_M_QUEST = q, m_T_BLOCK = QuestBlock(u, q) }).ToList();
 	static int TB2Max() => T("M_STORY_SCENARIO").Where(x => N(x, "m_Type") == 1).Select(x => N(x, "m_Chapter")).DefaultIfEmpty(0).Max();
 	static object TB2(User u) => new
 	{
