@@ -88,6 +88,56 @@ public class MenuWindowsTests
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
+	// An arena battle the user wins: the CPU king falls through the CPU's own synced commands (as the game's
+	// forced damage does); the user taps the result through to the menu.
+	void WinArenaBattle()
+	{
+		Scene_MenuCube.Instance.ClickBattleStart((int)eBattleType.ARENA);
+		bool InBattle(string state, int frames) => h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && F<object>(Scene_Battle.Instance, "m_State").ToString() == state, frames);
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		h.RunFrames(30);
+		var cpu = Scene_Battle.Instance.GetOpponentTeam().GetPlayerList()[0];
+		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
+		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
+		Assert.True(InBattle("RESULT_WAIT", 600), "no result");
+		Assert.True(h.RunUntil(() =>
+		{
+			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && F<object>(Scene_Battle.Instance, "m_State").ToString() == "RESULT_WAIT") Scene_Battle.Instance.SetResultNext();
+			Find<Battle_ResultRewardWindow>()?.ClickOk();
+			return h.Scene == "MenuCube" && Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
+		}, 3000), "scene " + h.Scene);
+	}
+
+	// A screen tap: the pointer goes down for a frame and up again.
+	void TapScreen()
+	{
+		Input.SetKey(KeyCode.Mouse0, true);
+		h.RunFrames(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		h.RunFrames(1);
+	}
+
+	[Fact]
+	public void PromotionShowsItsResultAndPays()
+	{
+		h.NewUserInMenu("Climber");
+		int energy = AppManager.UserData.GetEnergy();
+		// Three arena wins reach the first rank's promotion points; back in the menu its result comes up.
+		for (int i = 0; i < 3; i++) WinArenaBattle();
+		Menu_RankingResultWindow result = null;
+		Assert.True(RunTapping(() => (result = Find<Menu_RankingResultWindow>()) != null && F<bool>(result, "m_end"), 300), "no result");
+		Assert.Equal(2, AppManager.UserData.m_T_ARENA_RANK.m_RankID);
+		// The promotion layout: the new rank reached by wins, with the promotion's reward.
+		Assert.Equal(2, F<Animator>(result, "m_Animator").GetInteger("start"));
+		var reward = Assert.Single(F<System.Collections.Generic.List<M_REWARD_APPLY>>(result, "m_RewardList"));
+		Assert.Equal(energy + reward.m_ApplyNum, AppManager.UserData.GetEnergy());
+		// A tap shows the rank's performance, the next one closes it all.
+		TapScreen();
+		UI_ArenaRankPerformance rank = null;
+		Assert.True(h.RunUntil(() => (rank = Find<UI_ArenaRankPerformance>()) != null, 60), "no rank shown");
+		Assert.True(RunTapping(() => { TapScreen(); return Find<Menu_RankingResultWindowBase>() == null; }, 60), "result still open");
+	}
+
 	[Fact]
 	public void SpecialWindowOpensTheEpisode()
 	{

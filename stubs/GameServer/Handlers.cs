@@ -415,13 +415,13 @@ static partial class Server
 		["UserRanking/Reward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_RANK_REWARD").Where(x => N(x, "m_RankID") == r.I("ID")).ToList() },
 		// What the next promotion out of rank ID pays (the rows are keyed by the rank reached).
 		["UserRanking/PromotionReward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == r.I("ID") + 1).ToList() },
-		// A promotion (flag 1) is paid once here, then the flag goes back to 0 (given).
+		// A promotion (flag 4, shown at once) is paid once here, then the flag goes back to 0 (given).
 		["UserRankingResult"] = r =>
 		{
 			var a = r.U.Arena;
 			int flag = a.m_RankingRewardFlag;
 			var rw = new List<object>();
-			if (flag == 1)
+			if (flag == 4)
 				foreach (var x in T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == a.m_RankID))
 				{
 					int[] t = A(x, "m_ApplyTypeJson"), id = A(x, "m_ApplyIDJson"), n = A(x, "m_ApplyNumJson");
@@ -853,7 +853,7 @@ static partial class Server
 				a.m_PreRankID = a.m_RankID++;
 				a.m_MaxRankID = Math.Max(a.m_MaxRankID, a.m_RankID);
 				a.m_Point = 0;
-				a.m_RankingRewardFlag = 1;
+				a.m_RankingRewardFlag = 4;
 			}
 			u.It(10).m_Num = point = a.m_Point;
 			if (type == 10 && res == 1)
