@@ -190,11 +190,12 @@ static partial class Server
 		},
 
 		//	Login bonus: one stamp per day; the time bonus gives a chest per m_RequirementWork hours (two at most).
+		//	Campaigns (m_RequirementType 3) in their period and the start dash (4) stamp a day each until their board is full.
 		["LoginBonus/LoginList"] = r =>
 		{
 			var u = r.U;
 			var g = Row("M_GIFT", "m_GiftID", 1);
-			var list = new List<object>();
+			List<object> list = new(), campaign = new(), dash = new();
 			if (u.BonusDay != Today())
 			{
 				u.BonusDay = Today();
@@ -205,8 +206,18 @@ static partial class Server
 				int slot = b.m_Reference % A(g, "m_ApplyIDJson").Length;
 				Grant(u, A(g, "m_ApplyTypeJson")[slot], A(g, "m_ApplyIDJson")[slot], A(g, "m_ApplyNumJson")[slot], new List<object>());
 				list.Add(new { m_M_GIFT = g, m_T_BLOCK = b });
+				foreach (var c in T("M_GIFT").Where(x => N(x, "m_RequirementType") >= 3 && InTime(Str(x, "m_StartDatetime"), Str(x, "m_EndDatetime"))))
+				{
+					var cb = u.Blk("gift" + N(c, "m_GiftID"));
+					if (cb.m_Value >= A(c, "m_ApplyIDJson").Length) continue;
+					cb.m_BlockID = N(c, "m_GiftID");
+					cb.m_Reference = cb.m_Value++;
+					cb.m_UpdateDatetime = Now();
+					Grant(u, A(c, "m_ApplyTypeJson")[cb.m_Reference], A(c, "m_ApplyIDJson")[cb.m_Reference], A(c, "m_ApplyNumJson")[cb.m_Reference], new List<object>());
+					(N(c, "m_RequirementType") == 3 ? campaign : dash).Add(new { m_M_GIFT = c, m_T_BLOCK = cb });
+				}
 			}
-			return With(Data(u), new { m_LoginBonusList = list, m_CampaignBonusList = None, m_StartDashBonusList = None, m_LoginBonusPeriod = None,
+			return With(Data(u), new { m_LoginBonusList = list, m_CampaignBonusList = campaign, m_StartDashBonusList = dash, m_LoginBonusPeriod = None,
 				m_LoginBonusReward = None, m_CampaignBonusReward = None, m_StartDashBonusReward = None });
 		},
 		["LoginBonus/TimeList"] = r => TimeBonus(r.U, false),
@@ -404,13 +415,13 @@ static partial class Server
 		["UserRanking/Reward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_RANK_REWARD").Where(x => N(x, "m_RankID") == r.I("ID")).ToList() },
 		// What the next promotion out of rank ID pays (the rows are keyed by the rank reached).
 		["UserRanking/PromotionReward"] = r => new { m_M_ARENA_RANK_REWARD_LIST = T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == r.I("ID") + 1).ToList() },
-		// A promotion (flag 1) is paid once here, then the flag goes back to 0 (given).
+		// A promotion (flag 4, shown at once) is paid once here, then the flag goes back to 0 (given).
 		["UserRankingResult"] = r =>
 		{
 			var a = r.U.Arena;
 			int flag = a.m_RankingRewardFlag;
 			var rw = new List<object>();
-			if (flag == 1)
+			if (flag == 4)
 				foreach (var x in T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == a.m_RankID))
 				{
 					int[] t = A(x, "m_ApplyTypeJson"), id = A(x, "m_ApplyIDJson"), n = A(x, "m_ApplyNumJson");
@@ -842,7 +853,7 @@ static partial class Server
 				a.m_PreRankID = a.m_RankID++;
 				a.m_MaxRankID = Math.Max(a.m_MaxRankID, a.m_RankID);
 				a.m_Point = 0;
-				a.m_RankingRewardFlag = 1;
+				a.m_RankingRewardFlag = 4;
 			}
 			u.It(10).m_Num = point = a.m_Point;
 			if (type == 10 && res == 1)
@@ -1033,10 +1044,20 @@ static partial class Server
 	{
 		var b = u.Blk("quest" + N(q, "m_QuestID"));
 		b.m_BlockID = N(q, "m_QuestID");
+		// A daily, weekly or monthly mission (m_BlockType 2, 3, 4) starts over once its period has turned since the last claim.
+		if (b.m_UpdateDatetime != "" && DateTime.Parse(b.m_UpdateDatetime) < PeriodStart(N(q, "m_BlockType"))) b.m_Step = 0;
 		b.m_Value = N(q, "m_TypeMajor") switch { 1 => u.Login.m_LoginDayNum, 2 => u.Battles.Values.Sum(x => x.m_Win), 3 => u.Units.Count, _ => 0 };
 		return b;
 	}
-	static List<object> Quests(User u) => T("M_QUEST").Select(q => (object)new { m_M_QUEST = q, m_T_BLOCK = QuestBlock(u, q) }).ToList();
+	static DateTime PeriodStart(int blockType) => blockType switch
+	{
+		2 => DateTime.Today,
+		3 => DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)),
+		4 => DateTime.Today.AddDays(1 - DateTime.Today.Day),
+		_ => DateTime.MinValue,
+	};
+	// The missions open now (a period mission only between its dates).
+	static List<object> Quests(User u) => T("M_QUEST").Where(q => InTime(Str(q, "m_StartDatetime"), Str(q, "m_EndDatetime"))).Select(q => (object)new { m_M_QUEST = q, m_T_BLOCK = QuestBlock(u, q) }).ToList();
 	static int TB2Max() => T("M_STORY_SCENARIO").Where(x => N(x, "m_Type") == 1).Select(x => N(x, "m_Chapter")).DefaultIfEmpty(0).Max();
 	static object TB2(User u) => new
 	{
