@@ -45,6 +45,15 @@ public static class Program
 		EngineLoop.RegisterPrefab("Menu_Tutorial");
 		// The friend window's tab programs, in Menu_FriendWindow.eTAB_MAIN order.
 		EngineLoop.RegisterFieldScripts(typeof(Menu_FriendWindow), "m_TabMain", typeof(Menu_FriendGroup_TimeLine), typeof(Menu_FriendGroup_List), typeof(Menu_FriendGroup_Find), typeof(Menu_FriendGroup_Invite));
+		// The profile window's tab groups, as its m_CanvasGroup names them: the profile, the replay list, the item list.
+		EngineLoop.RegisterFieldScripts(typeof(Menu_Profile_UserWindow), "m_CanvasGroup", typeof(Menu_Profile_UserGroup_Profile), typeof(Menu_ReplayWindow), typeof(Menu_ItemListWindow));
+		// Its SNS settings window lies on the settings background, which the window's close hides and each open shows again.
+		EngineLoop.RegisterPrefabSetup("Menu_Profile_UserWindow", win =>
+		{
+			object Part(object o, string name) { return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
+			var profile = ((CanvasGroup[])Part(win.GetComponent<Menu_Profile_UserWindow>(), "m_CanvasGroup"))[0].GetComponent<Menu_Profile_UserGroup_Profile>();
+			((GameObject)Part(profile, "m_SNSWindow")).transform.SetParent(((GameObject)Part(profile, "m_SettingBG")).transform);
+		});
 		// Popups are placed by the game, which looks them up by name to know whether one is open.
 		EngineLoop.RegisterPlacedScripts(typeof(Menu_PopupWindowBase));
 		// The reward window's line layouts (one per reward count) with their slots; the login bonus board's days

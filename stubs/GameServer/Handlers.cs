@@ -73,8 +73,9 @@ static partial class Server
 		//	Profile (T_USER_DATA.Send*, INTRODUCER_TASK, SERVER_TASK_TRANSFORM, SERVER_TASK_PROFILE, TUTORIAL_REWARD_TASK).
 		["UserProfile/m_DisplayName"] = r =>
 		{
+			// A refused (blank) name keeps the old one and answers with an NG-word code, as the name popups read it.
 			string name = r.B64("ID").Trim();
-			Need(name != "", "empty name", 2);
+			if (name == "") return With(Data(r.U), new { m_NGWordCode = 1 });
 			r.U.Prof.m_DisplayName = name;
 			return Data(r.U);
 		},

@@ -358,6 +358,8 @@ namespace UnityEngine
 				if (scripts == null && slot != null && (ft.IsArray ? ft.GetElementType() : ft).IsAssignableFrom(slot)) scripts = new[] { slot };
 				if (v == null && ft.IsArray)	// an unsized array of objects gets a few slots, as a scene would give it
 					f.SetValue(target, v = Array.CreateInstance(ft.GetElementType(), typeof(Object).IsAssignableFrom(ft.GetElementType()) ? PlaceholderSlots : 0));
+				else if (v is Array e && e.Length == 0 && scripts != null)	// an empty one, a slot for each of its scripts
+					f.SetValue(target, v = Array.CreateInstance(ft.GetElementType(), scripts.Length));
 				if (v is Array a && a.Rank == 1)	// a sized array of nulls gets a placeholder in each slot
 				{
 					for (int i = 0; i < a.Length; i++)
