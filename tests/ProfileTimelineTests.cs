@@ -34,7 +34,7 @@ public class ProfileTimelineTests
 		Assert.Equal(AppManager.UserData.m_UserCode, F<GameObject>(profile, "m_Text_UserId").GetComponent<Text>().text);
 		foreach (int tab in new[] { 1, 2, 0 })
 		{
-			Assert.True(h.RunUntil(() => win.GetComponent<CanvasGroupChange>().IsExec() == false, 300));
+			Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd() && !win.GetComponent<CanvasGroupChange>().IsExec(), 300));
 			win.ClickTab(tab);
 			Assert.True(h.RunUntil(() => groups[tab].gameObject.activeSelf && groups.Where((g, i) => i != tab).All(g => !g.gameObject.activeSelf), 300), "tab " + tab);
 		}
@@ -48,5 +48,32 @@ public class ProfileTimelineTests
 			Assert.True(groups[0].gameObject.activeInHierarchy);
 		}
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]") || l.StartsWith("[Error]"));
+	}
+
+	[Fact]
+	public void NameChangesOnTheProfileAndARefusedNameShowsTheGamesMessage()
+	{
+		h.NewUserInMenu("Oldname");
+		var win = Popup<Menu_Profile_UserWindow>(() => Scene_MenuCube.Instance.PopProfileUser(null));
+		var shown = F<GameObject>(F<CanvasGroup[]>(win, "m_CanvasGroup")[0].GetComponent<Menu_Profile_UserGroup_Profile>(), "m_Text_UserName").GetComponent<Text>();
+		h.TakeLog();
+		Menu_NameChangePopup Rename(string name)
+		{
+			var popup = Popup<Menu_NameChangePopup>(win.ClickNameChange);
+			F<InputField>(popup, "m_Input_NikeName").text = name;
+			popup.ClickOk();
+			return popup;
+		}
+		var renamed = Rename("Newname");
+		Assert.True(h.RunUntil(() => !renamed, 300));
+		Assert.Equal("Newname", shown.text);
+		Assert.Equal("Newname", AppManager.UserData.m_T_USER_PROFILE.m_DisplayName);
+
+		string ng = M_MESSAGE_MULTI_DICT.GetText("mesWindow_NGword_01");
+		Rename("   ");
+		Assert.True(h.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Any(p => F<System.Collections.Generic.List<string>>(p, "m_MessageList").Contains(ng)), 300));
+		Assert.Equal("Newname", AppManager.UserData.m_T_USER_PROFILE.m_DisplayName);
+		Assert.Equal("MenuCube", h.Scene);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 }
