@@ -1,6 +1,7 @@
 // The profile window (its tabs, the name change, the SNS settings) and the friends' time line (item
 // requests and donations, battle requests), tapped through the game's own methods.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,9 +72,144 @@ public class ProfileTimelineTests
 
 		string ng = M_MESSAGE_MULTI_DICT.GetText("mesWindow_NGword_01");
 		Rename("   ");
-		Assert.True(h.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Any(p => F<System.Collections.Generic.List<string>>(p, "m_MessageList").Contains(ng)), 300));
+		Assert.True(h.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Any(p => F<List<string>>(p, "m_MessageList").Contains(ng)), 300));
 		Assert.Equal("Newname", AppManager.UserData.m_T_USER_PROFILE.m_DisplayName);
 		Assert.Equal("MenuCube", h.Scene);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
+	bool Asked(string api, int from) { return h.ServerLog.Skip(from).Any(l => l.StartsWith(api + " ") && l.Contains("-> 0 ")); }
+
+	// The device's saved login, as a second phone keeps its own.
+	static (int, string) SavedLogin() { return (AppPlayerPrefs.UserID, AppPlayerPrefs.ConnectionID); }
+
+	void LogIn((int id, string cnet) login)
+	{
+		AppPlayerPrefs.UserID = login.id;
+		AppPlayerPrefs.ConnectionID = login.cnet;
+		AppPlayerPrefs.SaveData();
+		h.Reboot();
+		Assert.True(h.RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
+	}
+
+	Menu_FriendWindow FriendWindow()
+	{
+		var win = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		Assert.True(h.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
+		return win;
+	}
+
+	// The time line's shown row for the first entry that matches, once the time line is loaded.
+	Menu_FriendTimelineContent Row(Menu_FriendWindow win, Func<T_TIME_LINE, bool> match)
+	{
+		var tl = win.GetComponentGroup_TimeLine();
+		Menu_FriendTimelineContent row = null;
+		Assert.True(h.RunUntil(() => F<object>(tl, "m_Task_TimeLine") == null
+			&& (row = tl.GetComponentsInChildren<Menu_FriendTimelineContent>().FirstOrDefault(c => match(F<T_TIME_LINE>(c, "m_TimeLine")))) != null, 300));
+		return row;
+	}
+
+	void TapYes()
+	{
+		Menu_MessagePopup popup = null;
+		Assert.True(h.RunUntil(() => (popup = Find<Menu_MessagePopup>()) != null && popup.IsOpenEnd(), 120));
+		popup.ClickOk();
+	}
+
+	// Asker asks Giver to be friends by his user code, and Giver accepts on his time line (he stays logged in).
+	((int id, string) giver, (int id, string) asker) Friends()
+	{
+		h.NewUserInMenu("Giver");
+		var giver = SavedLogin();
+		string code = AppManager.UserData.m_UserCode;
+		h.NewUserInMenu("Asker");
+		var asker = SavedLogin();
+		var win = FriendWindow();
+		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
+		var find = win.GetComponentGroup_Find();
+		F<InputField>(find, "m_InputText").text = code;
+		find.Click_Find();
+		var found = F<GameObject>(find, "m_SearchContent");
+		Assert.True(h.RunUntil(() => found.activeSelf, 300));
+		int from = h.ServerLog.Length;
+		found.GetComponent<Menu_FriendListContent>().Click_Standby_Applying();
+		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
+
+		LogIn(giver);
+		win = FriendWindow();
+		from = h.ServerLog.Length;
+		Row(win, t => t.m_Action == T_TIME_LINE.eAction.FRIEND_APPLYING && t.m_UserID == asker.Item1).Click_Button(0);
+		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
+		return (giver, asker);
+	}
+
+	[Fact]
+	public void AFriendsDonationToAnItemRequestReachesTheRequester()
+	{
+		var (giver, asker) = Friends();
+		// Giver asks his friends for DNA, the item the request window offers every day.
+		var win = FriendWindow();
+		var req = Popup<Menu_RequestWindow>(win.Click_RequestItem);
+		Menu_RequestContent dna = null;
+		Assert.True(h.RunUntil(() => (dna = req.GetComponentsInChildren<Menu_RequestContent>().FirstOrDefault(c => c.GetItemParam().m_ItemID == (int)ITEM_ID.UNIT_DNA)) != null, 300));
+		dna.Click_Request();
+		int from = h.ServerLog.Length;
+		F<Menu_RequestPop>(req, "m_PopWindow").Click_Ok();
+		Assert.True(h.RunUntil(() => Asked("Friend RequestItem", from), 300));
+		int had = AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA);
+
+		LogIn(asker);
+		win = FriendWindow();
+		var row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.ITEM_REQUEST_START && t.m_UserID == giver.id);
+		Assert.True(F<TIME_LINE_BUTTON>(row, "m_ButtonR").m_Enable);
+		int dnaHeld = AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA), coins = AppManager.UserData.GetCoin();
+		row.Click_Button(0);
+		from = h.ServerLog.Length;
+		TapYes();
+		Assert.True(h.RunUntil(() => Asked("Friend Donation", from), 300));
+		Assert.True(h.RunUntil(() => AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA) == dnaHeld - 1, 300));
+		Assert.True(AppManager.UserData.GetCoin() > coins);
+
+		// Giver's own row now carries the donation; receiving it adds the donated DNA to his.
+		LogIn(giver);
+		win = FriendWindow();
+		row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.ITEM_REQUEST_START && t.m_UserID == giver.id);
+		Assert.Equal(1, F<T_TIME_LINE>(row, "m_TimeLine").m_Value);
+		row.Click_Button(0);
+		from = h.ServerLog.Length;
+		TapYes();
+		Assert.True(h.RunUntil(() => Asked("Friend ReceiveItem", from), 300));
+		Assert.True(h.RunUntil(() => AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA) == had + 1, 300));
+	}
+
+	// Cancel is taken once the search runs; the menu comes back.
+	void CancelMatching()
+	{
+		Assert.True(h.RunUntil(() => { Find<Scene_Matching>()?.OnClickCancel(); return h.Scene == "MenuCube"; }, 900), "scene " + h.Scene);
+	}
+
+	// Each side reads the battle type from the request's time line entry: the sender from the server's answer,
+	// the friend from the row it taps.
+	[Fact]
+	public void AFriendBattleRequestTakesBothToMatchingAsAFriendBattle()
+	{
+		var (_, asker) = Friends();
+		var win = FriendWindow();
+		win.Click_RequestBattle();
+		h.RunFrames(5);
+		F<Menu_FriendPop_Battle>(win, "m_PopBattle").Click_BattleSingle();
+		Assert.True(h.RunUntil(() => h.Scene == "Matching", 600), "scene " + h.Scene);
+		var room = AppManager.GameData.GetBattleRoom();
+		Assert.Equal(eBattleType.FRIEND_SINGLE, room.m_BattleType);
+		int request = room.m_GeneralID;
+		CancelMatching();
+
+		LogIn(asker);
+		win = FriendWindow();
+		Row(win, t => t.m_Action == T_TIME_LINE.eAction.BATTLE_REQUEST && t.m_AutoID == request).Click_Button(0);
+		Assert.True(h.RunUntil(() => h.Scene == "Matching", 600), "scene " + h.Scene);
+		Assert.Equal(eBattleType.FRIEND_SINGLE, AppManager.GameData.GetBattleRoom().m_BattleType);
+		Assert.Equal(request, AppManager.GameData.GetBattleRoom().m_GeneralID);
+		CancelMatching();
 	}
 }

@@ -103,7 +103,8 @@ static partial class Server
 		},
 		["UserProfile/m_OneshotTutorialFlag"] = r => { r.U.Prof.m_OneshotTutorialFlag |= 1 << r.I("ID"); return Data(r.U); },
 		["UserProfile/m_FirebaseTokenID"] = r => { r.U.Token = r.S("ID"); return Data(r.U); },
-		["UserProfile/m_DynamicLink"] = r => { r.U.Link = Host + "link/invite/" + r.U.Code; return Data(r.U); },
+		// The invite link carries the user code in "invite", as a received link is read (AppManager.OnDynamicLink).
+		["UserProfile/m_DynamicLink"] = r => { r.U.Link = Host + "link?invite=" + r.U.Code; return Data(r.U); },
 		["UserProfile/m_DynamicLink_ChanceBattle"] = r => { r.U.LinkChance = Host + "link/chance/" + r.U.Code; return Data(r.U); },
 		["UserProfile/m_NewsFlag"] = r =>
 		{
