@@ -1,39 +1,47 @@
 using UnityEngine;
+using GooglePlayGames;
 
 //--------------------------------------------------------------------------------
 //	ソーシャルサインイン (Google Play Games)
-//	この環境にはサインインできるサービスが無いので、サインインは常に「未サインイン」で終わる
+//	起動時は画面を出さないサインイン、ユーザーが求めたときは画面付きのサインイン
 //--------------------------------------------------------------------------------
 public class AppSocialServices : MonoBehaviour
 {
+	bool m_LoginProcess;
+
 	//	サインインしたユーザーのID (未サインインなら空)
 	public string UserID
 	{
-		get { return( "" ); }
+		get { return( Social.localUser.id ); }
 	}
 
 	public bool LoggedIn()
 	{
-		return( false );
+		return( Social.localUser.authenticated );
 	}
 
-	//	サインイン処理が終わっているか (サインインは呼んだその場で終わる)
+	//	サインイン処理が終わっているか
 	public bool IsLoggedProcessEnd()
 	{
-		return( true );
+		return( !m_LoginProcess );
 	}
 
-	//	サインイン: 結果(未サインイン)をコールバックに返す
+	//	サインイン: 結果をコールバックに返す
 	public void Login( bool interactive = false, System.Action<bool> callback = null )
 	{
-		Debug.Log( "AppSocialServices: not signed in" );
-		if( callback != null )
+		m_LoginProcess = true;
+		PlayGamesPlatform.Instance.Authenticate( ( bool success ) =>
 		{
-			callback( LoggedIn() );
-		}
+			m_LoginProcess = false;
+			if( callback != null )
+			{
+				callback( success );
+			}
+		}, !interactive );
 	}
 
 	public void SignOut()
 	{
+		PlayGamesPlatform.Instance.SignOut();
 	}
 }

@@ -69,6 +69,9 @@ static partial class Server
 				}).ToArray());
 
 		Host = "http://127.0.0.1:" + port + "/";
+		// Addresses the game opens as they are (outside links) are written from {host}, this server's address.
+		foreach (var m in T("M_MESSAGE_UI"))
+			foreach (var k in new[] { "m_Text_JP", "m_Text_EN" }) m[k] = Str(m, k).Replace("{host}", Host);
 		var http = new HttpListener();
 		http.Prefixes.Add(Host);
 		http.Start();
@@ -88,8 +91,11 @@ static partial class Server
 		byte[] body;
 		if (ctx.Request.HttpMethod == "GET")
 		{
-			string key = path.StartsWith("resource/replay/") && path.EndsWith(".txt") ? path[16..^4] : "";
-			if (!Replays.TryGetValue(key, out var text))
+			string key = path.StartsWith("resource/replay/") && path.EndsWith(".txt") ? path[16..^4] : "", text;
+			// The web pages the game's web view and links open (M_MESSAGE_UI webView_*, urlView_*): a small page each.
+			if (path.StartsWith("resource/web/"))
+				text = "<html><head><meta name=\"viewport\" content=\"\"><title>" + path[13..] + "</title></head><body>" + path[13..] + "</body></html>";
+			else if (!Replays.TryGetValue(key, out text))
 			{
 				ctx.Response.StatusCode = 404;
 				return;

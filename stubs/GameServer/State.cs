@@ -136,6 +136,7 @@ static partial class Server
 		for (int d = 0; d < N(n, "decks"); d++) u.Decks.Add(new Deck { m_DeckID = d, m_UnitIDJson = n["deck"].ToJsonString() });
 		foreach (var it in n["items"].AsArray()) u.It((int)it[0]).m_Num = (int)it[1];
 		u.It(40).m_ExpireDatetime = Now();
+		u.Prof.m_NewsFlag |= 1;	// news bit 0: the news (posted before any user signs up) is unread
 		foreach (var p in n["presents"].AsArray())
 			u.Presents.Add(new Present { m_PresentID = NextPresent++, Title = (string)p[0], m_ApplyTypeJson = (string)p[1], m_ApplyIDJson = (string)p[2], m_ApplyNumJson = (string)p[3], m_StartDatetime = Now(), m_UpdateDatetime = Now() });
 		Users[u.Id] = u;

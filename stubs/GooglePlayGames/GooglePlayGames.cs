@@ -1,5 +1,21 @@
-// Stand-in for the Google Play Games plug-in and Google Play services types that the plug-in files
-// kept in src/ name. Nothing signs in: these are the bare types, with no service behind them.
+// Stand-in for the Google Play Games plug-in: its platform, which signs the local player in when the
+// user asks (a silent sign-in keeps what was signed in before) and out again, and the bare Google Play
+// services types that the plug-in files kept in src/ name.
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform
+	{
+		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+		public void Authenticate(System.Action<bool> callback, bool silent)
+		{
+			if (!silent) UnityEngine.Social.localUser.authenticated = true;
+			UnityEngine.Debug.Log("[PlayGamesPlatform] signed in: " + UnityEngine.Social.localUser.authenticated);
+			callback(UnityEngine.Social.localUser.authenticated);
+		}
+		public void SignOut() { UnityEngine.Social.localUser.authenticated = false; }
+	}
+}
+
 namespace Com.Google.Android.Gms.Common.Api
 {
 	public class GoogleApiClient { }
