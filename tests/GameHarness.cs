@@ -95,8 +95,9 @@ public sealed class GameHarness : IDisposable
 	}
 
 	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
-	// registration popup, taps the title and waits until the menu cube runs.
-	public Scene_MenuCube NewUserInMenu(string name)
+	// registration popup, taps the title and waits until the menu cube runs; the news the menu opens
+	// (unread by a new user) is closed once loaded, unless the caller reads it.
+	public Scene_MenuCube NewUserInMenu(string name, bool closeNews = true)
 	{
 		AppPlayerPrefs.UserID = 0;
 		AppPlayerPrefs.ConnectionID = "";
@@ -116,6 +117,10 @@ public sealed class GameHarness : IDisposable
 			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
 			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
 		}), "scene " + Scene);
+		WebViewPopup news = null;
+		Assert.True(!closeNews || RunUntil(() => (news = UnityEngine.Object.FindObjectOfType(typeof(WebViewPopup)) as WebViewPopup) != null && !news.IsForceBlock(), 300), "no news");
+		news?.ClickWebClose();
+		Assert.True(RunUntil(() => !news, 300));
 		return menu;
 	}
 

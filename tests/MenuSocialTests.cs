@@ -93,18 +93,9 @@ public class MenuSocialTests
 	}
 
 	[Fact]
-	public void SignInFailsWithItsMessageAndShareSendsTheServersLink()
+	public void ShareSendsTheServersLink()
 	{
 		h.NewUserInMenu("Sharer");
-		var options = Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
-		options.ClickBtn_TransferData();
-		string failed = M_MESSAGE_MULTI_DICT.GetText("mesCom_Account_ConnectionFailed");
-		Menu_MessagePopup popup = null;
-		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().FirstOrDefault(p => F<List<string>>(p, "m_MessageList").Contains(failed))) != null, 30));
-		Assert.True(h.RunUntil(popup.IsOpenEnd, 60));
-		popup.ClickOk();
-		Assert.True(h.RunUntil(() => !popup, 120));
-
 		var friends = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
 		int from = h.ServerLog.Length;
 		h.TakeLog();

@@ -43,7 +43,6 @@ public class WebTransferTests
 		h.NewUserInMenu("Mover");
 		int id = AppManager.UserData.m_UserID;
 		string code = AppManager.UserData.m_UserCode;
-		LoadedPage().ClickWebClose();
 		// Signing in links the account; then the transfer password can be issued.
 		var options = Options();
 		options.ClickBtn_TransferData();
@@ -89,7 +88,7 @@ public class WebTransferTests
 	[Fact]
 	public void NewsOpensOnItsPageAtTheFirstMenu()
 	{
-		h.NewUserInMenu("Reader");
+		h.NewUserInMenu("Reader", false);
 		var page = LoadedPage();
 		Assert.Equal("OPEN", F<object>(page, "m_State").ToString());
 		Assert.Equal(AppConfig.cServerResource + "web/news/", page.GetComponentInChildren<WebViewObject>().Url);
@@ -102,7 +101,6 @@ public class WebTransferTests
 	public void HelpPageOpensAndLoads()
 	{
 		h.NewUserInMenu("Helpless");
-		LoadedPage().ClickWebClose();
 		Options().ClickBtn_Option(5);
 		var page = LoadedPage();
 		Assert.Equal("OPEN", F<object>(page, "m_State").ToString());
