@@ -94,7 +94,6 @@ public class WebTransferTests
 		Assert.Equal(AppConfig.cServerResource + "web/news/", page.GetComponentInChildren<WebViewObject>().Url);
 		Assert.Equal(M_MESSAGE_MULTI_DICT.GetText("win00000"), F<Text>(page, "m_Title").text);
 		Assert.False(AppManager.UserData.IsNewsFlag(0));
-		page.ClickWebClose();
 	}
 
 	[Fact]

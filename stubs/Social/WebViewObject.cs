@@ -18,8 +18,9 @@ public class WebViewObject : MonoBehaviour
 	{
 		var www = UnityWebRequest.Get(url);
 		yield return www.SendWebRequest();
-		Debug.Log("[WebViewObject] " + (www.isNetworkError || www.isHttpError ? "failed: " : "loaded: ") + url);
-		(www.isNetworkError || www.isHttpError ? m_OnError : m_OnLoaded)?.Invoke(url);
+		bool failed = www.isNetworkError || www.isHttpError;
+		Debug.Log("[WebViewObject] " + (failed ? "failed: " : "loaded: ") + url);
+		(failed ? m_OnError : m_OnLoaded)?.Invoke(url);
 	}
 	public void EvaluateJS(string js) { }
 	public void SetMargins(int left, int top, int right, int bottom) { }
