@@ -95,7 +95,7 @@ public sealed class GameHarness : IDisposable
 	}
 
 	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
-	// registration popup, taps the title and waits until the menu cube runs.
+	// registration popup, taps the title, skips the tutorial and waits until the menu cube runs.
 	public Scene_MenuCube NewUserInMenu(string name)
 	{
 		AppPlayerPrefs.UserID = 0;
@@ -116,6 +116,23 @@ public sealed class GameHarness : IDisposable
 			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
 			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
 		}), "scene " + Scene);
+		return SkipTutorial();
+	}
+
+	// The player takes the tutorial's skip button, answers Yes, and taps through its closing messages
+	// until the tutorial ends (flag END sent) and the menu runs.
+	public Scene_MenuCube SkipTutorial()
+	{
+		Scene_MenuCube menu = null;
+		Assert.True(RunUntil(() =>
+		{
+			var tutorial = Find<Menu_Tutorial>();
+			var guide = tutorial != null && F<object>(tutorial, "m_Step").ToString() != "NONE" ? tutorial.GetComponent<Menu_TutorialCommon>().m_EventGuide : null;
+			if (guide != null && guide.transform.Find("SkipBtnMenuCube").gameObject.activeSelf) guide.Click_Skip();
+			Find<Menu_MessagePopup>()?.ClickOk();
+			if (guide != null && F<string[]>(guide, "m_PageText") != null) guide.HISO_MESSAGE_Click();
+			return tutorial == null && (menu = Find<Scene_MenuCube>()) != null && menu.IsStepExec() && AppManager.UserData.IsLastTask_StateOK();
+		}), "tutorial still in " + Scene);
 		return menu;
 	}
 

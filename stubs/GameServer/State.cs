@@ -128,7 +128,7 @@ static partial class Server
 		var u = new User { Id = NextUser++, Cnet = Guid.NewGuid().ToString("N") };
 		u.Code = (u.Id * 7919L % 900000000 + 100000000).ToString();
 		u.Emblems.AddRange(Ints(n["emblems"].ToJsonString()));
-		u.Prof = new Prof { m_UserID = u.Id, m_DisplayName = name, m_Language = language, m_Emblem = u.Emblems.FirstOrDefault() };
+		u.Prof = new Prof { m_UserID = u.Id, m_DisplayName = name, m_Language = language, m_Emblem = u.Emblems.FirstOrDefault(), m_TutorialFlag = 1 };	// the tutorial from its start (eTutorial.START)
 		u.Personal.m_UserID = u.Arena.m_UserID = u.Sns.m_UserID = u.ReqItem.m_UserID = u.ReqBattle.m_UserID = u.Id;
 		u.Arena.m_TacNameID = N(n, "tac");
 		foreach (int id in Ints(n["units"].ToJsonString()))
