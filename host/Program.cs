@@ -41,6 +41,14 @@ public static class Program
 		EngineLoop.RegisterScene("MenuCube", "Scene_MenuCube", typeof(Scene_MenuCube), typeof(Menu_Banner));
 		// The cube's faces, in Scene_MenuCube.eMenu order.
 		EngineLoop.RegisterFieldScripts(typeof(Scene_MenuCube), "m_CameraMenuList", typeof(Menu_Team), typeof(Menu_Battle), typeof(Menu_Story), typeof(Menu_Gacha), typeof(Menu_Shop));
+		// The scene's team menu reference is the team face.
+		EngineLoop.RegisterSceneSetup("MenuCube", roots =>
+		{
+			var menu = roots[0].GetComponent<Scene_MenuCube>();
+			var field = typeof(Scene_MenuCube).GetField("m_MenuTeam", BindingFlags.Instance | BindingFlags.NonPublic);
+			UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(menu)).gameObject);
+			field.SetValue(menu, menu.GetMenuTeam());
+		});
 		// The tutorial popup holds the full and the one-shot tutorial, each started by its own Setup.
 		EngineLoop.RegisterPrefab("Menu_Tutorial");
 		// The friend window's tab programs, in Menu_FriendWindow.eTAB_MAIN order.

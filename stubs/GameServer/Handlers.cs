@@ -165,6 +165,8 @@ static partial class Server
 			var rw = new List<object>();
 			ItemReward(u, u.CapItem[i], rw);
 			u.CapItem[i] = u.CapRank[i] = 0;
+			// The tutorial's capsule step moves it on (CAPUSEL to STEPUP), as the client has.
+			if (u.Prof.m_TutorialFlag == 40) u.Prof.m_TutorialFlag = 50;
 			return With(Data(u), new { m_RewardData = rw });
 		},
 
@@ -780,6 +782,9 @@ static partial class Server
 		else if (ptn == "m_PTN_ID_Skill") x.m_Skill += steps;
 		else x.m_ClassID += steps;
 		u.It(10000).m_Num += chips;
+		// A step-up in the tutorial moves it on as the client does (STEPUP 50 to 60, SKILLUP 75 to 80, CLASSUP 85 to 90).
+		int tutorial = ptn == "m_PTN_ID_Level" ? 50 : ptn == "m_PTN_ID_Skill" ? 75 : 85;
+		if (u.Prof.m_TutorialFlag == tutorial) u.Prof.m_TutorialFlag = tutorial == 50 ? 60 : tutorial + 5;
 		return new { m_T_UNIT = x, m_T_ITEM_LIST = cost.Keys.Append(10000).Distinct().Select(u.It).ToList() };
 	}
 
@@ -862,6 +867,17 @@ static partial class Server
 					}
 				}
 			}
+		}
+		else if (type == 30)
+		{
+			// Tutorial battle: BATTLE_1 moves on to CAPUSEL with the capsule that step opens, BATTLE_3 to SKILLUP_REWARD.
+			if (u.Prof.m_TutorialFlag == 20 && (slot = Array.IndexOf(u.CapItem, 0)) >= 0)
+			{
+				u.CapItem[slot] = N(Row("M_ARENA_BATTLE", "m_RankID", u.Arena.m_RankID), "m_RewardCapsule");
+				u.CapRank[slot] = u.Arena.m_RankID;
+				capsule = Rw(10, u.CapItem[slot], 1, Bind(10, u.CapItem[slot]));
+			}
+			u.Prof.m_TutorialFlag = u.Prof.m_TutorialFlag == 20 ? 40 : u.Prof.m_TutorialFlag == 60 ? 70 : u.Prof.m_TutorialFlag;
 		}
 		else if (type == 25)
 		{
