@@ -1,8 +1,9 @@
 // Stand-in for Unity's Animator (+AnimatorStateInfo, AnimatorControllerParameter, AnimatorClipInfo, AnimationClip): there is no controller and no state machine.
 // It keeps the parameters set on it and the state last played; a state always counts as played through (normalizedTime 1),
 // and before any Play (or after Play of hash 0) the current state answers IsName for any name, so code that waits for a state ends.
-// The game's controllers raise the Bool "end" when their animation is over (through ParamController), a battle unit's
-// "dead_close" when its death animation is; with no controller every animation is over, so these read true until code sets them.
+// With no clip, every clip has reached its point when the code looks: the Bools the game's clips raise there (Raised) read true
+// whatever the code set, and a looping clip comes round every frame, so it reads in its loop (AnimatorStateInfo.loop, "apply_loop")
+// on odd frames and out of it on even ones. Every other parameter reads what the code set.
 using System.Collections.Generic;
 namespace UnityEngine
 {
@@ -23,7 +24,7 @@ namespace UnityEngine
 		public int fullPathHash { get { return m_Hash; } }
 		public int shortNameHash { get { return m_Hash; } }
 		public float normalizedTime { get { return 1f; } }
-		public bool loop { get { return false; } }
+		public bool loop { get { return (Time.frameCount & 1) == 1; } }
 	}
 
 	public class AnimationClip : Object
@@ -39,7 +40,9 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-		static readonly int s_End = StringToHash("end"), s_DeadClose = StringToHash("dead_close");
+		static readonly HashSet<int> Raised = new HashSet<int> { StringToHash("end"), StringToHash("dead_close"), StringToHash("wait"),
+			StringToHash("stamp_wait"), StringToHash("change_wait"), StringToHash("apply_wait"), StringToHash("ready") };
+		static readonly int s_ApplyLoop = StringToHash("apply_loop");
 		readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 		readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
 		int m_State;
@@ -68,7 +71,7 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return m_Values.ContainsKey(id) || (id != s_End && id != s_DeadClose) ? Get<bool>(id) : true; }
+		public bool GetBool(int id) { return Raised.Contains(id) || (id == s_ApplyLoop ? new AnimatorStateInfo(m_State).loop : Get<bool>(id)); }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
