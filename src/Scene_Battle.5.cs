@@ -722,6 +722,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 				// Scene_MenuCube chooses it.
 				int tutorial = (AppGlobalParam.m_TutorialDebugNo != -1) ? AppGlobalParam.m_TutorialDebugNo : user_data.m_T_USER_PROFILE.m_TutorialFlag;
 				m_TutorialBattleStage = AppManager.GameData.GetTutorialBattleStage(((eTutorial)tutorial).ToString());
+				m_isTutorialOn = true;
 				break;
 			case eBattleType.EVENT_SARA:
 				m_EventSara = AppManager.GameData.GetEventSara(battle_room.m_GeneralID);

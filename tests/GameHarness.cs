@@ -94,9 +94,16 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
-	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
-	// registration popup, taps the title, skips the tutorial and waits until the menu cube runs.
+	// A new user who skips the tutorial, in the menu.
 	public Scene_MenuCube NewUserInMenu(string name)
+	{
+		NewUser(name);
+		return SkipTutorial();
+	}
+
+	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
+	// registration popup, taps the title and waits until the menu cube runs (with the tutorial).
+	public Scene_MenuCube NewUser(string name)
 	{
 		AppPlayerPrefs.UserID = 0;
 		AppPlayerPrefs.ConnectionID = "";
@@ -116,12 +123,12 @@ public sealed class GameHarness : IDisposable
 			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
 			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
 		}), "scene " + Scene);
-		return SkipTutorial();
+		return menu;
 	}
 
 	// The player takes the tutorial's skip button, answers Yes, and taps through its closing messages
 	// until the tutorial ends (flag END sent) and the menu runs.
-	public Scene_MenuCube SkipTutorial()
+	Scene_MenuCube SkipTutorial()
 	{
 		Scene_MenuCube menu = null;
 		Assert.True(RunUntil(() =>
