@@ -132,6 +132,13 @@ public class MenuCollectionTests
 		Assert.True(h.RunUntil(() => AppManager.UserData.FindHaveUnitID(21).m_Level == 2), "level " + AppManager.UserData.FindHaveUnitID(21).m_Level);
 		Assert.Equal(items - need, AppManager.UserData.GetHaveItemNum(item));
 		Assert.Equal(coins - step.m_Material_Coin_Num, AppManager.UserData.GetCoin());
+
+		// The demo ends on Next and the window is ready for the next level.
+		Assert.True(h.RunUntil(() => window.GetCurrentDemo() == 5), "demo " + window.GetCurrentDemo());
+		window.ClickStepup();
+		Assert.True(h.RunUntil(() => window.GetCurrentDemo() == 0 && window.GetCurrentMode() == Menu_Profile_UnitWindow.eMode.NONE));
+		window.ClickStepup();
+		Assert.True(h.RunUntil(() => AppManager.UserData.FindHaveUnitID(21).m_Level == 3), "level " + AppManager.UserData.FindHaveUnitID(21).m_Level);
 	}
 
 	Menu_GachaPopupWindow OpenGacha()

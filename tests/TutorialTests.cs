@@ -24,7 +24,9 @@ public class TutorialTests
 		if (!F<bool>(t, "m_bNextFlag") && done.LastOrDefault() != step && Act(t, step)) done.Add(step);
 	}
 
-	static bool Act(Menu_Tutorial t, string step)
+	readonly List<string> m_Rewards = new List<string>();
+
+	bool Act(Menu_Tutorial t, string step)
 	{
 		var menu = Scene_MenuCube.Instance;
 		var team = menu.GetMenuTeam();
@@ -38,7 +40,9 @@ public class TutorialTests
 			case "BATTLE1_BTN": case "BATTLE3_BTN": menu.ClickBattleStart((int)eBattleType.ARENA); break;
 			case "CAPUSEL_NAVI": Find<Menu_Battle>().ClickCapsule(0); break;
 			case "CAPUSEL_OPEN": if (!(Find<Menu_CapsuleOpenWindow>() is var open && open.IsOpenEnd())) return false; open.Click_Star(); break;
-			case "CAPUSEL_REWARD": case "SKILLUP_REWARD_END": case "CLASSUP_REWARD_END": Find<Battle_ResultRewardWindow>()?.ClickOk(); return false;
+			case "CAPUSEL_REWARD": case "SKILLUP_REWARD_END": case "CLASSUP_REWARD_END":
+				if (Find<Battle_ResultRewardWindow>() is var reward && reward != null) { reward.ClickOk(); if (!m_Rewards.Contains(step)) m_Rewards.Add(step); }
+				return false;
 			case "STEPUP_CHAR": F<List<Menu_Team_Unit>>(team, "m_ListDeck")[0].ClickMode(0); break;
 			case "SKILLUP_CHARA_SELECT": F<List<Menu_Team_Unit>>(team, "m_ListDeck")[6].ClickMode(0); break;
 			case "STEPUP_CHAR2": case "SKILLUP_GROWTH_SELECT": F<Menu_Team_Unit_Select>(team, "m_FocusUnit").Click_Stepup(); break;
@@ -54,15 +58,14 @@ public class TutorialTests
 		return true;
 	}
 
-	// In a tutorial battle the player watches, taps the last-turn window and ends the battle from the retry question.
-	void TapBattle()
+	// In a tutorial battle the player watches the script play it to the fall of the CPU's king, ends it from the retry
+	// question and taps the result and reward screens.
+	void TapBattle(List<GameData.eBattleResult> results)
 	{
 		var b = Scene_Battle.Instance;
 		string state = F<object>(b, "m_State").ToString();
-		var guide = F<Event_Battle_Guide>(b, "m_Event_Battle_Guide");
-		if (guide != null && F<string[]>(guide, "m_PageText") != null) guide.HISO_MESSAGE_Click();
 		if (state == "TUTORIAL_RETRY") Object.FindObjectsOfType<Menu_MessagePopup>().FirstOrDefault(p => p.name == "Menu_BattleEndMessagePopup")?.ClickOk();
-		if (state == "RESULT_WAIT") b.SetResultNext();
+		if (state == "RESULT_WAIT") { results.Add(F<GameData.eBattleResult>(b, "m_BattleResult")); b.SetResultNext(); }
 		Find<Battle_ResultRewardWindow>()?.ClickOk();
 	}
 
@@ -70,18 +73,24 @@ public class TutorialTests
 	public void NewUserTapsThroughTheWholeTutorialToTheMenu()
 	{
 		h.NewUser("Learner");
-		var seen = new List<string>();
-		bool done = h.RunUntil(() =>
+		var user = AppManager.UserData;
+		int scrolls = user.GetHaveItemNum(20101), dna = user.GetHaveItemNum(500);
+		var done = new List<string>();
+		var results = new List<GameData.eBattleResult>();
+		Assert.True(h.RunUntil(() =>
 		{
-			if (h.Scene == "Battle" && Scene_Battle.IsInstance()) TapBattle();
-			else if (Find<Menu_Tutorial>() is Menu_Tutorial t) Tap(t, seen);
-			return AppManager.UserData.m_T_USER_PROFILE.m_TutorialFlag == 0 && Find<Menu_Tutorial>() == null && Scene_MenuCube.Instance.IsStepExec() && AppManager.UserData.IsLastTask_StateOK();
-		}, 12000);
-		var tt = Find<Menu_Tutorial>(); string pops = tt == null ? "" : string.Join(",", System.Linq.Enumerable.Range(0, tt.GetComponent<Menu_TutorialCommon>().m_PopNode.transform.childCount).Select(i => tt.GetComponent<Menu_TutorialCommon>().m_PopNode.transform.GetChild(i)).Select(c => c.name + "[" + string.Join("/", c.gameObject.GetComponentsInChildren<MonoBehaviour>().Select(x => x.GetType().Name)) + "] parent=" + c.parent.name + " ch=" + c.childCount));
-		var uw = Find<Menu_Profile_UnitWindow>(); if (uw != null) pops += " UW mode=" + uw.GetCurrentMode() + " demo=" + uw.GetCurrentDemo() + " parent=" + uw.transform.parent.name;
-		var cw = Find<Menu_CapsuleOpenWindow>(); if (cw != null) { var pw = F<GameObject>(cw, "m_Window").GetComponent<PresetAnimWindow>(); pops += " st=" + F<object>(pw, "m_State") + " root=" + F<GameObject>(pw, "m_Root")?.name + " en=" + pw.enabled + " act=" + pw.gameObject.activeInHierarchy; }
-		System.IO.File.WriteAllText("/tmp/i13-steps.txt", "POPS " + pops + "\n" + string.Join("\n", h.TakeLog().TakeLast(150)) + "\nSTEPS " + string.Join(" ", seen) + " now " + (tt == null ? "" : Step(tt)) + " scene " + h.Scene + (Scene_Battle.IsInstance() ? " battle " + F<object>(Scene_Battle.Instance, "m_State") + " t=" + F<float>(Scene_Battle.Instance, "m_NowDispTime") + " z=" + F<bool>(Scene_Battle.Instance, "m_TutorialLastForceTimerZeroFlg") + " w=" + F<bool>(Scene_Battle.Instance, "m_TutorialLastWaindowFlg") + " p=" + F<bool>(Scene_Battle.Instance, "m_TimePause") + " F:" + string.Join(",", Scene_Battle.Instance.GetTeamFromSide(eFieldSide.FRONT).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.GetHpRemain())) + " B:" + string.Join(",", Scene_Battle.Instance.GetTeamFromSide(eFieldSide.BACK).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.GetHpRemain())) : "") + "\n" + string.Join("\n", h.ServerLog.TakeLast(30)));
-		Assert.True(done, string.Join(" ", seen));
-		Assert.Equal(0, AppManager.UserData.m_T_USER_PROFILE.m_TutorialFlag);
+			if (h.Scene == "Battle" && Scene_Battle.IsInstance()) TapBattle(results);
+			else if (Find<Menu_Tutorial>() is Menu_Tutorial t) Tap(t, done);
+			return user.m_T_USER_PROFILE.m_TutorialFlag == 0 && Find<Menu_Tutorial>() == null && Scene_MenuCube.Instance.IsStepExec() && user.IsLastTask_StateOK();
+		}, 6000), string.Join(" ", done));
+		Input.SetKey(KeyCode.Mouse0, false);
+
+		Assert.Equal(new[] { GameData.eBattleResult.WIN, GameData.eBattleResult.WIN }, results);
+		// The treasure capsule, the skill up and the class up rewards were each shown in a reward window.
+		Assert.Equal(new[] { "CAPUSEL_REWARD", "SKILLUP_REWARD_END", "CLASSUP_REWARD_END" }, m_Rewards);
+		Assert.Equal(2, user.FindHaveUnitID(21).m_Level);
+		// Skill scrolls: 3 given, 1 spent on the skill up; DNA: 5 given, 2 spent on the class up.
+		Assert.Equal(scrolls + 3 - 1, user.GetHaveItemNum(20101));
+		Assert.Equal(dna + 5 - 2, user.GetHaveItemNum(500));
 	}
 }
