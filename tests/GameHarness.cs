@@ -94,10 +94,22 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
-	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
-	// registration popup, taps the title and waits until the menu cube runs; the news the menu opens
-	// (unread by a new user) is closed once loaded, unless the caller reads it.
+	// A new user who skips the tutorial, in the menu; the news the menu then opens (unread by a new
+	// user) is closed once loaded, unless the caller reads it.
 	public Scene_MenuCube NewUserInMenu(string name, bool closeNews = true)
+	{
+		NewUser(name);
+		var menu = SkipTutorial();
+		WebViewPopup news = null;
+		Assert.True(!closeNews || RunUntil(() => (news = UnityEngine.Object.FindObjectOfType(typeof(WebViewPopup)) as WebViewPopup) != null && !news.IsForceBlock(), 300), "no news");
+		news?.ClickWebClose();
+		Assert.True(RunUntil(() => !news, 300));
+		return menu;
+	}
+
+	// A new user (the saved one forgotten) boots, registers the name as a player taps through the
+	// registration popup, taps the title and waits until the menu cube runs (with the tutorial).
+	public Scene_MenuCube NewUser(string name)
 	{
 		AppPlayerPrefs.UserID = 0;
 		AppPlayerPrefs.ConnectionID = "";
@@ -117,10 +129,23 @@ public sealed class GameHarness : IDisposable
 			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
 			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
 		}), "scene " + Scene);
-		WebViewPopup news = null;
-		Assert.True(!closeNews || RunUntil(() => (news = UnityEngine.Object.FindObjectOfType(typeof(WebViewPopup)) as WebViewPopup) != null && !news.IsForceBlock(), 300), "no news");
-		news?.ClickWebClose();
-		Assert.True(RunUntil(() => !news, 300));
+		return menu;
+	}
+
+	// The player takes the tutorial's skip button, answers Yes, and taps through its closing messages
+	// until the tutorial ends (flag END sent) and the menu runs.
+	Scene_MenuCube SkipTutorial()
+	{
+		Scene_MenuCube menu = null;
+		Assert.True(RunUntil(() =>
+		{
+			var tutorial = Find<Menu_Tutorial>();
+			var guide = tutorial != null && F<object>(tutorial, "m_Step").ToString() != "NONE" ? tutorial.GetComponent<Menu_TutorialCommon>().m_EventGuide : null;
+			if (guide != null && guide.transform.Find("SkipBtnMenuCube").gameObject.activeSelf) guide.Click_Skip();
+			Find<Menu_MessagePopup>()?.ClickOk();
+			if (guide != null && F<string[]>(guide, "m_PageText") != null) guide.HISO_MESSAGE_Click();
+			return tutorial == null && (menu = Find<Scene_MenuCube>()) != null && menu.IsStepExec() && AppManager.UserData.IsLastTask_StateOK();
+		}), "tutorial still in " + Scene);
 		return menu;
 	}
 
