@@ -94,17 +94,31 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
-	// A new user who skips the tutorial, in the menu; the news the menu then opens (unread by a new
-	// user) is closed once loaded, unless the caller reads it.
-	public Scene_MenuCube NewUserInMenu(string name, bool closeNews = true)
+	// A new user who skips the tutorial, in the menu; the login bonuses and the news the menu then opens
+	// for a new user's first day are tapped away, unless the caller reads them.
+	public Scene_MenuCube NewUserInMenu(string name, bool closePopups = true)
 	{
 		NewUser(name);
 		var menu = SkipTutorial();
-		WebViewPopup news = null;
-		Assert.True(!closeNews || RunUntil(() => (news = UnityEngine.Object.FindObjectOfType(typeof(WebViewPopup)) as WebViewPopup) != null && !news.IsForceBlock(), 300), "no news");
-		news?.ClickWebClose();
-		Assert.True(RunUntil(() => !news, 300));
+		if (closePopups)
+		{
+			var news = TapToNews();
+			news.ClickWebClose();
+			Assert.True(RunUntil(() => !news, 300));
+		}
 		return menu;
+	}
+
+	// The player taps the login bonuses away until the news is open and loaded.
+	public WebViewPopup TapToNews()
+	{
+		WebViewPopup news = null;
+		Assert.True(RunUntil(() =>
+		{
+			Find<Menu_LoginBonusCommon>()?.ScreenTapClicl();
+			return (news = Find<WebViewPopup>()) != null && !news.IsForceBlock();
+		}, 600), "no news");
+		return news;
 	}
 
 	// A new user (the saved one forgotten) boots, registers the name as a player taps through the

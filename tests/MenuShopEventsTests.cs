@@ -175,13 +175,12 @@ public class MenuShopEventsTests
 	[Fact]
 	public void LoginBonusesStampPayAndCloseByATap()
 	{
-		h.NewUserInMenu("Daily");
+		h.NewUserInMenu("Daily", false);
 		var user = AppManager.UserData;
 		int coins = Coins, books = user.GetHaveItemNum(20001), scrolls = user.GetHaveItemNum(20101);
-		// What SetupAfter queues when the server flags a bonus: on a new player's first day the start dash,
+		// The server flags today's bonus and the menu opens it: on a new player's first day the start dash,
 		// the running campaign and the login bonus each stamp their first day.
 		h.TakeLog();
-		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
 		var gifts = new[] { TapBonusAway<Menu_StartDashBonusWindow>(), TapBonusAway<Menu_CampaignBonusWindow>(), TapBonusAway<Menu_LoginBonusWindow>() };
 		Assert.True(h.RunUntil(() => Find<Menu_LoginBonusContent>() == null, 30), "bonus still open");
 		Assert.All(gifts, g => Assert.Equal(1, g.m_T_BLOCK.m_Value));
@@ -195,14 +194,12 @@ public class MenuShopEventsTests
 	public void LoginBonusAlreadyTakenClosesItself()
 	{
 		h.NewUserInMenu("Twice");
-		Scene_MenuCube.Instance.Queue_Push("Pop:LoginBonus");
-		Assert.True(RunTapping(() => Find<Menu_StartDashBonusWindow>() != null, 120));
 		int coins = Coins;
 		// The same day again: the server lists no bonus and the content removes itself.
 		Scene_MenuCube.Instance.PopLoginBonusWindow();
-		var contents = UnityEngine.Object.FindObjectsOfType<Menu_LoginBonusContent>();
-		Assert.Equal(2, contents.Length);
-		Assert.True(h.RunUntil(() => contents.Count(c => c) == 1, 120));
+		var content = Find<Menu_LoginBonusContent>();
+		Assert.NotNull(content);
+		Assert.True(h.RunUntil(() => !content, 120));
 		Assert.Equal(coins, Coins);
 	}
 

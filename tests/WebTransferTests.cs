@@ -89,6 +89,7 @@ public class WebTransferTests
 	public void NewsOpensOnItsPageAtTheFirstMenu()
 	{
 		h.NewUserInMenu("Reader", false);
+		h.TapToNews();
 		var page = LoadedPage();
 		Assert.Equal("OPEN", F<object>(page, "m_State").ToString());
 		Assert.Equal(AppConfig.cServerResource + "web/news/", page.GetComponentInChildren<WebViewObject>().Url);

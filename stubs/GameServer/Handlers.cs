@@ -55,6 +55,7 @@ static partial class Server
 			}
 			l.m_LoginNum++;
 			l.m_LastLoginDatetime = Now();
+			if (u.BonusDay != Today()) u.Prof.m_NewsFlag |= 2;	// news bit 1: today's login bonus is not stamped yet
 			if (r.S("SOCIAL_ID") != "") u.Social = r.S("SOCIAL_ID");
 			return Data(u);
 		},
@@ -203,6 +204,7 @@ static partial class Server
 			if (u.BonusDay != Today())
 			{
 				u.BonusDay = Today();
+				u.Prof.m_NewsFlag &= ~2u;
 				var b = u.Blk("login");
 				b.m_BlockID = 1;
 				b.m_Reference = b.m_Value++;
