@@ -479,10 +479,10 @@ static partial class Server
 			{
 				m_TimeLineList = Lines.Where(t => (ids.Contains(t.m_UserID) || t.m_ToUserID == r.U.Id) && (r.I("ID") <= 0 || t.m_AutoID < r.I("ID")))
 					.OrderByDescending(t => t.m_AutoID).Take(30).ToList(),
-				m_GroupID_List = None,
+				m_GroupID_List = Lines.Where(t => t.m_UserID == r.U.Id && t.m_GroupID > 0).Select(t => t.m_GroupID).Distinct().ToList(),
 			};
 		},
-		["Friend/Chat"] = r => { Line(r.U.Id, 20, r.I("ID"), value: r.I("TYPE")); return null; },
+		["Friend/Chat"] = r => { Line(r.U.Id, 20, r.I("ID"), re: r.I("TYPE")); return null; },
 		// One cheer a day to all friends, 10 coins each.
 		["Friend/Touch"] = r =>
 		{
@@ -507,16 +507,16 @@ static partial class Server
 			var m = Row("M_ITEM", "m_ItemID", r.I("ID"));
 			Need(m != null, "no such item", 2);
 			Need(q.m_ItemID == 0 && (q.m_RequestDatetime == "" || DateTime.Now >= DateTime.Parse(q.m_RequestDatetime).AddHours(8)), "a request is already running");
-			int need = N(m, "m_TypeValue") / 1000 % 1000;
-			var t = Line(u.Id, 500, 0, value: need > 0 ? need : 10, reference: r.I("ID"));
+			// Open for donations three days (T_REQUEST_ITEM.GetRequestPeriodDatetime), up to m_Request_Num items.
+			var t = Line(u.Id, 500, 0, Fmt(DateTime.Now.AddDays(3)), reference: N(m, "m_Request_Num"), re: r.I("ID"));
 			q.m_ItemID = r.I("ID");
 			q.m_TimeLine = t.m_AutoID;
-			q.m_Num = t.m_Value;
+			q.m_Num = t.m_Reference;
 			q.m_Value = 0;
 			q.m_RequestDatetime = Now();
 			return With(Data(u), new { m_state = 0, m_RewardBindList = None });
 		},
-		// A friend gives one of the requested item and is thanked with coins (M_ITEM.GetDonationRewardNum x 100).
+		// A friend gives M_ITEM.GetDonationItemNum of the requested item and is thanked with coins (GetDonationRewardNum x 100).
 		["Friend/Donation"] = r =>
 		{
 			var u = r.U;
@@ -524,11 +524,12 @@ static partial class Server
 			Need(t?.m_Action == 500 && Users.TryGetValue(t.m_UserID, out var o) && o != u && o.ReqItem.m_TimeLine == t.m_AutoID, "the request is over");
 			var q = Users[t.m_UserID].ReqItem;
 			Need(q.m_Value < q.m_Num, "the request is full");
-			Need(Pay(u, q.m_ItemID, 1), "item not held");
-			q.m_Value++;
-			Line(u.Id, 501, t.m_UserID, value: 1, reference: q.m_ItemID);
+			int tv = N(Row("M_ITEM", "m_ItemID", q.m_ItemID), "m_TypeValue"), give = tv / 1000 % 1000 > 0 ? tv / 1000 % 1000 : 10;
+			Need(Pay(u, q.m_ItemID, give), "item not held");
+			t.m_Value = q.m_Value += give;
+			Line(u.Id, 501, t.m_UserID, t.m_String, q.m_Value, q.m_Num, q.m_ItemID, t.m_AutoID);
 			var rw = new List<object>();
-			int thanks = N(Row("M_ITEM", "m_ItemID", q.m_ItemID), "m_TypeValue") % 1000;
+			int thanks = tv % 1000;
 			Grant(u, 10, N(M, "DONATION_REWARD_ITEM"), 100 * (thanks > 0 ? thanks : 1), rw);
 			u.Prof.m_Donation_Num++;
 			u.Prof.m_DonationDatetime = Now();
@@ -541,7 +542,8 @@ static partial class Server
 			Need(q.m_ItemID != 0 && q.m_TimeLine == r.I("ID"), "no request to receive");
 			var rw = new List<object>();
 			if (q.m_Value > 0) Grant(u, 10, q.m_ItemID, q.m_Value, rw);
-			Line(u.Id, 502, 0, value: q.m_Value, reference: q.m_ItemID);
+			LineAt(q.m_TimeLine).m_String = "end";
+			Line(u.Id, 502, 0, value: q.m_Value, reference: q.m_Num, re: q.m_ItemID, group: q.m_TimeLine);
 			q.m_ItemID = q.m_TimeLine = q.m_Num = q.m_Value = 0;
 			return With(Data(u), new { m_state = 0, m_RewardBindList = rw });
 		},
@@ -550,7 +552,8 @@ static partial class Server
 			var u = r.U;
 			var q = u.ReqBattle;
 			Need(q.m_TimeLine == 0 || DateTime.Now >= DateTime.Parse(q.m_RequestDatetime).AddMinutes(1), "wait before asking again");
-			var t = Line(u.Id, 200, r.I("ID"), value: r.I("TYPE"));
+			// m_ReID: the battle type, 16 FRIEND_MULTI (TYPE 1, to all friends) or 15 FRIEND_SINGLE; m_Value: the rooms joined.
+			var t = Line(u.Id, 200, r.I("ID"), re: r.I("TYPE") == 1 ? 16 : 15);
 			t.m_String = q.m_RoomName = "req_" + u.Id + "_" + t.m_AutoID;
 			q.m_ToUserID = r.I("ID");
 			q.m_TimeLine = t.m_AutoID;
@@ -561,7 +564,8 @@ static partial class Server
 		{
 			var t = LineAt(r.I("ID"));
 			Need(t?.m_Action == 200, "no such battle request", 2);
-			return With(Data(r.U), new { m_T_TIME_LINE = Line(r.U.Id, 201, t.m_UserID, t.m_String) });
+			t.m_Value++;
+			return With(Data(r.U), new { m_T_TIME_LINE = Line(r.U.Id, 201, t.m_UserID, t.m_String, re: t.m_ReID) });
 		},
 		["Friend/CancelBattle"] = r =>
 		{
@@ -585,9 +589,9 @@ static partial class Server
 			var t = LineAt(r.I("ID"));
 			Need(t?.m_Action == 400 && t.m_ToUserID == r.U.Id && t.m_Value > 0, "no gift to receive");
 			var rw = new List<object>();
-			Grant(r.U, 10, t.m_Reference, t.m_Value, rw);
+			Grant(r.U, 10, t.m_ReID, t.m_Value, rw);
 			t.m_Value = 0;
-			Line(r.U.Id, 401, t.m_UserID);
+			Line(r.U.Id, 401, t.m_UserID, re: t.m_ReID, group: t.m_AutoID);
 			return new { m_RewardBindList = rw };
 		},
 

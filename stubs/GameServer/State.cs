@@ -59,7 +59,7 @@ class Rel
 	public int m_UserID, m_ToUserID, m_Status, m_Favorite;
 	public string m_LinkDatetime = "", m_UpdateDatetime = "";
 }
-class TL { public int m_AutoID, m_UserID, m_Action, m_ToUserID, m_Value, m_Reference; public string m_Datetime = "", m_String = ""; }
+class TL { public int m_AutoID, m_UserID, m_Action, m_ToUserID, m_GroupID, m_ReID, m_Value, m_Reference; public string m_Datetime = "", m_String = ""; }
 class Comp
 {
 	public int m_CompetitionsID, m_UserID, m_MaxPlayerNum, m_MinimumPlayerNum, m_TotalReward, m_TotalRewardID, m_PowerLimitClass, m_PowerLimitLevel,
@@ -244,9 +244,10 @@ static partial class Server
 		m_BattleRoom = "",
 		m_BattleType = 0,
 	};
-	static TL Line(int from, int action, int to, string text = "", int value = 0, int reference = 0)
+	// re: the action's subject (chat message, item, battle type); group: the row it answers (a request or gift).
+	static TL Line(int from, int action, int to, string text = "", int value = 0, int reference = 0, int re = 0, int group = 0)
 	{
-		var t = new TL { m_AutoID = Lines.Count + 1, m_UserID = from, m_Action = action, m_ToUserID = to, m_Datetime = Now(), m_String = text, m_Value = value, m_Reference = reference };
+		var t = new TL { m_AutoID = Lines.Count + 1, m_UserID = from, m_Action = action, m_ToUserID = to, m_Datetime = Now(), m_String = text, m_Value = value, m_Reference = reference, m_ReID = re, m_GroupID = group };
 		Lines.Add(t);
 		return t;
 	}
