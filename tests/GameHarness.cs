@@ -23,21 +23,37 @@ public sealed class GameHarness : IDisposable
 	readonly LogWriter m_Log;
 
 	public int Port { get; }
+	public int RelayPort { get; }
 	public string DataDir { get; }
 
-	public GameHarness()
+	public GameHarness() : this(false) { }
+
+	// A second game (its own process) uses the servers that the first one's harness started and told it of.
+	internal GameHarness(bool second)
 	{
-		Port = FreePort();
 		DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Port.ToString());
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.Combine(RepoDir(), "Resources"));
+		Console.SetOut(m_Log = new LogWriter(Console.Out));
+		if (second)
+		{
+			Port = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"));
+			Program.RegisterScenes();
+			SceneManager.LoadScene("Boot");
+			return;
+		}
+		Port = FreePort();
+		RelayPort = FreePort();
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Port.ToString());
+		Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", RelayPort.ToString());
 
 		string dll = typeof(GameHarness).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerDll").Value;
 		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		psi.ArgumentList.Add(dll);
 		psi.ArgumentList.Add("--port");
 		psi.ArgumentList.Add(Port.ToString());
+		psi.ArgumentList.Add("--relay-port");
+		psi.ArgumentList.Add(RelayPort.ToString());
 		m_Server = Process.Start(psi);
 		m_Server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_ServerLog) m_ServerLog.Add(e.Data); };
 		m_Server.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_ServerLog) m_ServerLog.Add(e.Data); };
@@ -45,7 +61,6 @@ public sealed class GameHarness : IDisposable
 		m_Server.BeginErrorReadLine();
 		WaitListening();
 
-		Console.SetOut(m_Log = new LogWriter(Console.Out));
 		Program.RegisterScenes();
 		SceneManager.LoadScene("Boot");
 	}
@@ -121,8 +136,8 @@ public sealed class GameHarness : IDisposable
 
 	public void Dispose()
 	{
-		try { m_Server.Kill(); m_Server.WaitForExit(5000); } catch (InvalidOperationException) { }
-		m_Server.Dispose();
+		try { m_Server?.Kill(); m_Server?.WaitForExit(5000); } catch (InvalidOperationException) { }
+		m_Server?.Dispose();
 		try { Directory.Delete(DataDir, true); } catch (IOException) { }
 	}
 

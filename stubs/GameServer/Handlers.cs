@@ -329,6 +329,7 @@ static partial class Server
 				Need(Pay(u, 30, N(m, "m_CoinNum")), "not enough coins");
 			}
 			var logs = Starts.TryGetValue(room, out var l) ? l : Starts[room] = new List<LogStart>();
+			if (!r.Cpu) u.Playing = (room, type, Now());
 			int id = r.Cpu ? r.I("USER_ID") : u.Id;
 			logs.RemoveAll(x => x.m_UserID == id);
 			logs.Add(new LogStart { m_UserID = id, m_Emblem = r.Cpu ? 1 : u.Prof.m_Emblem, m_TeamID = r.I("BTL_TEAM"), m_DisplayName = r.Cpu ? NpcName(id) : u.Prof.m_DisplayName, m_RoomName = room, m_DeckUnitJson = r.S("BTL_DECK") });
@@ -793,6 +794,7 @@ static partial class Server
 		var u = r.U;
 		int type = r.I("ID"), res = r.I("BTL_RESLUT"), c = r.I("BTL_CHAPTER"), e = r.I("BTL_EPISODE");
 		string room = r.S("BTL_ROOM");
+		u.Playing = ("", 0, "");
 		if (type == 1 && res == 1) Need(e >= 1 && e <= States(u, c).Length && States(u, c)[e - 1] >= 1, "episode not open");
 		var rec = u.RecOf(type);
 		if (res == 1) { rec.m_Win++; rec.m_WinningStreak++; rec.m_LossingStreak = 0; }
@@ -901,6 +903,8 @@ static partial class Server
 		{
 			Replays[u.Id + "_" + room] = r.S("BTL_REPLAY_DATA");
 			record.m_WORLD_BATTLE_LOG.m_LogID = NextLog++;
+			// A friend battle's end goes on the time line, its replay offered to friends.
+			if (type == 15 || type == 16) Line(u.Id, 202, r.I("BTL_OPPID"), room, r.I("BTL_REPLAY_VER"), re: type);
 		}
 		Records.Add(record);
 

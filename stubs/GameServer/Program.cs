@@ -73,6 +73,11 @@ static partial class Server
 		http.Prefixes.Add(Host);
 		http.Start();
 		Console.WriteLine("game server stand-in on " + Host);
+		// The Photon relay, on its own port (PHOTON_RELAY_PORT or --relay-port), when one is given.
+		string relay = Environment.GetEnvironmentVariable("PHOTON_RELAY_PORT");
+		a = Array.IndexOf(args, "--relay-port");
+		if (a >= 0 && a + 1 < args.Length) relay = args[a + 1];
+		if (!string.IsNullOrEmpty(relay)) Relay.Start(int.Parse(relay));
 		while (true)
 		{
 			var ctx = http.GetContext();

@@ -84,6 +84,7 @@ class User
 	public Sns Sns = new();
 	public ReqItem ReqItem = new();
 	public ReqBattle ReqBattle = new();
+	public (string Room, int Type, string Date) Playing = ("", 0, "");	// the battle from its start to its result, for watching
 	public List<Deck> Decks = new();
 	public List<Unit> Units = new();
 	public List<Item> Items = new();
@@ -238,11 +239,11 @@ static partial class Server
 		m_T_FRIEND = RelOf(u.Id, o.Id) ?? new Rel { m_UserID = u.Id, m_ToUserID = o.Id },
 		m_T_USER_PROFILE = o.Prof,
 		m_ArenaRank = o.Arena.m_RankID,
-		m_GameState = 0,
+		m_GameState = o.Playing.Room == "" ? 0 : 1,
 		m_GameDatetime = o.Login.m_LastLoginDatetime == "" ? Now() : o.Login.m_LastLoginDatetime,
-		m_BattleDatetime = "",
-		m_BattleRoom = "",
-		m_BattleType = 0,
+		m_BattleDatetime = o.Playing.Date,
+		m_BattleRoom = o.Playing.Room,
+		m_BattleType = o.Playing.Type,
 	};
 	// re: the action's subject (chat message, item, battle type); group: the row it answers (a request or gift).
 	static TL Line(int from, int action, int to, string text = "", int value = 0, int reference = 0, int re = 0, int group = 0)

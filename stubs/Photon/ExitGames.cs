@@ -43,8 +43,8 @@ namespace ExitGames.Client.Photon
 		public long TrafficStatsElapsedMs { get { return m_TrafficClock.ElapsedMilliseconds; } }
 		public void TrafficStatsReset() { TrafficStatsGameLevel = new TrafficStatsGameLevel(); m_TrafficClock.Restart(); }
 
-		// Sends to the listed actors of the room (to nobody else when none are listed: only this
-		// process's player is in it); delivered on a following frame.
+		// Sends to the listed actors of the room, or to all the others when none are listed (through the
+		// relay; without it only this process's player is in the room); delivered on a following frame.
 		public bool OpRaiseEvent(byte eventCode, object customEventContent, bool sendReliable, RaiseEventOptions raiseEventOptions)
 		{
 			return PhotonNetwork.RaiseEventLocal(eventCode, customEventContent, raiseEventOptions);
