@@ -1,6 +1,6 @@
 // Two games on this machine meet through Photon (the relay beside the game server stand-in) and play one
 // battle: this process is one player, a second game started as its own process (this assembly's Main,
-// run with "guest") is the other.
+// run with "guest") is the other, and a third ("watch"), a friend of this one, watches it.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -40,12 +40,13 @@ public class OnlineBattleTests
 		return F<int>(Battle, "m_WinnerUserID") + " | " + Field(eFieldSide.FRONT) + " | " + Field(eFieldSide.BACK);
 	}
 
-	// The second game: a new user who asks the player with the given user code to be friends, then asks
-	// friends for a battle and plays it; prints what it saw.
+	// A second or third game: a new user who asks the player with the given user code to be friends, then
+	// ("guest") asks friends for a battle and plays it, or ("watch") watches that player's battle from the
+	// friend list once the server says it runs; prints the end it saw.
 	public static int Main(string[] args)
 	{
 		var g = new GameHarness(true);
-		g.NewUserInMenu("Guest");
+		g.NewUserInMenu(args[0]);
 		var win = FriendWindow(g);
 		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
 		var find = win.GetComponentGroup_Find();
@@ -55,38 +56,71 @@ public class OnlineBattleTests
 		Assert.True(g.RunUntil(() => row.activeSelf, 300));
 		row.GetComponent<Menu_FriendListContent>().Click_Standby_Applying();
 		Assert.True(g.RunUntil(() => F<SERVER_TASK_FRIEND_CTRL>(row.GetComponent<Menu_FriendListContent>(), "m_Task").IsStateOK(), 300));
-		win.Click_RequestBattle();
-		Find<Menu_FriendPop_Battle>().Click_BattleSingle();
+		if (args[0] == "guest")
+		{
+			win.Click_RequestBattle();
+			Find<Menu_FriendPop_Battle>().Click_BattleSingle();
+		}
+		else
+		{
+			// The friend list is opened again until it offers the player's battle to watch.
+			Menu_FriendListContent friend = null;
+			while (true)
+			{
+				win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.LIST);
+				Assert.True(g.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
+				g.RunFrames(2);
+				friend = UnityEngine.Object.FindObjectsOfType<Menu_FriendListContent>().FirstOrDefault(c => c.GetFriendData()?.IsWatch() == true);
+				if (friend != null) break;
+				win.ClickClose();
+				Assert.True(g.RunUntil(() => !win, 300));
+				win = FriendWindow(g);
+			}
+			friend.Click_SubMenu();
+			Find<Menu_FriendPop_SubMenu>().Click_Btn(new UnityEngine.EventSystems.PointerEventData { pointerPress = new GameObject("3") });
+			Find<Menu_FriendPop_OkCancel>().Click_Ok();
+		}
 		Console.WriteLine("RESULT " + PlayToResult(g));
 		g.Dispose();
 		return 0;
+	}
+
+	static Process Start(string mode, string code, Action<string> result)
+	{
+		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		psi.ArgumentList.Add(typeof(OnlineBattleTests).Assembly.Location);
+		psi.ArgumentList.Add(mode);
+		psi.ArgumentList.Add(code);
+		var p = Process.Start(psi);
+		p.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("RESULT ")) result(e.Data.Substring(7)); };
+		p.BeginOutputReadLine();
+		return p;
 	}
 
 	[Fact]
 	public void FriendBattleBetweenTwoGamesPlaysToTheSameEnd()
 	{
 		h.NewUserInMenu("Host");
-		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-		psi.ArgumentList.Add(typeof(OnlineBattleTests).Assembly.Location);
-		psi.ArgumentList.Add("guest");
-		psi.ArgumentList.Add(AppManager.UserData.m_UserCode);
-		string result = null;
-		using var guest = Process.Start(psi);
-		guest.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("RESULT ")) result = e.Data.Substring(7); };
-		guest.BeginOutputReadLine();
+		int from = h.ServerLog.Length;
+		string result = null, watched = null;
+		using var guest = Start("guest", AppManager.UserData.m_UserCode, r => result = r);
+		using var watcher = Start("watch", AppManager.UserData.m_UserCode, r => watched = r);
 		try
 		{
-			// The guest's request to be friends is taken, then its battle request on the time line.
-			Assert.True(h.RunUntil(() => h.ServerLog.Any(l => l.StartsWith("Friend RequestBattle ") && l.Contains("-> 0 ")), 20000), "no battle request");
+			// The others' requests to be friends are taken, then the guest's battle request on the time line.
+			Assert.True(h.RunUntil(() => h.ServerLog.Skip(from).Any(l => l.StartsWith("Friend RequestBattle ") && l.Contains("-> 0 ")) && h.ServerLog.Skip(from).Count(l => l.StartsWith("Friend Push ")) == 2, 20000), "no battle request");
 			var win = FriendWindow(h);
 			win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.LIST);
 			var list = win.GetComponentGroup_List();
 			Assert.True(h.RunUntil(() => F<object>(list, "m_Task") == null, 300));
 			list.Click_Tab(2);
-			Menu_FriendListContent pending = null;
-			Assert.True(h.RunUntil(() => (pending = UnityEngine.Object.FindObjectsOfType<Menu_FriendListContent>().FirstOrDefault(c => c.GetFriendData()?.m_T_USER_PROFILE.m_DisplayName == "Guest")) != null, 300));
-			pending.Click_Pending_OK();
-			Assert.True(h.RunUntil(() => F<SERVER_TASK_FRIEND_CTRL>(pending, "m_Task").IsStateOK(), 300));
+			foreach (string name in new[] { "guest", "watch" })
+			{
+				Menu_FriendListContent pending = null;
+				Assert.True(h.RunUntil(() => (pending = UnityEngine.Object.FindObjectsOfType<Menu_FriendListContent>().FirstOrDefault(c => c.GetFriendData()?.m_T_USER_PROFILE.m_DisplayName == name)) != null, 300));
+				pending.Click_Pending_OK();
+				Assert.True(h.RunUntil(() => F<SERVER_TASK_FRIEND_CTRL>(pending, "m_Task").IsStateOK(), 300));
+			}
 			win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.TIME_LINE);
 			Menu_FriendTimelineContent request = null;
 			Assert.True(h.RunUntil(() => (request = UnityEngine.Object.FindObjectsOfType<Menu_FriendTimelineContent>().FirstOrDefault(c => F<T_TIME_LINE>(c, "m_TimeLine")?.m_Action == T_TIME_LINE.eAction.BATTLE_REQUEST)) != null, 600));
@@ -94,11 +128,14 @@ public class OnlineBattleTests
 			request.Click_Button(0);
 
 			string mine = PlayToResult(h);
-			Assert.True(guest.WaitForExit(60000));
+			Assert.True(guest.WaitForExit(60000) && watcher.WaitForExit(60000));
 			guest.WaitForExit();
-			// Both show the same winner and the same units left (each sees its own units in front).
+			watcher.WaitForExit();
+			// Both players and the friend who watched show the same winner and the same units left (each player
+			// sees its own units in front).
 			var theirs = result.Split(" | ");
 			Assert.Equal(theirs[0] + " | " + theirs[2] + " | " + theirs[1], mine);
+			Assert.Contains(watched, new[] { mine, result });
 
 			// The friend window comes back; the time line offers the replay that the room's master uploaded, and it
 			// plays to the same end.
@@ -123,6 +160,7 @@ public class OnlineBattleTests
 		finally
 		{
 			if (!guest.HasExited) guest.Kill();
+			if (!watcher.HasExited) watcher.Kill();
 		}
 	}
 }

@@ -244,6 +244,7 @@ static partial class Server
 		m_BattleDatetime = o.Playing.Date,
 		m_BattleRoom = o.Playing.Room,
 		m_BattleType = o.Playing.Type,
+		m_TournamentData = new { },
 	};
 	// re: the action's subject (chat message, item, battle type); group: the row it answers (a request or gift).
 	static TL Line(int from, int action, int to, string text = "", int value = 0, int reference = 0, int re = 0, int group = 0)
