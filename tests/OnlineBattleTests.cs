@@ -77,6 +77,7 @@ public class OnlineBattleTests
 				win = FriendWindow(g);
 			}
 			friend.Click_SubMenu();
+			// The sub menu's buttons are named by their eSubMenu value: 3 is WATCH.
 			Find<Menu_FriendPop_SubMenu>().Click_Btn(new UnityEngine.EventSystems.PointerEventData { pointerPress = new GameObject("3") });
 			Find<Menu_FriendPop_OkCancel>().Click_Ok();
 		}
