@@ -57,10 +57,9 @@ public class MenuCollectionTests
 		Assert.True(h.RunUntil(() => (window = Find<Menu_EpisodeWindow>()) != null && F<bool>(window, "m_TaskSetup")));
 		Assert.True(Asked("Story Episode", from));
 		Assert.Equal(M_STORY_BATTLE_LIST.Instance.FindID(1, 1).GetTitle(), F<Text>(window, "m_Title").text);
-		// The enemy list comes from the local stage table: two units in 1-1.
+		// The enemy list comes from the local stage table: the CPU's deck of eight in 1-1.
 		Transform enemies = F<GameObject>(window, "m_Node_EnemyDeck").transform;
-		Assert.True(enemies.GetChild(1).gameObject.activeSelf);
-		Assert.False(enemies.GetChild(2).gameObject.activeSelf);
+		Assert.True(enemies.GetChild(7).gameObject.activeSelf);
 
 		window.Click_Coin();
 		Assert.True(h.RunUntil(() => h.Scene == "Scenario"), "scene " + h.Scene);

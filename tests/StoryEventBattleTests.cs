@@ -1,0 +1,98 @@
+// Story, event, SARA, chance and tag-match battles against the CPU, started from the menu as a player does
+// and run to their results through the game's own ways of ending a battle.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameHarness;
+
+[Collection("Game")]
+public class StoryEventBattleTests
+{
+	readonly GameHarness h;
+	public StoryEventBattleTests(GameHarness harness) { h = harness; }
+
+	static Scene_Battle Battle { get { return Scene_Battle.Instance; } }
+	static string State { get { return F<object>(Battle, "m_State").ToString(); } }
+
+	bool InBattle(string state, int frames)
+	{
+		return h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && State == state, frames);
+	}
+
+	// One tap on the screen: the button down for a frame, then up.
+	void Touch()
+	{
+		Input.SetKey(KeyCode.Mouse0, true);
+		h.RunFrames(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		h.RunFrames(1);
+	}
+
+	// The scenario is read page by page with taps until it leaves for the given scene.
+	void ReadScenarioTo(string scene)
+	{
+		Assert.True(h.RunUntil(() => h.Scene == "Scenario" && Scene_Scenario.IsInstance()), "scene " + h.Scene);
+		Assert.True(h.RunUntil(() => { if (h.Scene == "Scenario") Touch(); return h.Scene == scene; }, 600), "scene " + h.Scene);
+	}
+
+	// The player taps the result screen and each reward window until the battle leaves for the given scene.
+	void TapResultTo(string scene)
+	{
+		Assert.True(h.RunUntil(() =>
+		{
+			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && State == "RESULT_WAIT") Battle.SetResultNext();
+			Find<Battle_ResultRewardWindow>()?.ClickOk();
+			return h.Scene == scene;
+		}, 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
+	}
+
+	// A deadly blow to the CPU's king through the CPU's own synced commands, as the game's own forced damage does.
+	static void FellCpuKing()
+	{
+		var cpu = Battle.GetOpponentTeam().GetPlayerList()[0];
+		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
+		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
+	}
+
+	// The menu turned to the story face, its chapter page settled.
+	Menu_StoryChapter StoryChapter(Scene_MenuCube menu)
+	{
+		menu.ChangeMenuTab((int)Scene_MenuCube.eMenu.STORY);
+		Assert.True(h.RunUntil(() => menu.GetCurrentMenu() == Scene_MenuCube.eMenu.STORY));
+		h.RunFrames(30);
+		return Find<Menu_StoryChapter>();
+	}
+
+	static int EpisodeState(Menu_StoryChapter chapter, int episode)
+	{
+		return chapter.transform.Find("root/menu_icon").GetChild(episode - 1).GetComponent<Animator>().GetInteger("EP_state");
+	}
+
+	[Fact]
+	public void StoryEpisodeRunsFromScenarioThroughBattleToTheNextEpisode()
+	{
+		var chapter = StoryChapter(h.NewUserInMenu("Storyteller"));
+		Assert.Equal(0, EpisodeState(chapter, 2));
+		chapter.Click_Btn(1);
+		Menu_EpisodeWindow window = null;
+		Assert.True(h.RunUntil(() => (window = Find<Menu_EpisodeWindow>()) != null && F<bool>(window, "m_TaskSetup")));
+		int mark = h.ServerLog.Length;
+		h.TakeLog();
+		window.Click_Coin();
+		ReadScenarioTo("Battle");
+		Assert.True(InBattle("MAIN", 3000), "state " + (Scene_Battle.IsInstance() ? State : h.Scene));
+		h.RunFrames(30);
+		FellCpuKing();
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		Assert.Contains(h.ServerLog.Skip(mark), l => l.StartsWith("Battle Result ") && l.Contains("-> 0 "));
+		TapResultTo("Scenario");
+		ReadScenarioTo("MenuCube");
+		Scene_MenuCube menu = null;
+		Assert.True(h.RunUntil(() => (menu = Find<Scene_MenuCube>()) != null && menu.IsStepExec()), "scene " + h.Scene);
+		// Episode 1-1 is complete (king, healer and guard all standing) and 1-2 is open on the chapter page.
+		Assert.Equal(new[] { 3, 1, 0 }, AppManager.UserData.m_T_STORY_BATTLE.m_EpisodeStateArray);
+		Assert.Equal(4, EpisodeState(StoryChapter(menu), 2));
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+}
