@@ -95,4 +95,48 @@ public class StoryEventBattleTests
 		Assert.Equal(4, EpisodeState(StoryChapter(menu), 2));
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
+
+	// Opens the event window from the battle face's banner, tapping the first visit's guides away.
+	Menu_EventBattle_window EventWindow()
+	{
+		Find<Menu_BannerSlide>().Click();
+		Menu_EventBattle_window window = null;
+		Assert.True(h.RunUntil(() =>
+		{
+			foreach (var g in Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
+			return (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update";
+		}, 300), "no event window");
+		return window;
+	}
+
+	[Fact]
+	public void EventBattleIsChargedAndItsWinCountedAndPaid()
+	{
+		h.NewUserInMenu("Challenger");
+		var window = EventWindow();
+		var task = F<SERVER_TASK_EVENT_BATTLE>(window, "m_Task");
+		Assert.Equal(0, task.m_T_EventBattle.m_WinPoint);
+		int stars = AppManager.UserData.GetHaveItemNum(40), coins = AppManager.UserData.GetHaveItemNum(30);
+		int mark = h.ServerLog.Length;
+		window.ClickBattleStart();
+		// Nobody else is matching: after the set number of time-outs the CPU steps in.
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		Assert.Equal(eBattleType.LIMITED_EVENT, AppManager.GameData.GetBattleRoom().m_BattleType);
+		h.RunFrames(30);
+		FellCpuKing();
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
+		Assert.Equal(1, result.m_BattlePoint);
+		TapResultTo("MenuCube");
+		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
+
+		// One star paid, the first count's reward (500 coins) given, and the window shows one win.
+		Assert.Equal(stars - 1, AppManager.UserData.GetHaveItemNum(40));
+		Assert.Equal(coins + 500, AppManager.UserData.GetHaveItemNum(30));
+		task = F<SERVER_TASK_EVENT_BATTLE>(EventWindow(), "m_Task");
+		Assert.Equal(1, task.m_T_EventBattle.m_WinPoint);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
 }

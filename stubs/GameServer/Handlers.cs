@@ -328,6 +328,8 @@ static partial class Server
 				Need(m != null && e >= 1 && e <= States(u, c).Length && States(u, c)[e - 1] >= 1, "episode not open");
 				Need(Pay(u, 30, N(m, "m_CoinNum")), "not enough coins");
 			}
+			// A limited event battle costs the event's stars.
+			if (type == 26 && !r.Cpu) Need(Pay(u, 40, N(T("M_EVENT_BATTLE")[0], "m_UseStarNum")), "not enough stars");
 			var logs = Starts.TryGetValue(room, out var l) ? l : Starts[room] = new List<LogStart>();
 			int id = r.Cpu ? r.I("USER_ID") : u.Id;
 			logs.RemoveAll(x => x.m_UserID == id);
@@ -382,7 +384,8 @@ static partial class Server
 			m_EndTime = (string)M["EVENT_PERIOD"][1],
 			m_M_EventBattle = T("M_EVENT_BATTLE")[0],
 			m_T_EventBattle = new { m_EventID = N(T("M_EVENT_BATTLE")[0], "m_EventID"), m_UserID = r.U.Id, m_WinPoint = r.U.EventPoint, m_Updatetime = Now() },
-			m_RewardList = M["EVENT_REWARD"].AsArray().Select(x => Rw((int)x[0], (int)x[1], (int)x[2], Bind((int)x[0], (int)x[1]), null, (int)x[3])).ToList(),
+			// Each reward row is [type, id, num, the win count it pays at].
+			m_RewardList = M["EVENT_REWARD"].AsArray().Select(x => Rw((int)x[0], (int)x[1], (int)x[2], Bind((int)x[0], (int)x[1]), stop: (int)x[3])).ToList(),
 		},
 		["EventBanner"] = r => new
 		{
@@ -663,9 +666,9 @@ static partial class Server
 	};
 
 	//	Rewards: Grant adds to the user and lists what was given as M_REWARD_APPLY.
-	static object Rw(int type, int id, int num, object bind = null, object clone = null, double rate = 0) => new
+	static object Rw(int type, int id, int num, object bind = null, object clone = null, double rate = 0, int stop = 0) => new
 	{
-		m_ApplyType = type, m_ApplyID = id, m_ApplyNum = num, remainStop = 0, apply_rate = rate, m_BindData = bind ?? new { }, m_Clone = clone ?? new { },
+		m_ApplyType = type, m_ApplyID = id, m_ApplyNum = num, remainStop = stop, apply_rate = rate, m_BindData = bind ?? new { }, m_Clone = clone ?? new { },
 	};
 	static object Bind(int type, int id) => type switch
 	{
@@ -872,9 +875,14 @@ static partial class Server
 		}
 		else if (type == 26)
 		{
-			// Limited event: 10 points a win, 3 a draw, 1 a loss.
-			add = res == 1 ? 10 : res == 0 ? 3 : 1;
-			point = u.EventPoint += add;
+			// Limited event: wins are counted, each paying the rewards of its count.
+			if (res == 1)
+			{
+				foreach (var x in M["EVENT_REWARD"].AsArray().Where(x => (int)x[3] == u.EventPoint)) Grant(u, (int)x[0], (int)x[1], (int)x[2], rw);
+				u.EventPoint++;
+				add = 1;
+			}
+			point = u.EventPoint;
 		}
 
 		// The record (history, world battles) and the uploaded replay.
@@ -935,7 +943,7 @@ static partial class Server
 		};
 	}
 	static string NpcName(int id) => id > 900000 ? (string)M["NPC_NAMES"][(id - 900001) % M["NPC_NAMES"].AsArray().Count] : "CPU";
-	// The points a battle shows: event points, tournament points, else arena points.
+	// The points a battle shows: event wins, tournament points, else arena points.
 	static int Points(User u, int type, int general) => type == 26 ? u.EventPoint
 		: type == 25 ? Parts.FirstOrDefault(x => x.m_UserID == u.Id && x.m_CompetitionsID == general)?.m_WinPoint ?? 0 : u.Arena.m_Point;
 
