@@ -15,8 +15,9 @@ public class Menu_SpecialContent : MonoBehaviour
 	private int m_SubID;
 	private enum EState
 	{
-		Open,
+		None,
 		Planned,
+		Open,
 		End
 	}
 	private EState m_State;
@@ -48,7 +49,7 @@ public class Menu_SpecialContent : MonoBehaviour
 		m_ID				= data.m_ID;
 		m_SubID				= data.m_SubID;
 		m_BannerLink		= data.m_BannerLink;
-		// Server state values map onto EState by position, so 0 is Open, 1 Planned, 2 End.
+		// Server state values are M_EVENT_BANNER.eState's, so 1 is Planned, 2 Open, 3 End.
 		m_State				= (EState)data.m_State;
 		m_SubState			= data.m_SubState;
 		m_Parent			= parent;

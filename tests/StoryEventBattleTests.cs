@@ -139,4 +139,52 @@ public class StoryEventBattleTests
 		Assert.Equal(1, task.m_T_EventBattle.m_WinPoint);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
+
+	// Runs frames while the user taps away the one-shot guides a first visit shows.
+	bool RunTapping(System.Func<bool> done, int frames = 600)
+	{
+		return h.RunUntil(() =>
+		{
+			foreach (var g in Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
+			return done();
+		}, frames);
+	}
+
+	// The side story's entries as the Sara window lists them, once it has built its list.
+	Menu_EpisodeTB2Content[] SideStory(int count)
+	{
+		Menu_EpisodeTB2Content[] list = null;
+		Assert.True(h.RunUntil(() => (list = Object.FindObjectsOfType<Menu_EpisodeTB2Content>()).Length == count), "side story entries " + list?.Length + " window " + (Find<Menu_EpisodeTB2Window>() != null) + " " + (Find<Menu_EpisodeTB2Window>() is Menu_EpisodeTB2Window w ? F<object>(w, "_mode") : ""));
+		return list;
+	}
+
+	[Fact]
+	public void SaraBattleRunsToItsResultAndBack()
+	{
+		var menu = h.NewUserInMenu("Encounter");
+		menu.ClickSpecialWindowStart();
+		Menu_SpecialContent sara = null;
+		Assert.True(RunTapping(() => (sara = Object.FindObjectsOfType<Menu_SpecialContent>().FirstOrDefault(c => F<int>(c, "m_ID") == 1)) != null
+			&& Find<Menu_SpecialWindow>().IsOpenEnd()), "no Sara encounter");
+		h.RunFrames(5);
+		sara.ClickBanner();
+		h.RunFrames(10);
+		// Chapter 1 of the side story is read first; then chapter 2, its battle, is offered.
+		SideStory(1)[0].ClickEpisodeStart();
+		ReadScenarioTo("MenuCube");
+		var battle = SideStory(2).Single(c => !F<bool>(c, "_isEpisode"));
+		battle.ClickBattleStart();
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		Assert.Equal(eBattleType.EVENT_SARA, AppManager.GameData.GetBattleRoom().m_BattleType);
+		h.RunFrames(30);
+		FellCpuKing();
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		Assert.True(F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
+		TapResultTo("MenuCube");
+		// Back in the menu, the side story's window is open again.
+		SideStory(2);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
 }
