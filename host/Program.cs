@@ -94,6 +94,10 @@ public static class Program
 		});
 		EngineLoop.RegisterPrefab("Stage_Skill", typeof(Battle_StageSkill));
 		EngineLoop.RegisterPrefabSetup("Stage_Skill", skill => EmptyPublicReferences(skill.GetComponent<Battle_StageSkill>()));
+		// The chance event's prefab carries its script, awake (with its animator) before the battle hides it; its
+		// controller raises "end" when an animation is over and "wait" when its window is up.
+		EngineLoop.RegisterPrefab("UI_event_chance01a", typeof(Event_Chance_Bounus), typeof(Animator));
+		EngineLoop.RegisterPrefabSetup("UI_event_chance01a", chance => chance.GetComponent<Animator>().raisedByController = new[] { "end", "wait" });
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));

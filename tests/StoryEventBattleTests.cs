@@ -40,7 +40,8 @@ public class StoryEventBattleTests
 	{
 		Assert.True(h.RunUntil(() =>
 		{
-			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && State == "RESULT_WAIT") Battle.SetResultNext();
+			// The result screen and the chance's own tap screen both go on through SetResultNext.
+			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && (State == "RESULT_WAIT" || State.StartsWith("CHANCE_"))) Battle.SetResultNext();
 			Find<Battle_ResultRewardWindow>()?.ClickOk();
 			return h.Scene == scene;
 		}, 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
@@ -185,6 +186,34 @@ public class StoryEventBattleTests
 		TapResultTo("MenuCube");
 		// Back in the menu, the side story's window is open again.
 		SideStory(2);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
+
+	// An arena battle from the menu, won by the CPU king's fall; returns the chance it showed, if any.
+	Event_Chance_Base ArenaBattleWon()
+	{
+		Find<Scene_MenuCube>().ClickBattleStart((int)eBattleType.ARENA);
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State + " " + F<object>(Battle, "m_InitStep") : ""));
+		h.RunFrames(30);
+		var chance = F<Event_Chance_Base>(Battle, "m_Event_ChanceSystem");
+		System.Console.WriteLine("DBG chance " + (chance != null) + " tag " + F<bool>(Battle, "m_TagMatchBattle") + " back " + string.Join(" ", Battle.GetTeamFromSide(eFieldSide.BACK).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.IsKing())));
+		FellCpuKing();
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		Assert.True(F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
+		TapResultTo("MenuCube");
+		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
+		return chance;
+	}
+
+	[Fact]
+	public void ChanceBattleAndTagMatchComeUpByTheirRatesAndRunToTheirResults()
+	{
+		h.NewUserInMenu("Lucky");
+		h.TakeLog();
+		Assert.Null(ArenaBattleWon());
+		Assert.NotNull(ArenaBattleWon());
+		Assert.NotNull(ArenaBattleWon());
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 }

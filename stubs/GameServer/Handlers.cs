@@ -335,10 +335,10 @@ static partial class Server
 			logs.RemoveAll(x => x.m_UserID == id);
 			logs.Add(new LogStart { m_UserID = id, m_Emblem = r.Cpu ? 1 : u.Prof.m_Emblem, m_TeamID = r.I("BTL_TEAM"), m_DisplayName = r.Cpu ? NpcName(id) : u.Prof.m_DisplayName, m_RoomName = room, m_DeckUnitJson = r.S("BTL_DECK") });
 			var opp = Ints(r.S("BTL_FOLLOW")).Where(Users.ContainsKey).Select(i => Users[i]).FirstOrDefault();
-			return r.Cpu ? null : new { m_BattlePoint = Points(u, type, r.I("BTL_RANK")), m_OppBattlePoint = opp == null ? 0 : Points(opp, type, r.I("BTL_RANK")) };
+			return r.Cpu ? null : With(new { m_BattlePoint = Points(u, type, r.I("BTL_RANK")), m_OppBattlePoint = opp == null ? 0 : Points(opp, type, r.I("BTL_RANK")) }, ChanceOf(room));
 		},
 		["Battle/AiUser"] = r => new { m_NPCData = Enumerable.Range(0, Math.Max(1, r.I("NUM", 1))).Select(i => Npc(r.U, i)).ToList() },
-		["Battle/Matching"] = r => new { m_NPCData = Npc(r.U, Rnd.Next(M["NPC_NAMES"].AsArray().Count)) },
+		["Battle/Matching"] = r => With(new { m_NPCData = Npc(r.U, Rnd.Next(M["NPC_NAMES"].AsArray().Count)) }, NewChance(r.U, r.I("ID"), r.S("BTL_ROOM"))),
 		["Battle/Log"] = r => { BattleLogs.Add(r.S("BTL_LOG")); return null; },
 		["Battle/Result"] = r => r.Cpu ? null : BattleResult(r),
 		["Battle/Watch"] = r => new { m_mainRewardData = None },
@@ -920,11 +920,42 @@ static partial class Server
 			m_AddBattlePoint = add,
 			m_mainRewardData = rw,
 			m_rewardCapsuleObj = capsule ?? new { },
-			m_chanceRewardData = None,
+			m_chanceRewardData = ChanceReward(u, room, res == 1),
 			m_FRIEND_INFO = FriendInfo(u),
 			// Real players met in the battle that are not yet linked to this user.
 			m_CanFriendList = Ints(r.S("BTL_FOLLOW")).Where(i => i != u.Id && Users.ContainsKey(i) && RelOf(u.Id, i) == null).Select(i => Users[i].Prof).ToList(),
 		};
+	}
+
+	//	Chances (M_CHANCE_SYSTEM): each comes up in an arena battle when the user's count of it, raised by its
+	//	m_ChancePer (of 10000) at each arena matching, reaches 10000; one a battle, kept for its room.
+	static readonly Dictionary<string, JsonNode> RoomChances = new();
+	static object NewChance(User u, int type, string room)
+	{
+		if (type != 10) return new { };
+		JsonNode hit = null;
+		foreach (var c in T("M_CHANCE_SYSTEM"))
+		{
+			var b = u.Blk("chance" + N(c, "m_ChanceID"));
+			b.m_Value += N(c, "m_ChancePer");
+			if (hit == null && b.m_Value >= 10000) { b.m_Value -= 10000; hit = c; }
+		}
+		if (hit != null) RoomChances[room] = hit;
+		return ChanceOf(room);
+	}
+	static object ChanceOf(string room) => RoomChances.TryGetValue(room, out var c) ? new
+	{
+		m_CHANCE_DATA = new { m_DeveloperID = 0, m_M_CHANCE_SYSTEM = c, m_T_CHANCE_SYSTEM = new { m_ChanceID = N(c, "m_ChanceID"), m_ChanceValue = 0, m_ChanceData = "[]" }, m_ChanceDataTo = "", m_ChanceDataFrom = "" },
+	} : new { };
+	// The chance's win or lose reward, paid once with the battle's result.
+	static List<object> ChanceReward(User u, string room, bool win)
+	{
+		var rw = new List<object>();
+		if (!RoomChances.Remove(room, out var c)) return rw;
+		string k = win ? "m_Win" : "m_Lose";
+		int[] t = A(c, k + "TypeJson"), id = A(c, k + "IDJson"), n = A(c, k + "NumJson");
+		for (int i = 0; i < t.Length; i++) Grant(u, t[i], id[i], n[i], rw);
+		return rw;
 	}
 
 	//	CPU players: their profile and units, at the level of the user's strongest unit.

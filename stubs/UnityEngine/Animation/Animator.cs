@@ -43,7 +43,11 @@ namespace UnityEngine
 		readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 		readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
 		int m_State;
+		readonly Dictionary<int, int> m_Lowered = new Dictionary<int, int>();
 		public float speed = 1f;
+		// Set by a layout whose controller raises these Bools when an animation is over: with no animation time they
+		// read raised, from the frame after code lowers them.
+		public string[] raisedByController = new string[0];
 
 		public static int StringToHash(string name)
 		{
@@ -66,9 +70,14 @@ namespace UnityEngine
 		T Get<T>(int id) { object v; return m_Values.TryGetValue(id, out v) && v is T t ? t : default(T); }
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); }
+		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); m_Lowered[id] = value ? -1 : Time.frameCount; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return m_Values.ContainsKey(id) || (id != s_End && id != s_DeadClose) ? Get<bool>(id) : true; }
+		public bool GetBool(int id) { return Raised(id) || (m_Values.ContainsKey(id) || (id != s_End && id != s_DeadClose) ? Get<bool>(id) : true); }
+		bool Raised(int id)
+		{
+			int f;
+			return System.Array.Exists(raisedByController, n => StringToHash(n) == id) && (!m_Lowered.TryGetValue(id, out f) || f >= 0 && Time.frameCount > f);
+		}
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
