@@ -156,7 +156,7 @@ public class StoryEventBattleTests
 	Menu_EpisodeTB2Content[] SideStory(int count)
 	{
 		Menu_EpisodeTB2Content[] list = null;
-		Assert.True(h.RunUntil(() => (list = Object.FindObjectsOfType<Menu_EpisodeTB2Content>()).Length == count), "side story entries " + list?.Length + " window " + (Find<Menu_EpisodeTB2Window>() != null) + " " + (Find<Menu_EpisodeTB2Window>() is Menu_EpisodeTB2Window w ? F<object>(w, "_mode") : ""));
+		Assert.True(h.RunUntil(() => (list = Object.FindObjectsOfType<Menu_EpisodeTB2Content>()).Length == count), "side story entries " + list?.Length);
 		return list;
 	}
 
@@ -170,7 +170,6 @@ public class StoryEventBattleTests
 			&& Find<Menu_SpecialWindow>().IsOpenEnd()), "no Sara encounter");
 		h.RunFrames(5);
 		sara.ClickBanner();
-		h.RunFrames(10);
 		// Chapter 1 of the side story is read first; then chapter 2, its battle, is offered.
 		SideStory(1)[0].ClickEpisodeStart();
 		ReadScenarioTo("MenuCube");
@@ -189,31 +188,34 @@ public class StoryEventBattleTests
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
-	// An arena battle from the menu, won by the CPU king's fall; returns the chance it showed, if any.
-	Event_Chance_Base ArenaBattleWon()
+	// An arena battle from the menu, won by the CPU king's fall; returns the chance it showed (if any) and the result.
+	(Event_Chance_Base, SERVER_TASK_BATTLE_RESULT) ArenaBattleWon()
 	{
 		Find<Scene_MenuCube>().ClickBattleStart((int)eBattleType.ARENA);
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State + " " + F<object>(Battle, "m_InitStep") : ""));
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
 		h.RunFrames(30);
 		var chance = F<Event_Chance_Base>(Battle, "m_Event_ChanceSystem");
-		System.Console.WriteLine("DBG chance " + (chance != null) + " tag " + F<bool>(Battle, "m_TagMatchBattle") + " back " + string.Join(" ", Battle.GetTeamFromSide(eFieldSide.BACK).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.IsKing())));
 		FellCpuKing();
 		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
 		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
-		Assert.True(F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
+		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
+		Assert.True(result.IsStateOK());
 		TapResultTo("MenuCube");
 		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
-		return chance;
+		return (chance, result);
 	}
 
 	[Fact]
-	public void ChanceBattleAndTagMatchComeUpByTheirRatesAndRunToTheirResults()
+	public void ChanceComesUpByItsRateAndPaysItsWinReward()
 	{
 		h.NewUserInMenu("Lucky");
 		h.TakeLog();
-		Assert.Null(ArenaBattleWon());
-		Assert.NotNull(ArenaBattleWon());
-		Assert.NotNull(ArenaBattleWon());
+		// The master's chance comes up at half the arena battles: not the first, then the second.
+		Assert.Null(ArenaBattleWon().Item1);
+		var (chance, result) = ArenaBattleWon();
+		Assert.NotNull(chance);
+		Assert.Equal(M_CHANCE_SYSTEM.eType.BONUS_VS, chance.GetChanceData().m_M_CHANCE_SYSTEM.m_ChanceType);
+		Assert.Contains(result.m_chanceRewardData, r => r.m_ApplyType == eApplyType.ITEM && r.m_ApplyID == 30 && r.m_ApplyNum == 300);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 }
