@@ -98,6 +98,9 @@ public static class Program
 		// controller raises "end" when an animation is over and "wait" when its window is up.
 		EngineLoop.RegisterPrefab("UI_event_chance01a", typeof(Event_Chance_Bounus), typeof(Animator));
 		EngineLoop.RegisterPrefabSetup("UI_event_chance01a", chance => chance.GetComponent<Animator>().raisedByController = new[] { "end", "wait" });
+		// The unit window's skill picture stays hidden until the window shows it.
+		EngineLoop.RegisterPrefabSetup("Menu_Profile_UnitWindow", window =>
+			((Component)typeof(Menu_Profile_UnitWindow).GetField("m_SkillPic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<Menu_Profile_UnitWindow>())).gameObject.SetActive(false));
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));

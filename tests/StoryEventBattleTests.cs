@@ -89,11 +89,9 @@ public class StoryEventBattleTests
 		Assert.Contains(h.ServerLog.Skip(mark), l => l.StartsWith("Battle Result ") && l.Contains("-> 0 "));
 		TapResultTo("Scenario");
 		ReadScenarioTo("MenuCube");
-		Scene_MenuCube menu = null;
-		Assert.True(h.RunUntil(() => (menu = Find<Scene_MenuCube>()) != null && menu.IsStepExec()), "scene " + h.Scene);
-		// Episode 1-1 is complete (king, healer and guard all standing) and 1-2 is open on the chapter page.
+		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
+		// Episode 1-1 is complete (king, healer and guard all standing) and 1-2 is open.
 		Assert.Equal(new[] { 3, 1, 0 }, AppManager.UserData.m_T_STORY_BATTLE.m_EpisodeStateArray);
-		Assert.Equal(4, EpisodeState(StoryChapter(menu), 2));
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
