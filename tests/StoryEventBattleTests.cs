@@ -1,5 +1,5 @@
-// Story, event, SARA, chance and tag-match battles against the CPU, started from the menu as a player does
-// and run to their results through the game's own ways of ending a battle.
+// Story, event, SARA and chance battles against the CPU, started from the menu as a player does and won
+// through the game's own way of ending a battle: the CPU king's fall.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,13 +47,23 @@ public class StoryEventBattleTests
 		}, 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
 	}
 
-	// A deadly blow to the CPU's king through the CPU's own synced commands, as the game's own forced damage does.
-	static void FellCpuKing()
+	// Once the battle runs, a deadly blow to the CPU's king through the CPU's own synced commands (as the game's
+	// own forced damage does) wins it; returns the result the server answered.
+	SERVER_TASK_BATTLE_RESULT WinByKingFall()
 	{
+		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
+		h.RunFrames(30);
 		var cpu = Battle.GetOpponentTeam().GetPlayerList()[0];
 		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
 		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
+		Assert.True(result.IsStateOK());
+		return result;
 	}
+
+	bool InMenu() { return h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()); }
 
 	// The menu turned to the story face, its chapter page settled.
 	Menu_StoryChapter StoryChapter(Scene_MenuCube menu)
@@ -81,61 +91,13 @@ public class StoryEventBattleTests
 		h.TakeLog();
 		window.Click_Coin();
 		ReadScenarioTo("Battle");
-		Assert.True(InBattle("MAIN", 3000), "state " + (Scene_Battle.IsInstance() ? State : h.Scene));
-		h.RunFrames(30);
-		FellCpuKing();
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
-		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
+		WinByKingFall();
 		Assert.Contains(h.ServerLog.Skip(mark), l => l.StartsWith("Battle Result ") && l.Contains("-> 0 "));
 		TapResultTo("Scenario");
 		ReadScenarioTo("MenuCube");
-		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
+		Assert.True(InMenu(), "scene " + h.Scene);
 		// Episode 1-1 is complete (king, healer and guard all standing) and 1-2 is open.
 		Assert.Equal(new[] { 3, 1, 0 }, AppManager.UserData.m_T_STORY_BATTLE.m_EpisodeStateArray);
-		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
-	}
-
-	// Opens the event window from the battle face's banner, tapping the first visit's guides away.
-	Menu_EventBattle_window EventWindow()
-	{
-		Find<Menu_BannerSlide>().Click();
-		Menu_EventBattle_window window = null;
-		Assert.True(h.RunUntil(() =>
-		{
-			foreach (var g in Object.FindObjectsOfType<Event_Battle_Guide>())
-				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
-			return (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update";
-		}, 300), "no event window");
-		return window;
-	}
-
-	[Fact]
-	public void EventBattleIsChargedAndItsWinCountedAndPaid()
-	{
-		h.NewUserInMenu("Challenger");
-		var window = EventWindow();
-		var task = F<SERVER_TASK_EVENT_BATTLE>(window, "m_Task");
-		Assert.Equal(0, task.m_T_EventBattle.m_WinPoint);
-		int stars = AppManager.UserData.GetHaveItemNum(40), coins = AppManager.UserData.GetHaveItemNum(30);
-		int mark = h.ServerLog.Length;
-		window.ClickBattleStart();
-		// Nobody else is matching: after the set number of time-outs the CPU steps in.
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
-		Assert.Equal(eBattleType.LIMITED_EVENT, AppManager.GameData.GetBattleRoom().m_BattleType);
-		h.RunFrames(30);
-		FellCpuKing();
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
-		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
-		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
-		Assert.Equal(1, result.m_BattlePoint);
-		TapResultTo("MenuCube");
-		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
-
-		// One star paid, the first count's reward (500 coins) given, and the window shows one win.
-		Assert.Equal(stars - 1, AppManager.UserData.GetHaveItemNum(40));
-		Assert.Equal(coins + 500, AppManager.UserData.GetHaveItemNum(30));
-		task = F<SERVER_TASK_EVENT_BATTLE>(EventWindow(), "m_Task");
-		Assert.Equal(1, task.m_T_EventBattle.m_WinPoint);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
@@ -148,6 +110,38 @@ public class StoryEventBattleTests
 				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
 			return done();
 		}, frames);
+	}
+
+	// Opens the event window from the battle face's banner, tapping the first visit's guides away.
+	Menu_EventBattle_window EventWindow()
+	{
+		Find<Menu_BannerSlide>().Click();
+		Menu_EventBattle_window window = null;
+		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update"), "no event window");
+		return window;
+	}
+
+	[Fact]
+	public void EventBattleIsChargedAndItsWinCountedAndPaid()
+	{
+		h.NewUserInMenu("Challenger");
+		var window = EventWindow();
+		var task = F<SERVER_TASK_EVENT_BATTLE>(window, "m_Task");
+		Assert.Equal(0, task.m_T_EventBattle.m_WinPoint);
+		int stars = AppManager.UserData.GetHaveItemNum(40), coins = AppManager.UserData.GetHaveItemNum(30);
+		window.ClickBattleStart();
+		// Nobody else is matching: after the set number of time-outs the CPU steps in.
+		Assert.Equal(1, WinByKingFall().m_BattlePoint);
+		Assert.Equal(eBattleType.LIMITED_EVENT, AppManager.GameData.GetBattleRoom().m_BattleType);
+		TapResultTo("MenuCube");
+		Assert.True(InMenu(), "scene " + h.Scene);
+
+		// One star paid, the first count's reward (500 coins) given, and the window shows one win.
+		Assert.Equal(stars - 1, AppManager.UserData.GetHaveItemNum(40));
+		Assert.Equal(coins + 500, AppManager.UserData.GetHaveItemNum(30));
+		task = F<SERVER_TASK_EVENT_BATTLE>(EventWindow(), "m_Task");
+		Assert.Equal(1, task.m_T_EventBattle.m_WinPoint);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
 	// The side story's entries as the Sara window lists them, once it has built its list.
@@ -173,13 +167,9 @@ public class StoryEventBattleTests
 		ReadScenarioTo("MenuCube");
 		var battle = SideStory(2).Single(c => !F<bool>(c, "_isEpisode"));
 		battle.ClickBattleStart();
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
+		// Sara's boss is the CPU's king.
+		WinByKingFall();
 		Assert.Equal(eBattleType.EVENT_SARA, AppManager.GameData.GetBattleRoom().m_BattleType);
-		h.RunFrames(30);
-		FellCpuKing();
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
-		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
-		Assert.True(F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
 		TapResultTo("MenuCube");
 		// Back in the menu, the side story's window is open again.
 		SideStory(2);
@@ -190,16 +180,10 @@ public class StoryEventBattleTests
 	(Event_Chance_Base, SERVER_TASK_BATTLE_RESULT) ArenaBattleWon()
 	{
 		Find<Scene_MenuCube>().ClickBattleStart((int)eBattleType.ARENA);
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
-		h.RunFrames(30);
+		var result = WinByKingFall();
 		var chance = F<Event_Chance_Base>(Battle, "m_Event_ChanceSystem");
-		FellCpuKing();
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
-		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
-		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
-		Assert.True(result.IsStateOK());
 		TapResultTo("MenuCube");
-		Assert.True(h.RunUntil(() => Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec()), "scene " + h.Scene);
+		Assert.True(InMenu(), "scene " + h.Scene);
 		return (chance, result);
 	}
 
