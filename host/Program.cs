@@ -119,6 +119,11 @@ public static class Program
 		});
 		EngineLoop.RegisterPrefab("Stage_Skill", typeof(Battle_StageSkill));
 		EngineLoop.RegisterPrefabSetup("Stage_Skill", skill => EmptyPublicReferences(skill.GetComponent<Battle_StageSkill>()));
+		// The chance event's prefab carries its script, awake (with its animator) before the battle hides it.
+		EngineLoop.RegisterPrefab("UI_event_chance01a", typeof(Event_Chance_Bounus), typeof(Animator));
+		// The unit window's skill picture stays hidden until the window shows it.
+		EngineLoop.RegisterPrefabSetup("Menu_Profile_UnitWindow", window =>
+			((Component)typeof(Menu_Profile_UnitWindow).GetField("m_SkillPic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<Menu_Profile_UnitWindow>())).gameObject.SetActive(false));
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));

@@ -345,16 +345,18 @@ static partial class Server
 				Need(m != null && e >= 1 && e <= States(u, c).Length && States(u, c)[e - 1] >= 1, "episode not open");
 				Need(Pay(u, 30, N(m, "m_CoinNum")), "not enough coins");
 			}
+			// A limited event battle costs the event's stars.
+			if (type == 26 && !r.Cpu) Need(Pay(u, 40, N(T("M_EVENT_BATTLE")[0], "m_UseStarNum")), "not enough stars");
 			var logs = Starts.TryGetValue(room, out var l) ? l : Starts[room] = new List<LogStart>();
 			if (!r.Cpu) u.Playing = (room, type, Now());
 			int id = r.Cpu ? r.I("USER_ID") : u.Id;
 			logs.RemoveAll(x => x.m_UserID == id);
 			logs.Add(new LogStart { m_UserID = id, m_Emblem = r.Cpu ? 1 : u.Prof.m_Emblem, m_TeamID = r.I("BTL_TEAM"), m_DisplayName = r.Cpu ? NpcName(id) : u.Prof.m_DisplayName, m_RoomName = room, m_DeckUnitJson = r.S("BTL_DECK") });
 			var opp = Ints(r.S("BTL_FOLLOW")).Where(Users.ContainsKey).Select(i => Users[i]).FirstOrDefault();
-			return r.Cpu ? null : new { m_BattlePoint = Points(u, type, r.I("BTL_RANK")), m_OppBattlePoint = opp == null ? 0 : Points(opp, type, r.I("BTL_RANK")) };
+			return r.Cpu ? null : With(new { m_BattlePoint = Points(u, type, r.I("BTL_RANK")), m_OppBattlePoint = opp == null ? 0 : Points(opp, type, r.I("BTL_RANK")) }, ChanceOf(room));
 		},
 		["Battle/AiUser"] = r => new { m_NPCData = Enumerable.Range(0, Math.Max(1, r.I("NUM", 1))).Select(i => Npc(r.U, i)).ToList() },
-		["Battle/Matching"] = r => new { m_NPCData = Npc(r.U, Rnd.Next(M["NPC_NAMES"].AsArray().Count)) },
+		["Battle/Matching"] = r => With(new { m_NPCData = Npc(r.U, Rnd.Next(M["NPC_NAMES"].AsArray().Count)) }, NewChance(r.U, r.I("ID"), r.S("BTL_ROOM"))),
 		["Battle/Log"] = r => { BattleLogs.Add(r.S("BTL_LOG")); return null; },
 		["Battle/Result"] = r => r.Cpu ? null : BattleResult(r),
 		["Battle/Watch"] = r => new { m_mainRewardData = None },
@@ -400,7 +402,8 @@ static partial class Server
 			m_EndTime = (string)M["EVENT_PERIOD"][1],
 			m_M_EventBattle = T("M_EVENT_BATTLE")[0],
 			m_T_EventBattle = new { m_EventID = N(T("M_EVENT_BATTLE")[0], "m_EventID"), m_UserID = r.U.Id, m_WinPoint = r.U.EventPoint, m_Updatetime = Now() },
-			m_RewardList = M["EVENT_REWARD"].AsArray().Select(x => Rw((int)x[0], (int)x[1], (int)x[2], Bind((int)x[0], (int)x[1]), null, (int)x[3])).ToList(),
+			// Each reward row is [type, id, num, the win count it pays at].
+			m_RewardList = M["EVENT_REWARD"].AsArray().Select(x => Rw((int)x[0], (int)x[1], (int)x[2], Bind((int)x[0], (int)x[1]), stop: (int)x[3])).ToList(),
 		},
 		["EventBanner"] = r => new
 		{
@@ -685,9 +688,9 @@ static partial class Server
 	};
 
 	//	Rewards: Grant adds to the user and lists what was given as M_REWARD_APPLY.
-	static object Rw(int type, int id, int num, object bind = null, object clone = null, double rate = 0) => new
+	static object Rw(int type, int id, int num, object bind = null, object clone = null, double rate = 0, int stop = 0) => new
 	{
-		m_ApplyType = type, m_ApplyID = id, m_ApplyNum = num, remainStop = 0, apply_rate = rate, m_BindData = bind ?? new { }, m_Clone = clone ?? new { },
+		m_ApplyType = type, m_ApplyID = id, m_ApplyNum = num, remainStop = stop, apply_rate = rate, m_BindData = bind ?? new { }, m_Clone = clone ?? new { },
 	};
 	static object Bind(int type, int id) => type switch
 	{
@@ -909,9 +912,14 @@ static partial class Server
 		}
 		else if (type == 26)
 		{
-			// Limited event: 10 points a win, 3 a draw, 1 a loss.
-			add = res == 1 ? 10 : res == 0 ? 3 : 1;
-			point = u.EventPoint += add;
+			// Limited event: wins are counted, each paying the rewards of its count.
+			if (res == 1)
+			{
+				foreach (var x in M["EVENT_REWARD"].AsArray().Where(x => (int)x[3] == u.EventPoint)) Grant(u, (int)x[0], (int)x[1], (int)x[2], rw);
+				u.EventPoint++;
+				add = 1;
+			}
+			point = u.EventPoint;
 		}
 
 		// The record (history, world battles) and the uploaded replay.
@@ -951,11 +959,42 @@ static partial class Server
 			m_AddBattlePoint = add,
 			m_mainRewardData = rw,
 			m_rewardCapsuleObj = capsule ?? new { },
-			m_chanceRewardData = None,
+			m_chanceRewardData = ChanceReward(u, room, res == 1),
 			m_FRIEND_INFO = FriendInfo(u),
 			// Real players met in the battle that are not yet linked to this user.
 			m_CanFriendList = Ints(r.S("BTL_FOLLOW")).Where(i => i != u.Id && Users.ContainsKey(i) && RelOf(u.Id, i) == null).Select(i => Users[i].Prof).ToList(),
 		};
+	}
+
+	//	Chances (M_CHANCE_SYSTEM): each comes up in an arena battle when the user's count of it, raised by its
+	//	m_ChancePer (of 10000) at each arena matching, reaches 10000; one a battle, kept for its room.
+	static readonly Dictionary<string, JsonNode> RoomChances = new();
+	static object NewChance(User u, int type, string room)
+	{
+		if (type != 10) return new { };
+		JsonNode hit = null;
+		foreach (var c in T("M_CHANCE_SYSTEM"))
+		{
+			var b = u.Blk("chance" + N(c, "m_ChanceID"));
+			b.m_Value += N(c, "m_ChancePer");
+			if (hit == null && b.m_Value >= 10000) { b.m_Value -= 10000; hit = c; }
+		}
+		if (hit != null) RoomChances[room] = hit;
+		return ChanceOf(room);
+	}
+	static object ChanceOf(string room) => RoomChances.TryGetValue(room, out var c) ? new
+	{
+		m_CHANCE_DATA = new { m_DeveloperID = 0, m_M_CHANCE_SYSTEM = c, m_T_CHANCE_SYSTEM = new { m_ChanceID = N(c, "m_ChanceID"), m_ChanceValue = 0, m_ChanceData = "[]" }, m_ChanceDataTo = "", m_ChanceDataFrom = "" },
+	} : new { };
+	// The chance's win or lose reward, paid once with the battle's result.
+	static List<object> ChanceReward(User u, string room, bool win)
+	{
+		var rw = new List<object>();
+		if (!RoomChances.Remove(room, out var c)) return rw;
+		string k = win ? "m_Win" : "m_Lose";
+		int[] t = A(c, k + "TypeJson"), id = A(c, k + "IDJson"), n = A(c, k + "NumJson");
+		for (int i = 0; i < t.Length; i++) Grant(u, t[i], id[i], n[i], rw);
+		return rw;
 	}
 
 	//	CPU players: their profile and units, at the level of the user's strongest unit.
@@ -974,7 +1013,7 @@ static partial class Server
 		};
 	}
 	static string NpcName(int id) => id > 900000 ? (string)M["NPC_NAMES"][(id - 900001) % M["NPC_NAMES"].AsArray().Count] : "CPU";
-	// The points a battle shows: event points, tournament points, else arena points.
+	// The points a battle shows: event wins, tournament points, else arena points.
 	static int Points(User u, int type, int general) => type == 26 ? u.EventPoint
 		: type == 25 ? Parts.FirstOrDefault(x => x.m_UserID == u.Id && x.m_CompetitionsID == general)?.m_WinPoint ?? 0 : u.Arena.m_Point;
 
