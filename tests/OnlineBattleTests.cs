@@ -1,6 +1,7 @@
 // Two games on this machine meet through Photon (the relay beside the game server stand-in) and play one
 // battle: this process is one player, a second game started as its own process (this assembly's Main,
-// run with "guest") is the other, and a third ("watch"), a friend of this one, watches it.
+// run with "guest") is the other, and a third ("watch"), a friend of this one, watches it. A tournament
+// made here and entered by a second game ("entrant") plays its battle the same way.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -40,13 +41,53 @@ public class OnlineBattleTests
 		return F<int>(Battle, "m_WinnerUserID") + " | " + Field(eFieldSide.FRONT) + " | " + Field(eFieldSide.BACK);
 	}
 
-	// A second or third game: a new user who asks the player with the given user code to be friends, then
+	// Runs frames, tapping the guides and the OK of a message that come up, until the condition holds.
+	static bool Tapping(GameHarness g, Func<bool> done)
+	{
+		return g.RunUntil(() =>
+		{
+			foreach (var guide in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (F<object>(guide, "m_PageText") != null) guide.HISO_MESSAGE_Click();
+			var m = Find<Menu_MessagePopup>();
+			if (m != null && m.IsOpenEnd()) m.ClickOk();
+			return done();
+		}, 600);
+	}
+
+	// The tournament window, opened as the menu does, once it is ready.
+	static Menu_GameCompetitions_window Tournaments(GameHarness g)
+	{
+		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
+		Menu_GameCompetitions_window w = null;
+		Assert.True(Tapping(g, () => (w = Find<Menu_GameCompetitions_window>()) != null && F<object>(w, "_Mode").ToString() == "Normal"), "no tournament window");
+		return w;
+	}
+
+	// A second or third game: a new user who ("entrant") enters the tournament with the given ID from the
+	// recommended list and starts its battle, or asks the player with the given user code to be friends, then
 	// ("guest") asks friends for a battle and plays it, or ("watch") watches that player's battle from the
 	// friend list once the server says it runs; prints the end it saw.
 	public static int Main(string[] args)
 	{
 		var g = new GameHarness(true);
 		g.NewUserInMenu(args[0]);
+		if (args[0] == "entrant")
+		{
+			var tw = Tournaments(g);
+			tw.ClickHeaderTab(1);
+			Menu_RecommendedContent offer = null;
+			Assert.True(Tapping(g, () => (offer = UnityEngine.Object.FindObjectsOfType<Menu_RecommendedContent>()
+				.FirstOrDefault(c => F<COMPETITIONS_DATA>(c, "_CompetitionsData").m_Competitions?.m_CompetitionsID.ToString() == args[1])) != null), "not listed");
+			offer.ClickEntry();
+			Menu_GameCompetitions_information_window info = null;
+			Assert.True(Tapping(g, () => (info = Find<Menu_GameCompetitions_information_window>()) != null && F<object>(info, "_Mode").ToString() == "Exec"), "no information");
+			info.ClickEntry();
+			Assert.True(Tapping(g, () => F<object>(tw, "_Mode").ToString() == "Participation"), "not entered");
+			tw.EventBattleStart();
+			Console.WriteLine("RESULT " + PlayToResult(g));
+			g.Dispose();
+			return 0;
+		}
 		var win = FriendWindow(g);
 		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
 		var find = win.GetComponentGroup_Find();
@@ -162,6 +203,41 @@ public class OnlineBattleTests
 		{
 			if (!guest.HasExited) guest.Kill();
 			if (!watcher.HasExited) watcher.Kill();
+		}
+	}
+
+	[Fact]
+	public void TournamentBattleBetweenTwoGamesPlaysToTheSameEnd()
+	{
+		h.NewUserInMenu("Organizer");
+		var tw = Tournaments(h);
+		tw.EventCreate();
+		Assert.True(Tapping(h, () => F<object>(tw, "_Mode").ToString() == "Participation"), "not created");
+		int from = h.ServerLog.Length;
+		string result = null;
+		using var entrant = Start("entrant", ((SERVER_TASK_COMPETITIONS)F<object>(tw, "m_Task")).m_CompetitionsData.m_Competitions.m_CompetitionsID.ToString(), r => result = r);
+		try
+		{
+			Assert.True(h.RunUntil(() => h.ServerLog.Skip(from).Any(l => l.StartsWith("Competitions Participation ") && l.Contains("-> 0 ")), 20000), "not entered");
+			tw.EventBattleStart();
+			string mine = PlayToResult(h);
+			Assert.True(entrant.WaitForExit(60000));
+			entrant.WaitForExit();
+			var theirs = result.Split(" | ");
+			Assert.Equal(theirs[0] + " | " + theirs[2] + " | " + theirs[1], mine);
+			// Back in the tournament, both players' results count: 3 points a win, 1 a draw.
+			Assert.True(Tapping(h, () =>
+			{
+				if (h.Scene == "Battle" && Scene_Battle.IsInstance() && State == "RESULT_WAIT") Battle.SetResultNext();
+				Find<Battle_ResultRewardWindow>()?.ClickOk();
+				return h.Scene == "MenuCube" && (tw = Find<Menu_GameCompetitions_window>()) != null && F<object>(tw, "_Mode").ToString() == "Participation";
+			}), "scene " + h.Scene);
+			var points = ((SERVER_TASK_COMPETITIONS)F<object>(tw, "m_Task")).m_CompeParticipantData.Select(p => p.m_CompeParticipant.m_Participation + ":" + p.m_CompeParticipant.m_WinPoint);
+			Assert.Equal(theirs[0] == "-1" ? new[] { "1:1", "1:1" } : new[] { "1:3", "1:0" }, points);
+		}
+		finally
+		{
+			if (!entrant.HasExited) entrant.Kill();
 		}
 	}
 }
