@@ -11,23 +11,7 @@ public class BattleTests
 	public BattleTests(GameHarness harness) { h = harness; }
 
 	static Scene_Battle Battle { get { return Scene_Battle.Instance; } }
-	static string State { get { return GameHarness.F<object>(Battle, "m_State").ToString(); } }
 	static GameData.eBattleResult Result { get { return GameHarness.F<GameData.eBattleResult>(Battle, "m_BattleResult"); } }
-
-	bool InBattle(string state, int frames)
-	{
-		return h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && State == state, frames);
-	}
-
-	// The player taps the result screen, then waits for the menu.
-	void TapResultToMenu()
-	{
-		Assert.True(h.RunUntil(() =>
-		{
-			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && State == "RESULT_WAIT") Battle.SetResultNext();
-			return h.Scene == "MenuCube" && GameHarness.Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
-		}, 3000), "scene " + h.Scene);
-	}
 
 	// Each side's units, as unit ID and HP left.
 	static string Field(eFieldSide side)
@@ -43,8 +27,8 @@ public class BattleTests
 		h.TakeLog();
 		menu.ClickPracticeBattle();
 		GameHarness.Find<Menu_MessagePopup>().ClickOk();
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
-		Assert.True(InBattle("RESULT_WAIT", 8000), "state " + State);
+		Assert.True(h.InBattle("MAIN", 3000), "scene " + h.Scene);
+		Assert.True(h.InBattle("RESULT_WAIT", 8000), "state " + GameHarness.BattleState);
 
 		// At the time limit the side with more of its first units (IDs up to 12: king, healer, guard) standing wins.
 		int mine = Battle.GetTeamFromSide(eFieldSide.FRONT).GetBattleUnitList().Count(u => u.GetUnitParamCalc().m_UnitID <= 12);
@@ -56,7 +40,7 @@ public class BattleTests
 		Assert.Contains(asked, l => l.StartsWith("Battle Start ") && l.EndsWith(user));
 		Assert.Contains(asked, l => l.StartsWith("Battle Result ") && l.EndsWith(user));
 		Assert.True(GameHarness.F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
-		TapResultToMenu();
+		h.TapResultTo("MenuCube");
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
@@ -65,12 +49,12 @@ public class BattleTests
 	{
 		var menu = h.NewUserInMenu("Replayer");
 		menu.ClickBattleStart((int)eBattleType.ARENA);
-		Assert.True(InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
+		Assert.True(h.InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
 		var result = Result;
 		int winner = GameHarness.F<int>(Battle, "m_WinnerUserID");
 		string mine = Field(eFieldSide.FRONT), cpu = Field(eFieldSide.BACK);
 		int ticks = SimpleSync.SimpleSyncManager.Instance.Ticks;
-		TapResultToMenu();
+		h.TapResultTo("MenuCube");
 
 		// The player opens the battle history and plays the battle back from the copy the result uploaded.
 		GameHarness.Find<Scene_MenuCube>().PopReplayWindow();
@@ -78,7 +62,7 @@ public class BattleTests
 		Assert.True(h.RunUntil(() => (record = GameHarness.Find<Menu_BattleRecordContent>()) != null, 600));
 		Assert.Equal((int)result, GameHarness.F<BATTLE_RECORD>(record, "m_Record").m_LOG_RESULT.m_Result);
 		record.Click_Seek();
-		Assert.True(InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
+		Assert.True(h.InBattle("RESULT_WAIT", 9000), "scene " + h.Scene);
 		Assert.Equal(SimpleSync.ReplayMode.LOAD_REPLAY, AppGlobalParam.m_ReplayMode);
 		Assert.Equal(result, Result);
 		Assert.Equal(winner, GameHarness.F<int>(Battle, "m_WinnerUserID"));
@@ -86,7 +70,7 @@ public class BattleTests
 		Assert.Equal(cpu, Field(eFieldSide.BACK));
 		// played at the recorded pace (the live battle waited one tick more for the players' start step)
 		Assert.InRange(SimpleSync.SimpleSyncManager.Instance.Ticks, ticks - 1, ticks);
-		TapResultToMenu();
+		h.TapResultTo("MenuCube");
 		Assert.Equal(SimpleSync.ReplayMode.NO_REPLAY, AppGlobalParam.m_ReplayMode);
 	}
 
@@ -95,30 +79,19 @@ public class BattleTests
 	{
 		var menu = h.NewUserInMenu("Kingslayer");
 		menu.ClickBattleStart((int)eBattleType.ARENA);
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
-		h.RunFrames(30);
-
-		// A deadly blow to the CPU's king goes through the CPU's own synced commands, as the game's own forced damage does.
-		var cpu = Battle.GetOpponentTeam().GetPlayerList()[0];
-		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
-		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		h.KingFalls();
 		Assert.Equal(GameData.eBattleResult.WIN, Result);
 		Assert.Equal(AppManager.UserData.m_UserID, GameHarness.F<int>(Battle, "m_WinnerUserID"));
 
 		// The arena's win reward (coins, and the treasure capsule the result task adds to the list) is shown.
 		var task = GameHarness.F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
 		Battle.SetResultNext();
-		Assert.True(h.RunUntil(() => GameHarness.Find<Battle_ResultRewardWindow>() != null, 600), "state " + State);
+		Assert.True(h.RunUntil(() => GameHarness.Find<Battle_ResultRewardWindow>() != null, 600), "state " + GameHarness.BattleState);
 		Assert.True(task.m_ArenaPoint > 0);
 		Assert.Contains(task.m_rewardCapsuleObj, task.m_mainRewardData);
 		Assert.Contains(task.m_mainRewardData, r => r.m_ApplyType == eApplyType.ITEM && r.m_ApplyID == 30);
 
 		// The player taps the reward window until it closes and the menu comes back.
-		Assert.True(h.RunUntil(() =>
-		{
-			GameHarness.Find<Battle_ResultRewardWindow>()?.ClickOk();
-			return h.Scene == "MenuCube" && GameHarness.Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
-		}, 3000), "scene " + h.Scene);
+		h.TapResultTo("MenuCube");
 	}
 }

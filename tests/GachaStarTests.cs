@@ -18,17 +18,9 @@ public class GachaStarTests
 		// An arena win (the CPU's king falls, as the game's own forced damage does) brings a treasure capsule.
 		var menu = h.NewUserInMenu("Stargazer");
 		menu.ClickBattleStart((int)eBattleType.ARENA);
-		Assert.True(h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && F<object>(Scene_Battle.Instance, "m_State").ToString() == "MAIN"));
-		h.RunFrames(30);
-		var cpu = Scene_Battle.Instance.GetOpponentTeam().GetPlayerList()[0];
-		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
-		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
-		Assert.True(h.RunUntil(() =>
-		{
-			if (h.Scene == "Battle" && F<object>(Scene_Battle.Instance, "m_State").ToString() == "RESULT_WAIT") Scene_Battle.Instance.SetResultNext();
-			Find<Battle_ResultRewardWindow>()?.ClickOk();
-			return h.Scene == "MenuCube" && (menu = Find<Scene_MenuCube>()) != null && menu.IsStepExec();
-		}, 6000), "scene " + h.Scene);
+		h.KingFalls();
+		h.TapResultTo("MenuCube");
+		menu = Find<Scene_MenuCube>();
 
 		// The player taps the capsule and opens it with stars, then taps its reward window away.
 		var header = F<Menu_StarRecovery>(menu, "m_StarRecavery");

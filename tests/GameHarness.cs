@@ -109,6 +109,37 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
+	public static string BattleState { get { return Scene_Battle.IsInstance() ? F<object>(Scene_Battle.Instance, "m_State").ToString() : ""; } }
+
+	public bool InBattle(string state, int frames)
+	{
+		return RunUntil(() => Scene == "Battle" && BattleState == state, frames);
+	}
+
+	// Once the battle runs, a deadly blow to the CPU's king through the CPU's own synced commands (as the game's
+	// own forced damage does) ends it: the result screen comes up.
+	public void KingFalls()
+	{
+		Assert.True(InBattle("MAIN", 3000), "scene " + Scene + " " + BattleState);
+		RunFrames(30);
+		var cpu = Scene_Battle.Instance.GetOpponentTeam().GetPlayerList()[0];
+		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
+		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
+		Assert.True(InBattle("RESULT_WAIT", 600), "state " + BattleState);
+	}
+
+	// The player taps the result screen (and a chance's own tap screen) and each reward window until the battle
+	// leaves for the given scene (the menu: until it runs).
+	public void TapResultTo(string scene)
+	{
+		Assert.True(RunUntil(() =>
+		{
+			if (Scene == "Battle" && (BattleState == "RESULT_WAIT" || BattleState.StartsWith("CHANCE_"))) Scene_Battle.Instance.SetResultNext();
+			Find<Battle_ResultRewardWindow>()?.ClickOk();
+			return Scene == scene && (scene != "MenuCube" || Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec());
+		}, 3000), "scene " + Scene + " " + BattleState);
+	}
+
 	// A new user who skips the tutorial, in the menu; the login bonuses and the news the menu then opens
 	// for a new user's first day are tapped away, unless the caller reads them.
 	public Scene_MenuCube NewUserInMenu(string name, bool closePopups = true)

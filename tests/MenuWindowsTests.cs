@@ -88,24 +88,12 @@ public class MenuWindowsTests
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
-	// An arena battle the user wins: the CPU king falls through the CPU's own synced commands (as the game's
-	// forced damage does); the user taps the result through to the menu.
+	// An arena battle the user wins by the CPU king's fall; the user taps the result through to the menu.
 	void WinArenaBattle()
 	{
 		Scene_MenuCube.Instance.ClickBattleStart((int)eBattleType.ARENA);
-		bool InBattle(string state, int frames) => h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && F<object>(Scene_Battle.Instance, "m_State").ToString() == state, frames);
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene);
-		h.RunFrames(30);
-		var cpu = Scene_Battle.Instance.GetOpponentTeam().GetPlayerList()[0];
-		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
-		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
-		Assert.True(InBattle("RESULT_WAIT", 600), "no result");
-		Assert.True(h.RunUntil(() =>
-		{
-			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && F<object>(Scene_Battle.Instance, "m_State").ToString() == "RESULT_WAIT") Scene_Battle.Instance.SetResultNext();
-			Find<Battle_ResultRewardWindow>()?.ClickOk();
-			return h.Scene == "MenuCube" && Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec();
-		}, 3000), "scene " + h.Scene);
+		h.KingFalls();
+		h.TapResultTo("MenuCube");
 	}
 
 	// A screen tap: the pointer goes down for a frame and up again.

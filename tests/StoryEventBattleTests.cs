@@ -12,13 +12,6 @@ public class StoryEventBattleTests
 	public StoryEventBattleTests(GameHarness harness) { h = harness; }
 
 	static Scene_Battle Battle { get { return Scene_Battle.Instance; } }
-	static string State { get { return F<object>(Battle, "m_State").ToString(); } }
-
-	bool InBattle(string state, int frames)
-	{
-		return h.RunUntil(() => h.Scene == "Battle" && Scene_Battle.IsInstance() && State == state, frames);
-	}
-
 	// One tap on the screen: the button down for a frame, then up.
 	void Touch()
 	{
@@ -35,28 +28,10 @@ public class StoryEventBattleTests
 		Assert.True(h.RunUntil(() => { if (h.Scene == "Scenario") Touch(); return h.Scene == scene; }, 600), "scene " + h.Scene);
 	}
 
-	// The player taps the result screen and each reward window until the battle leaves for the given scene.
-	void TapResultTo(string scene)
-	{
-		Assert.True(h.RunUntil(() =>
-		{
-			// The result screen and the chance's own tap screen both go on through SetResultNext.
-			if (h.Scene == "Battle" && Scene_Battle.IsInstance() && (State == "RESULT_WAIT" || State.StartsWith("CHANCE_"))) Battle.SetResultNext();
-			Find<Battle_ResultRewardWindow>()?.ClickOk();
-			return h.Scene == scene;
-		}, 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
-	}
-
-	// Once the battle runs, a deadly blow to the CPU's king through the CPU's own synced commands (as the game's
-	// own forced damage does) wins it; returns the result the server answered.
+	// The CPU's king falls and the player wins; returns the result the server answered.
 	SERVER_TASK_BATTLE_RESULT WinByKingFall()
 	{
-		Assert.True(InBattle("MAIN", 3000), "scene " + h.Scene + (Scene_Battle.IsInstance() ? " " + State : ""));
-		h.RunFrames(30);
-		var cpu = Battle.GetOpponentTeam().GetPlayerList()[0];
-		var king = cpu.GetBattleUnitList().First(u => u.IsKing());
-		cpu.SyncForceDamage(cpu.GetPlayerNo(), king.m_UniqNo, king.GetUnitInfo().HpMax + 1, true, false, false, true, true, -1, -1);
-		Assert.True(InBattle("RESULT_WAIT", 600), "state " + State);
+		h.KingFalls();
 		Assert.Equal(GameData.eBattleResult.WIN, F<GameData.eBattleResult>(Battle, "m_BattleResult"));
 		var result = F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult");
 		Assert.True(result.IsStateOK());
@@ -93,7 +68,7 @@ public class StoryEventBattleTests
 		ReadScenarioTo("Battle");
 		WinByKingFall();
 		Assert.Contains(h.ServerLog.Skip(mark), l => l.StartsWith("Battle Result ") && l.Contains("-> 0 "));
-		TapResultTo("Scenario");
+		h.TapResultTo("Scenario");
 		ReadScenarioTo("MenuCube");
 		Assert.True(InMenu(), "scene " + h.Scene);
 		// Episode 1-1 is complete (king, healer and guard all standing) and 1-2 is open.
@@ -133,7 +108,7 @@ public class StoryEventBattleTests
 		// Nobody else is matching: after the set number of time-outs the CPU steps in.
 		Assert.Equal(1, WinByKingFall().m_BattlePoint);
 		Assert.Equal(eBattleType.LIMITED_EVENT, AppManager.GameData.GetBattleRoom().m_BattleType);
-		TapResultTo("MenuCube");
+		h.TapResultTo("MenuCube");
 		Assert.True(InMenu(), "scene " + h.Scene);
 
 		// One star paid, the first count's reward (500 coins) given, and the window shows one win.
@@ -170,7 +145,7 @@ public class StoryEventBattleTests
 		// Sara's boss is the CPU's king.
 		WinByKingFall();
 		Assert.Equal(eBattleType.EVENT_SARA, AppManager.GameData.GetBattleRoom().m_BattleType);
-		TapResultTo("MenuCube");
+		h.TapResultTo("MenuCube");
 		// Back in the menu, the side story's window is open again.
 		SideStory(2);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
@@ -182,7 +157,7 @@ public class StoryEventBattleTests
 		Find<Scene_MenuCube>().ClickBattleStart((int)eBattleType.ARENA);
 		var result = WinByKingFall();
 		var chance = F<Event_Chance_Base>(Battle, "m_Event_ChanceSystem");
-		TapResultTo("MenuCube");
+		h.TapResultTo("MenuCube");
 		Assert.True(InMenu(), "scene " + h.Scene);
 		return (chance, result);
 	}
