@@ -109,6 +109,39 @@ public sealed class GameHarness : IDisposable
 		RunUntil(() => false, frames);
 	}
 
+	// Runs frames while the user taps away the one-shot guides a first visit shows.
+	public bool RunTapping(Func<bool> done, int frames = 600)
+	{
+		return RunUntil(() =>
+		{
+			foreach (var g in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
+				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
+			return done();
+		}, frames);
+	}
+
+	// The user taps OK on the message that opened since the ones given.
+	public void TapOk(Menu_MessagePopup[] before)
+	{
+		Menu_MessagePopup popup = null;
+		Assert.True(RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).FirstOrDefault()) != null && popup.IsOpenEnd(), 60), "no message");
+		popup.ClickOk();
+		Assert.True(RunUntil(() => !popup, 60), "message still open");
+	}
+	public static Menu_MessagePopup[] Messages() { return UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>(); }
+
+	public string[] ServerSince(int mark) { return ServerLog.Skip(mark).ToArray(); }
+
+	// Opens a menu popup as the menu does and returns the prefab's script.
+	public T Popup<T>(Action open) where T : Component
+	{
+		open();
+		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
+		var win = node.GetChild(node.childCount - 1).GetComponent<T>();
+		RunFrames(5);
+		return win;
+	}
+
 	public static string BattleState { get { return Scene_Battle.IsInstance() ? F<object>(Scene_Battle.Instance, "m_State").ToString() : ""; } }
 
 	public bool InBattle(string state, int frames)

@@ -16,24 +16,13 @@ public class MenuShopEventsTests
 
 	static int Coins { get { return AppManager.UserData.GetHaveItemNum(30); } }
 
-	// Runs frames while the user taps away the one-shot tutorial guides a first visit shows.
-	bool RunTapping(Func<bool> done, int frames = 300)
-	{
-		return h.RunUntil(() =>
-		{
-			foreach (var g in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
-				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
-			return done();
-		}, frames);
-	}
 
-	string[] ServerSince(int mark) { return h.ServerLog.Skip(mark).ToArray(); }
 
 	// The header's shortcut turns the cube to the shop and opens the list; the user taps the product's price.
 	Menu_ShopPopup OpenProduct(Action shortcut, int shopId)
 	{
 		shortcut();
-		Assert.True(RunTapping(() => Find<Menu_ShopListWindow>() != null && UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Length > 0), "no shop list");
+		Assert.True(h.RunTapping(() => Find<Menu_ShopListWindow>() != null && UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Length > 0), "no shop list");
 		UnityEngine.Object.FindObjectsOfType<Menu_ShopContent>().Single(c => ((SHOP_DATA)F<object>(c, "m_ShopData")).m_M_SHOP.m_ShopID == shopId).PriceClick();
 		Menu_ShopPopup popup = null;
 		Assert.True(h.RunUntil(() => (popup = Find<Menu_ShopPopup>()) != null && popup.IsOpenEnd(), 60), "no product window");
@@ -41,20 +30,12 @@ public class MenuShopEventsTests
 	}
 
 	// The user taps OK on the message popup that came up after the given ones, once it is shown, and it goes.
-	void TapOk(Menu_MessagePopup[] before)
-	{
-		Menu_MessagePopup popup = null;
-		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).FirstOrDefault()) != null && popup.IsOpenEnd(), 60), "no message");
-		popup.ClickOk();
-		Assert.True(h.RunUntil(() => !popup, 60), "message still open");
-	}
-	static Menu_MessagePopup[] Messages() { return UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>(); }
 
 	// The reward window lists what the server paid; once its last entry is shown the user taps OK.
 	void TapRewardsAway()
 	{
 		Battle_ResultRewardWindow reward = null;
-		Assert.True(RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)F<object>(reward, "m_RewardEnd")
+		Assert.True(h.RunTapping(() => (reward = Find<Battle_ResultRewardWindow>()) != null && (bool)F<object>(reward, "m_RewardEnd")
 			&& (F<object>(reward, "m_LastContent") is not Battle_ResultRewardContent last || last.IsNext()), 150), "no rewards shown");
 		reward.ClickOk();
 		Assert.True(h.RunUntil(() => !reward, 60), "reward window still open");
@@ -70,7 +51,7 @@ public class MenuShopEventsTests
 		popup.ClickOk();
 		TapRewardsAway();
 		Assert.True(h.RunUntil(() => !popup, 60), "product window still open");
-		Assert.Contains(ServerSince(mark), l => l.StartsWith("Shop Buy ") && l.EndsWith("-> 0 "));
+		Assert.Contains(h.ServerSince(mark), l => l.StartsWith("Shop Buy ") && l.EndsWith("-> 0 "));
 		Assert.Equal(coins + 1000, Coins);
 		Assert.Equal(energy - 5, AppManager.UserData.GetEnergy());
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
@@ -116,14 +97,14 @@ public class MenuShopEventsTests
 		age.ClickOk();
 		age.ClickReturn();
 		Assert.True(h.RunUntil(() => !age, 60));
-		var before = Messages();
+		var before = GameHarness.Messages();
 		popup.ClickOk();
 		Assert.True(h.RunUntil(() => CompleteProject.Purchaser.Instance.IsFailed && !popup, 120), "purchase did not fail");
 		Assert.Equal(new[] { "Shop Payment", "Shop SetAge", "Shop Payment", "Shop PaymentError" },
-			ServerSince(mark).Where(l => l.StartsWith("Shop ")).Select(l => string.Join(" ", l.Split(' ').Take(2))));
+			h.ServerSince(mark).Where(l => l.StartsWith("Shop ")).Select(l => string.Join(" ", l.Split(' ').Take(2))));
 		Assert.Equal(energy, AppManager.UserData.GetEnergy());
 		// The failure popup's OK restarts the game, as the purchase error's recovery says.
-		TapOk(before);
+		h.TapOk(before);
 		Assert.True(h.RunUntil(() => h.Scene == "Boot", 60));
 	}
 
@@ -140,7 +121,7 @@ public class MenuShopEventsTests
 		Scene_MenuCube.Instance.PopMissionListWindow();
 		var window = Find<Menu_MissionListWindow>();
 		// The list loads on the daily tab, which holds today's mission, then the first visit's tutorial is tapped through.
-		Assert.True(RunTapping(() => (bool)F<object>(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(4) != null));
+		Assert.True(h.RunTapping(() => (bool)F<object>(window, "m_CheckOneshotTutorial") && Find<Menu_OneshotTutorial>() == null && Mission(4) != null));
 		Assert.Equal(0, F<int>(window, "m_CurrentTab"));
 		h.TakeLog();
 		Claim(4);
@@ -166,7 +147,7 @@ public class MenuShopEventsTests
 	GIFT_DATA TapBonusAway<T>() where T : Menu_LoginBonusCommon
 	{
 		T window = null;
-		Assert.True(RunTapping(() => (window = Find<T>()) != null, 120), "no " + typeof(T).Name);
+		Assert.True(h.RunTapping(() => (window = Find<T>()) != null, 120), "no " + typeof(T).Name);
 		Assert.True(h.RunUntil(() => F<int>(window, "m_StampNo") == F<int>(window, "m_EndStampPoint"), 60), "not stamped");
 		Assert.True(h.RunUntil(() => { if (window) window.ScreenTapClicl(); return !window; }, 120), typeof(T).Name + " still open");
 		return F<GIFT_DATA>(window, "m_GiftData");
@@ -211,8 +192,8 @@ public class MenuShopEventsTests
 		// A player in the first two ranks has no ranking yet: the ranking button shows what a promotion pays.
 		Scene_MenuCube.Instance.PopRankingWindow("-1:-1:0");
 		Menu_PromotionRewardWindow window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_PromotionRewardWindow>()) != null && F<object>(window, "m_Task") == null, 120));
-		Assert.Contains(ServerSince(mark), l => l.StartsWith("UserRanking PromotionReward ") && l.EndsWith("-> 0 "));
+		Assert.True(h.RunTapping(() => (window = Find<Menu_PromotionRewardWindow>()) != null && F<object>(window, "m_Task") == null, 120));
+		Assert.Contains(h.ServerSince(mark), l => l.StartsWith("UserRanking PromotionReward ") && l.EndsWith("-> 0 "));
 		var first = ((GameObject[])F<object>(window, "m_ItemReward"))[0];
 		Assert.True(first.activeSelf);
 		Assert.Equal("x10", first.transform.Find("item_num").GetComponent<Text>().text);
@@ -225,12 +206,12 @@ public class MenuShopEventsTests
 		int mark = h.ServerLog.Length;
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
-		var before = Messages();
+		Assert.True(h.RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		var before = GameHarness.Messages();
 		window.EventCreate();
-		TapOk(before);
-		Assert.True(RunTapping(() => F<object>(window, "_Mode").ToString() == "Participation", 120), "not created");
-		Assert.Contains(ServerSince(mark), l => l.StartsWith("Competitions Create ") && l.EndsWith("-> 0 "));
+		h.TapOk(before);
+		Assert.True(h.RunTapping(() => F<object>(window, "_Mode").ToString() == "Participation", 120), "not created");
+		Assert.Contains(h.ServerSince(mark), l => l.StartsWith("Competitions Create ") && l.EndsWith("-> 0 "));
 		var task = (SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task");
 		Assert.True(task.m_CompetitionsData.m_Competitions.m_CompetitionsID > 0);
 		Assert.Equal(AppManager.UserData.m_UserID, Assert.Single(task.m_CompeParticipantData).m_UserProfile.m_UserID);
@@ -243,17 +224,17 @@ public class MenuShopEventsTests
 		int mark = h.ServerLog.Length, tickets = AppManager.UserData.GetHaveItemNum(ITEM_ID.HUNT_TICKET);
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		Assert.True(h.RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
 		// The biggest prize costs more tickets than a new player holds.
 		window.EventRewardSelect(1);
 		window.EventRewardSelect(1);
 		Assert.True(((SERVER_TASK_COMPETITIONS_UI)F<object>(window, "m_TaskUI")).m_CompetitionsUI.m_UseTicketNumArray[(int)F<object>(window, "_RewardID")] > tickets);
-		var before = Messages();
+		var before = GameHarness.Messages();
 		window.EventCreate();
-		TapOk(before);
+		h.TapOk(before);
 		Assert.True(h.RunUntil(() => Find<Menu_LackWarningWindow>() != null, 60), "no lack warning");
 		h.RunFrames(30);
-		Assert.DoesNotContain(ServerSince(mark), l => l.StartsWith("Competitions Create"));
+		Assert.DoesNotContain(h.ServerSince(mark), l => l.StartsWith("Competitions Create"));
 		Assert.Equal("Normal", F<object>(window, "_Mode").ToString());
 	}
 
@@ -266,8 +247,8 @@ public class MenuShopEventsTests
 		// The user taps the battle face's banner, whose link the server's event banner list gives.
 		Find<Menu_BannerSlide>().Click();
 		Menu_EventBattle_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update", 120), "no event window");
-		Assert.Contains(ServerSince(mark), l => l.StartsWith("EventBattle GetStartUpData ") && l.EndsWith("-> 0 "));
+		Assert.True(h.RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update", 120), "no event window");
+		Assert.Contains(h.ServerSince(mark), l => l.StartsWith("EventBattle GetStartUpData ") && l.EndsWith("-> 0 "));
 		Assert.Equal("x1", ((Text)F<object>(window, "m_WinStartText")).text);
 		Assert.True(((System.Collections.Generic.List<GameObject>)F<object>(window, "m_RewardItemList"))[0].activeSelf);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));

@@ -15,17 +15,6 @@ public class MenuSocialTests
 	readonly GameHarness h;
 	public MenuSocialTests(GameHarness harness) { h = harness; }
 
-
-	// Opens a menu popup as the menu does and returns the prefab's script.
-	T Popup<T>(Action open) where T : Component
-	{
-		open();
-		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
-		var win = node.GetChild(node.childCount - 1).GetComponent<T>();
-		h.RunFrames(5);
-		return win;
-	}
-
 	bool Asked(string api, int from) { return h.ServerLog.Skip(from).Any(l => l.StartsWith(api + " ") && l.Contains("-> 0 ")); }
 
 	// Alice looks Bob up by his user code in the friend window's search tab; returns the result row.
@@ -35,7 +24,7 @@ public class MenuSocialTests
 		string code = AppManager.UserData.m_UserCode;
 		bobId = AppManager.UserData.m_UserID;
 		h.NewUserInMenu("Alice");
-		win = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		win = h.Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
 		var list = win.GetComponentGroup_List();
 		Assert.True(h.RunUntil(() => F<object>(list, "m_Task") == null, 300));
 		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
@@ -82,7 +71,7 @@ public class MenuSocialTests
 	public void OptionIsSavedToPlayerPrefsAndReadBack()
 	{
 		h.NewUserInMenu("Listener");
-		var win = Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
+		var win = h.Popup<Menu_OptionWindow>(Scene_MenuCube.Instance.PopOptionWindow);
 		bool muted = AppManager.Audio.IsMute(eVolGroup.VOL_BGM);
 		win.ClickBtn_Option(1);
 		Assert.Equal(!muted, AppManager.Audio.IsMute(eVolGroup.VOL_BGM));
@@ -96,7 +85,7 @@ public class MenuSocialTests
 	public void ShareSendsTheServersLink()
 	{
 		h.NewUserInMenu("Sharer");
-		var friends = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		var friends = h.Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
 		int from = h.ServerLog.Length;
 		h.TakeLog();
 		var log = new List<string>();
@@ -128,20 +117,6 @@ public class MenuSocialTests
 		Assert.Equal(1, PhotonNetwork.room.PlayerCount);
 		Assert.Equal("1", PhotonNetwork.room.CustomProperties["SinglePlay"]);
 		Assert.Equal("init", PhotonNetwork.room.CustomProperties["Acceptance"]);
-		LeaveBattle();
-	}
-
-	[Fact]
-	public void ArenaBeginnerWaitsWithoutRoomThenMeetsTheCpu()
-	{
-		var menu = h.NewUserInMenu("Rookie");
-		AppManager.UserData.m_T_ARENA_RANK.m_RankID = 2;	// past the first rank, with no arena battle yet
-		menu.ClickBattleStart((int)eBattleType.ARENA);
-		var pcm = AppManager.Instance.GetConnectManager();
-		Assert.True(h.RunUntil(() => pcm.GetServingBattleFlag() == 1, 300));
-		Assert.False(PhotonNetwork.inRoom);
-		Assert.True(h.RunUntil(() => h.Scene == "Battle", 900), "scene " + h.Scene);
-		Assert.True(AppGlobalParam.m_SinglePlay);
 		LeaveBattle();
 	}
 

@@ -12,34 +12,15 @@ public class MenuWindowsTests
 	readonly GameHarness h;
 	public MenuWindowsTests(GameHarness harness) { h = harness; }
 
-	// Runs frames while the user taps away the one-shot tutorial guides a first visit shows.
-	bool RunTapping(Func<bool> done, int frames = 300)
-	{
-		return h.RunUntil(() =>
-		{
-			foreach (var g in UnityEngine.Object.FindObjectsOfType<Event_Battle_Guide>())
-				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
-			return done();
-		}, frames);
-	}
 
-	string[] ServerSince(int mark) { return h.ServerLog.Skip(mark).ToArray(); }
 
 	// The user taps OK (or yes) on the message popup that came up after the given ones, and it goes.
-	void TapOk(Menu_MessagePopup[] before)
-	{
-		Menu_MessagePopup popup = null;
-		Assert.True(h.RunUntil(() => (popup = UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>().Except(before).FirstOrDefault()) != null && popup.IsOpenEnd(), 60), "no message");
-		popup.ClickOk();
-		Assert.True(h.RunUntil(() => !popup, 60), "message still open");
-	}
-	static Menu_MessagePopup[] Messages() { return UnityEngine.Object.FindObjectsOfType<Menu_MessagePopup>(); }
 
 	Menu_GameCompetitions_window OpenTournaments()
 	{
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
+		Assert.True(h.RunTapping(() => (window = Find<Menu_GameCompetitions_window>()) != null && F<object>(window, "_Mode").ToString() == "Normal", 120), "window not ready");
 		return window;
 	}
 	static string Mode(object window) { return F<object>(window, "_Mode").ToString(); }
@@ -49,10 +30,10 @@ public class MenuWindowsTests
 	{
 		h.NewUserInMenu("Organizer");
 		var window = OpenTournaments();
-		var before = Messages();
+		var before = GameHarness.Messages();
 		window.EventCreate();
-		TapOk(before);
-		Assert.True(RunTapping(() => Mode(window) == "Participation", 120), "not created");
+		h.TapOk(before);
+		Assert.True(h.RunTapping(() => Mode(window) == "Participation", 120), "not created");
 		int id = ((SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task")).m_CompetitionsData.m_Competitions.m_CompetitionsID;
 
 		h.NewUserInMenu("Entrant");
@@ -62,15 +43,15 @@ public class MenuWindowsTests
 		// The recommended tab lists the tournament just made; its row opens the information window.
 		window.ClickHeaderTab(1);
 		Menu_RecommendedContent row = null;
-		Assert.True(RunTapping(() => (row = UnityEngine.Object.FindObjectsOfType<Menu_RecommendedContent>()
+		Assert.True(h.RunTapping(() => (row = UnityEngine.Object.FindObjectsOfType<Menu_RecommendedContent>()
 			.FirstOrDefault(c => F<COMPETITIONS_DATA>(c, "_CompetitionsData").m_Competitions?.m_CompetitionsID == id)) != null, 120), "not listed");
 		row.ClickEntry();
 		Menu_GameCompetitions_information_window info = null;
-		Assert.True(RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
-		before = Messages();
+		Assert.True(h.RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
+		before = GameHarness.Messages();
 		info.ClickEntry();
-		TapOk(before);
-		Assert.True(RunTapping(() => !info && Mode(window) == "Participation", 120), "not joined");
+		h.TapOk(before);
+		Assert.True(h.RunTapping(() => !info && Mode(window) == "Participation", 120), "not joined");
 		var task = (SERVER_TASK_COMPETITIONS)F<object>(window, "m_Task");
 		Assert.Equal(id, task.m_CompetitionsData.m_Competitions.m_CompetitionsID);
 		Assert.Contains(task.m_CompeParticipantData, p => p.m_UserProfile.m_UserID == AppManager.UserData.m_UserID);
@@ -78,13 +59,13 @@ public class MenuWindowsTests
 
 		// From the tournament's information the entrant leaves it, and the window goes back to making one.
 		window.EventInfomation();
-		Assert.True(RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
-		before = Messages();
+		Assert.True(h.RunTapping(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && Mode(info) == "Exec", 120), "no information");
+		before = GameHarness.Messages();
 		info.ClickSecession();
-		TapOk(before);
-		Assert.True(RunTapping(() => !info && Mode(window) == "Normal", 120), "not left");
+		h.TapOk(before);
+		Assert.True(h.RunTapping(() => !info && Mode(window) == "Normal", 120), "not left");
 		Assert.Equal(new[] { "Competitions Participation", "Competitions Secession" },
-			ServerSince(mark).Where(l => l.StartsWith("Competitions Participation") || l.StartsWith("Competitions Secession")).Select(l => l.Substring(0, l.IndexOf(" user="))));
+			h.ServerSince(mark).Where(l => l.StartsWith("Competitions Participation") || l.StartsWith("Competitions Secession")).Select(l => l.Substring(0, l.IndexOf(" user="))));
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
@@ -113,7 +94,7 @@ public class MenuWindowsTests
 		// Three arena wins reach the first rank's promotion points; back in the menu its result comes up.
 		for (int i = 0; i < 3; i++) WinArenaBattle();
 		Menu_RankingResultWindow result = null;
-		Assert.True(RunTapping(() => (result = Find<Menu_RankingResultWindow>()) != null && F<bool>(result, "m_end"), 300), "no result");
+		Assert.True(h.RunTapping(() => (result = Find<Menu_RankingResultWindow>()) != null && F<bool>(result, "m_end"), 300), "no result");
 		Assert.Equal(2, AppManager.UserData.m_T_ARENA_RANK.m_RankID);
 		// The promotion layout: the new rank reached by wins, with the promotion's reward.
 		Assert.Equal(2, F<Animator>(result, "m_Animator").GetInteger("start"));
@@ -123,7 +104,7 @@ public class MenuWindowsTests
 		TapScreen();
 		UI_ArenaRankPerformance rank = null;
 		Assert.True(h.RunUntil(() => (rank = Find<UI_ArenaRankPerformance>()) != null, 60), "no rank shown");
-		Assert.True(RunTapping(() => { TapScreen(); return Find<Menu_RankingResultWindowBase>() == null; }, 60), "result still open");
+		Assert.True(h.RunTapping(() => { TapScreen(); return Find<Menu_RankingResultWindowBase>() == null; }, 60), "result still open");
 	}
 
 	[Fact]
@@ -133,11 +114,11 @@ public class MenuWindowsTests
 		h.TakeLog();
 		Scene_MenuCube.Instance.ClickSpecialWindowStart();
 		Menu_SpecialContent sara = null;
-		Assert.True(RunTapping(() => (sara = UnityEngine.Object.FindObjectsOfType<Menu_SpecialContent>().FirstOrDefault(c => F<int>(c, "m_ID") == 1)) != null, 120), "no rows");
+		Assert.True(h.RunTapping(() => (sara = UnityEngine.Object.FindObjectsOfType<Menu_SpecialContent>().FirstOrDefault(c => F<int>(c, "m_ID") == 1)) != null, 120), "no rows");
 		Assert.Equal("Open", F<object>(sara, "m_State").ToString());
 		sara.ClickBanner();
 		Menu_EpisodeTB2Window episode = null;
-		Assert.True(RunTapping(() => (episode = Find<Menu_EpisodeTB2Window>()) != null && F<object>(episode, "_mode").ToString() == "EXEC", 120), "no episode");
+		Assert.True(h.RunTapping(() => (episode = Find<Menu_EpisodeTB2Window>()) != null && F<object>(episode, "_mode").ToString() == "EXEC", 120), "no episode");
 		Assert.NotNull(Find<Menu_EpisodeTB2Content>());
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}

@@ -14,21 +14,13 @@ public class ProfileTimelineTests
 	readonly GameHarness h;
 	public ProfileTimelineTests(GameHarness harness) { h = harness; }
 
-	T Popup<T>(Action open) where T : Component
-	{
-		open();
-		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
-		var win = node.GetChild(node.childCount - 1).GetComponent<T>();
-		h.RunFrames(5);
-		return win;
-	}
 
 	[Fact]
 	public void ProfileShowsTheUserSwitchesTabsAndOpensSnsSettingsTwice()
 	{
 		h.NewUserInMenu("Profiler");
 		h.TakeLog();
-		var win = Popup<Menu_Profile_UserWindow>(() => Scene_MenuCube.Instance.PopProfileUser(null));
+		var win = h.Popup<Menu_Profile_UserWindow>(() => Scene_MenuCube.Instance.PopProfileUser(null));
 		var groups = F<CanvasGroup[]>(win, "m_CanvasGroup");
 		var profile = groups[0].GetComponent<Menu_Profile_UserGroup_Profile>();
 		Assert.Equal("Profiler", F<GameObject>(profile, "m_Text_UserName").GetComponent<Text>().text);
@@ -55,12 +47,12 @@ public class ProfileTimelineTests
 	public void NameChangesOnTheProfileAndARefusedNameShowsTheGamesMessage()
 	{
 		h.NewUserInMenu("Oldname");
-		var win = Popup<Menu_Profile_UserWindow>(() => Scene_MenuCube.Instance.PopProfileUser(null));
+		var win = h.Popup<Menu_Profile_UserWindow>(() => Scene_MenuCube.Instance.PopProfileUser(null));
 		var shown = F<GameObject>(F<CanvasGroup[]>(win, "m_CanvasGroup")[0].GetComponent<Menu_Profile_UserGroup_Profile>(), "m_Text_UserName").GetComponent<Text>();
 		h.TakeLog();
 		Menu_NameChangePopup Rename(string name)
 		{
-			var popup = Popup<Menu_NameChangePopup>(win.ClickNameChange);
+			var popup = h.Popup<Menu_NameChangePopup>(win.ClickNameChange);
 			F<InputField>(popup, "m_Input_NikeName").text = name;
 			popup.ClickOk();
 			return popup;
@@ -94,7 +86,7 @@ public class ProfileTimelineTests
 
 	Menu_FriendWindow FriendWindow()
 	{
-		var win = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		var win = h.Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
 		Assert.True(h.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
 		return win;
 	}
@@ -149,7 +141,7 @@ public class ProfileTimelineTests
 		var (giver, asker) = Friends();
 		// Giver asks his friends for DNA, the item the request window offers every day.
 		var win = FriendWindow();
-		var req = Popup<Menu_RequestWindow>(win.Click_RequestItem);
+		var req = h.Popup<Menu_RequestWindow>(win.Click_RequestItem);
 		Menu_RequestContent dna = null;
 		Assert.True(h.RunUntil(() => (dna = req.GetComponentsInChildren<Menu_RequestContent>().FirstOrDefault(c => c.GetItemParam().m_ItemID == (int)ITEM_ID.UNIT_DNA)) != null, 300));
 		dna.Click_Request();

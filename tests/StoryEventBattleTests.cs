@@ -76,23 +76,13 @@ public class StoryEventBattleTests
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
 
-	// Runs frames while the user taps away the one-shot guides a first visit shows.
-	bool RunTapping(System.Func<bool> done, int frames = 600)
-	{
-		return h.RunUntil(() =>
-		{
-			foreach (var g in Object.FindObjectsOfType<Event_Battle_Guide>())
-				if (F<object>(g, "m_PageText") != null) g.HISO_MESSAGE_Click();
-			return done();
-		}, frames);
-	}
 
 	// Opens the event window from the battle face's banner, tapping the first visit's guides away.
 	Menu_EventBattle_window EventWindow()
 	{
 		Find<Menu_BannerSlide>().Click();
 		Menu_EventBattle_window window = null;
-		Assert.True(RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update"), "no event window");
+		Assert.True(h.RunTapping(() => (window = Find<Menu_EventBattle_window>()) != null && F<object>(window, "m_Mode").ToString() == "Update"), "no event window");
 		return window;
 	}
 
@@ -133,7 +123,7 @@ public class StoryEventBattleTests
 		var menu = h.NewUserInMenu("Encounter");
 		menu.ClickSpecialWindowStart();
 		Menu_SpecialContent sara = null;
-		Assert.True(RunTapping(() => (sara = Object.FindObjectsOfType<Menu_SpecialContent>().FirstOrDefault(c => F<int>(c, "m_ID") == 1)) != null
+		Assert.True(h.RunTapping(() => (sara = Object.FindObjectsOfType<Menu_SpecialContent>().FirstOrDefault(c => F<int>(c, "m_ID") == 1)) != null
 			&& Find<Menu_SpecialWindow>().IsOpenEnd()), "no Sara encounter");
 		h.RunFrames(5);
 		sara.ClickBanner();
