@@ -165,4 +165,21 @@ public class StoryEventBattleTests
 		Assert.Contains(result.m_chanceRewardData, r => r.m_ApplyType == eApplyType.ITEM && r.m_ApplyID == 30 && r.m_ApplyNum == 300);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
 	}
+
+	[Fact]
+	public void TeamChanceRunsATagMatchToItsResult()
+	{
+		h.NewUserInMenu("Partner");
+		h.TakeLog();
+		// The VS chance comes up at the second arena battle, the team chance at the third: a tag match.
+		ArenaBattleWon();
+		ArenaBattleWon();
+		int mark = h.ServerLog.Length;
+		var (chance, result) = ArenaBattleWon();
+		// Four players start it: the user and a CPU partner against two CPUs.
+		Assert.Equal(4, h.ServerLog.Skip(mark).Count(l => l.StartsWith("Battle Start ")));
+		Assert.Equal(M_CHANCE_SYSTEM.eType.BONUS_TEAM, chance.GetChanceData().m_M_CHANCE_SYSTEM.m_ChanceType);
+		Assert.Contains(result.m_chanceRewardData, r => r.m_ApplyType == eApplyType.ITEM && r.m_ApplyID == 30 && r.m_ApplyNum == 500);
+		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));
+	}
 }
