@@ -68,8 +68,9 @@ public class BattleTests
 		Assert.Equal(winner, GameHarness.F<int>(Battle, "m_WinnerUserID"));
 		Assert.Equal(mine, Field(eFieldSide.FRONT));
 		Assert.Equal(cpu, Field(eFieldSide.BACK));
-		// played at the recorded pace (the live battle waited one tick more for the players' start step)
-		Assert.InRange(SimpleSync.SimpleSyncManager.Instance.Ticks, ticks - 1, ticks);
+		// played at the recorded pace (the live battle waited a tick or a few more for the players' start step,
+		// as long as the server took to answer its start)
+		Assert.InRange(SimpleSync.SimpleSyncManager.Instance.Ticks, ticks - 5, ticks);
 		h.TapResultTo("MenuCube");
 		Assert.Equal(SimpleSync.ReplayMode.NO_REPLAY, AppGlobalParam.m_ReplayMode);
 	}

@@ -100,6 +100,7 @@ public class MenuShopEventsTests
 		var before = GameHarness.Messages();
 		popup.ClickOk();
 		Assert.True(h.RunUntil(() => CompleteProject.Purchaser.Instance.IsFailed && !popup, 120), "purchase did not fail");
+		h.RunUntil(() => h.ServerSince(mark).Count(l => l.StartsWith("Shop ")) >= 4, 60);	// the server's log lines arrive on their own thread
 		Assert.Equal(new[] { "Shop Payment", "Shop SetAge", "Shop Payment", "Shop PaymentError" },
 			h.ServerSince(mark).Where(l => l.StartsWith("Shop ")).Select(l => string.Join(" ", l.Split(' ').Take(2))));
 		Assert.Equal(energy, AppManager.UserData.GetEnergy());
