@@ -36,7 +36,8 @@ public class BattleTests
 		var result = Result;
 		Assert.Equal(mine > cpu ? GameData.eBattleResult.WIN : mine < cpu ? GameData.eBattleResult.LOSE : GameData.eBattleResult.DRAW, result);
 		string user = "user=" + AppManager.UserData.m_UserID + " -> 0 ";
-		var asked = h.ServerLog.Skip(mark).ToArray();
+		h.RunUntil(() => h.ServerSince(mark).Any(l => l.StartsWith("Battle Result ")), 300);
+		var asked = h.ServerSince(mark);
 		Assert.Contains(asked, l => l.StartsWith("Battle Start ") && l.EndsWith(user));
 		Assert.Contains(asked, l => l.StartsWith("Battle Result ") && l.EndsWith(user));
 		Assert.True(GameHarness.F<SERVER_TASK_BATTLE_RESULT>(Battle, "m_TaskBattleResult").IsStateOK());
