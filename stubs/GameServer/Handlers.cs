@@ -210,7 +210,7 @@ static partial class Server
 				b.m_Reference = b.m_Value++;
 				b.m_UpdateDatetime = Now();
 				int slot = b.m_Reference % A(g, "m_ApplyIDJson").Length;
-				Grant(u, A(g, "m_ApplyTypeJson")[slot], A(g, "m_ApplyIDJson")[slot], A(g, "m_ApplyNumJson")[slot], new List<object>());
+				GrantAt(u, g, slot, new List<object>());
 				list.Add(new { m_M_GIFT = g, m_T_BLOCK = b });
 				foreach (var c in T("M_GIFT").Where(x => N(x, "m_RequirementType") >= 3 && InTime(Str(x, "m_StartDatetime"), Str(x, "m_EndDatetime"))))
 				{
@@ -219,7 +219,7 @@ static partial class Server
 					cb.m_BlockID = N(c, "m_GiftID");
 					cb.m_Reference = cb.m_Value++;
 					cb.m_UpdateDatetime = Now();
-					Grant(u, A(c, "m_ApplyTypeJson")[cb.m_Reference], A(c, "m_ApplyIDJson")[cb.m_Reference], A(c, "m_ApplyNumJson")[cb.m_Reference], new List<object>());
+					GrantAt(u, c, cb.m_Reference, new List<object>());
 					(N(c, "m_RequirementType") == 3 ? campaign : dash).Add(new { m_M_GIFT = c, m_T_BLOCK = cb });
 				}
 			}
@@ -267,8 +267,7 @@ static partial class Server
 			Need(N(s, "m_BlockNum") == 0 || N(s, "m_BlockNum") - b.m_Value >= n, "sold out");
 			Need(Pay(u, N(s, "m_ConsumeItem"), N(s, "m_ConsumeNum") * n), "not enough to pay");
 			var rw = new List<object>();
-			int[] t = A(s, "m_ApplyTypeJson"), id = A(s, "m_ApplyIDJson"), num = A(s, "m_ApplyNumJson");
-			for (int k = 0; k < t.Length; k++) Grant(u, t[k], id[k], num[k] * n, rw);
+			GrantAll(u, s, "m_Apply", rw, n);
 			b.m_Value += n;
 			return With(Data(u), new { m_RewardBindList = rw, m_LimitPayment = -1, m_ShopData = new { m_M_SHOP = s, m_T_BLOCK = b }, m_UserPersonal = u.Personal });
 		},
@@ -308,7 +307,7 @@ static partial class Server
 				var b = QuestBlock(u, q);
 				int[] goal = A(q, "m_TypeNumJson");
 				Need(b.m_Step < goal.Length && goal[b.m_Step] <= b.m_Value, "mission not achieved");
-				Grant(u, A(q, "m_ApplyTypeJson")[b.m_Step], A(q, "m_ApplyIDJson")[b.m_Step], A(q, "m_ApplyNumJson")[b.m_Step], rw);
+				GrantAt(u, q, b.m_Step, rw);
 				b.m_Step++;
 				b.m_UpdateDatetime = Now();
 			}
@@ -432,11 +431,7 @@ static partial class Server
 			int flag = a.m_RankingRewardFlag;
 			var rw = new List<object>();
 			if (flag == 4)
-				foreach (var x in T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == a.m_RankID))
-				{
-					int[] t = A(x, "m_ApplyTypeJson"), id = A(x, "m_ApplyIDJson"), n = A(x, "m_ApplyNumJson");
-					for (int k = 0; k < t.Length; k++) Grant(r.U, t[k], id[k], n[k], rw);
-				}
+				foreach (var x in T("M_ARENA_PROMOTION_REWARD").Where(x => N(x, "m_RankID") == a.m_RankID)) GrantAll(r.U, x, "m_Apply", rw);
 			a.m_RankingRewardFlag = 0;
 			return With(Data(r.U), new { m_RewardList = rw, m_RankingRewardFlag = flag, m_PromotedValue = N(Row("M_ARENA_BATTLE", "m_RankID", a.m_PreRankID), "m_PromotedValue") });
 		},
@@ -761,10 +756,16 @@ static partial class Server
 	}
 	static void ItemReward(User u, int itemId, List<object> got)
 	{
-		var row = Row("M_ITEM_REWARD", "m_ItemID", itemId);
-		int[] t = A(row, "m_ApplyTypeJson"), id = A(row, "m_ApplyIDJson"), n = A(row, "m_ApplyNumJson");
-		for (int k = 0; k < t.Length; k++) Grant(u, t[k], id[k], n[k], got);
+		GrantAll(u, Row("M_ITEM_REWARD", "m_ItemID", itemId), "m_Apply", got);
 	}
+	// Everything a row gives in its <k>TypeJson / <k>IDJson / <k>NumJson arrays, times over.
+	static void GrantAll(User u, JsonNode row, string k, List<object> got, int times = 1)
+	{
+		int[] t = A(row, k + "TypeJson"), id = A(row, k + "IDJson"), n = A(row, k + "NumJson");
+		for (int i = 0; i < t.Length; i++) Grant(u, t[i], id[i], n[i] * times, got);
+	}
+	// The i-th of what a row gives (a day's stamp, a mission's step).
+	static void GrantAt(User u, JsonNode row, int i, List<object> got) => Grant(u, A(row, "m_ApplyTypeJson")[i], A(row, "m_ApplyIDJson")[i], A(row, "m_ApplyNumJson")[i], got);
 
 	//	Unit step-up: NUM steps of the unit's pattern from its current level, skill or class; class
 	//	steps use the unit's overlap before the first material (as M_STEP_PTN_LIST.FindStep_Class).
@@ -841,9 +842,7 @@ static partial class Server
 			StoryDecks(u, c)[e - 1] = r.I("BTL_SLOT");
 			if (first)
 			{
-				var m = Episode(c, e);
-				int[] t = A(m, "m_FirstTypeJson"), id = A(m, "m_FirstIDJson"), n = A(m, "m_FirstNumJson");
-				for (int k = 0; k < t.Length; k++) Grant(u, t[k], id[k], n[k], rw);
+				GrantAll(u, Episode(c, e), "m_First", rw);
 				if (s.All(x => x >= 2) && Episode(c + 1, 1) != null)
 				{
 					chapterClear = true;
@@ -991,9 +990,7 @@ static partial class Server
 	{
 		var rw = new List<object>();
 		if (!RoomChances.Remove(room, out var c)) return rw;
-		string k = win ? "m_Win" : "m_Lose";
-		int[] t = A(c, k + "TypeJson"), id = A(c, k + "IDJson"), n = A(c, k + "NumJson");
-		for (int i = 0; i < t.Length; i++) Grant(u, t[i], id[i], n[i], rw);
+		GrantAll(u, c, win ? "m_Win" : "m_Lose", rw);
 		return rw;
 	}
 
@@ -1077,8 +1074,7 @@ static partial class Server
 		{
 			int chests = Math.Min(2, (int)(DateTime.Now - DateTime.Parse(b.m_UpdateDatetime)).TotalMinutes / (Math.Max(1, N(g, "m_RequirementWork")) * 60));
 			Need(chests > 0, "no bonus yet");
-			int[] t = A(g, "m_ApplyTypeJson"), id = A(g, "m_ApplyIDJson"), n = A(g, "m_ApplyNumJson");
-			for (int k = 0; k < t.Length; k++) Grant(u, t[k], id[k], n[k] * chests, rw);
+			GrantAll(u, g, "m_Apply", rw, chests);
 			b.m_Value += chests;
 			b.m_UpdateDatetime = Now();
 		}
