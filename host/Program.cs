@@ -45,9 +45,8 @@ public static class Program
 		EngineLoop.RegisterSceneSetup("MenuCube", roots =>
 		{
 			var menu = roots[0].GetComponent<Scene_MenuCube>();
-			var field = typeof(Scene_MenuCube).GetField("m_MenuTeam", BindingFlags.Instance | BindingFlags.NonPublic);
-			UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(menu)).gameObject);
-			field.SetValue(menu, menu.GetMenuTeam());
+			UnityEngine.Object.DestroyImmediate(Get<Component>(menu, "m_MenuTeam").gameObject);
+			FieldOf(menu, "m_MenuTeam").SetValue(menu, menu.GetMenuTeam());
 		});
 		// The tutorial popup holds the full and the one-shot tutorial, each started by its own Setup.
 		EngineLoop.RegisterPrefab("Menu_Tutorial");
@@ -58,9 +57,8 @@ public static class Program
 		// Its SNS settings window lies on the settings background, which the window's close hides and each open shows again.
 		EngineLoop.RegisterPrefabSetup("Menu_Profile_UserWindow", win =>
 		{
-			object Part(object o, string name) { return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
-			var profile = ((CanvasGroup[])Part(win.GetComponent<Menu_Profile_UserWindow>(), "m_CanvasGroup"))[0].GetComponent<Menu_Profile_UserGroup_Profile>();
-			((GameObject)Part(profile, "m_SNSWindow")).transform.SetParent(((GameObject)Part(profile, "m_SettingBG")).transform);
+			var profile = Get<CanvasGroup[]>(win.GetComponent<Menu_Profile_UserWindow>(), "m_CanvasGroup")[0].GetComponent<Menu_Profile_UserGroup_Profile>();
+			Get<GameObject>(profile, "m_SNSWindow").transform.SetParent(Get<GameObject>(profile, "m_SettingBG").transform);
 		});
 		// Popups are placed by the game, which looks them up by name to know whether one is open.
 		EngineLoop.RegisterPlacedScripts(typeof(Menu_PopupWindowBase));
@@ -72,10 +70,8 @@ public static class Program
 		// The tournament filter's player-count button is the template of its own row, which its copies join.
 		EngineLoop.RegisterPrefabSetup("Menu_GameCompetitions_window", window =>
 		{
-			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-			var filter = (Component)typeof(Menu_GameCompetitions_window).GetField("_RecommendFilter", Field).GetValue(window.GetComponent<Menu_GameCompetitions_window>());
-			var button = (GameObject)typeof(Menu_CompetitionsPop_Filter).GetField("m_MemberButton", Field).GetValue(filter);
-			button.transform.SetParent(filter.transform.Find("member_row"), false);
+			var filter = Get<Component>(window.GetComponent<Menu_GameCompetitions_window>(), "_RecommendFilter");
+			Get<GameObject>(filter, "m_MemberButton").transform.SetParent(filter.transform.Find("member_row"), false);
 		});
 		EngineLoop.RegisterScene("Matching", "Scene_Matching", typeof(Scene_Matching));
 		EngineLoop.RegisterScene("Battle", "Scene_Battle", typeof(Scene_Battle));
@@ -88,12 +84,11 @@ public static class Program
 		{
 			EmptyPublicReferences(roots[0].GetComponent<Scene_Battle>());
 			roots[1].GetComponent<SimpleSync.SimpleSyncManager>().m_PlayerPrefabs = new[] { Resources.Load<GameObject>("SyncPlayer") };
-			const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-			var teams = (Battle_PlayerTeam[])typeof(Scene_Battle).GetField("m_TeamFromSide", Field).GetValue(roots[0].GetComponent<Scene_Battle>());
+			var teams = Get<Battle_PlayerTeam[]>(roots[0].GetComponent<Scene_Battle>(), "m_TeamFromSide");
 			for (int i = 0; i < 2; i++)
 			{
-				typeof(Battle_PlayerTeam).GetField("m_FieldSide", Field).SetValue(teams[i], (eFieldSide)i);
-				typeof(Battle_PlayerTeam).GetField("m_OpponentTeam", Field).SetValue(teams[i], teams[1 - i]);
+				FieldOf(teams[i], "m_FieldSide").SetValue(teams[i], (eFieldSide)i);
+				FieldOf(teams[i], "m_OpponentTeam").SetValue(teams[i], teams[1 - i]);
 				teams[i].m_StarCountObj.transform.SetParent(roots[0].transform);
 				for (int max = 2; max <= 3; max++)
 				{
@@ -112,7 +107,7 @@ public static class Program
 		EngineLoop.RegisterPrefabSetup("Stage_Unit", unit =>
 		{
 			var script = unit.GetComponent<Battle_StageUnit>();
-			GameObject Part(string name) { return (GameObject)typeof(Battle_StageUnit).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script); }
+			GameObject Part(string name) { return Get<GameObject>(script, name); }
 			Part("m_SprCharaScaleAnim").transform.SetParent(Part("m_SprCharaSize").transform);
 			Part("m_SprChara").transform.SetParent(Part("m_SprCharaScaleAnim").transform);
 			EmptyPublicReferences(script);
@@ -123,12 +118,16 @@ public static class Program
 		EngineLoop.RegisterPrefab("UI_event_chance01a", typeof(Event_Chance_Bounus), typeof(Animator));
 		// The unit window's skill picture stays hidden until the window shows it.
 		EngineLoop.RegisterPrefabSetup("Menu_Profile_UnitWindow", window =>
-			((Component)typeof(Menu_Profile_UnitWindow).GetField("m_SkillPic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window.GetComponent<Menu_Profile_UnitWindow>())).gameObject.SetActive(false));
+			Get<Component>(window.GetComponent<Menu_Profile_UnitWindow>(), "m_SkillPic").gameObject.SetActive(false));
 		EngineLoop.RegisterScene("Scenario", "Scene_Scenario", typeof(Scene_Scenario));
 		EngineLoop.RegisterScene("ScenarioCheck", "Scene_ScenarioCheck", typeof(Scene_ScenarioCheck));
 		EngineLoop.RegisterScene("SystemSetting", "Scene_SystemSetting", typeof(Scene_SystemSetting));
 		EngineLoop.RegisterScene("UnitSetting", "Scene_UnitSetting", typeof(Scene_UnitSetting));
 	}
+
+	// A private field of a script's own class, as its scene or prefab lays it out.
+	static FieldInfo FieldOf(object script, string name) { return script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
+	static T Get<T>(object script, string name) { return (T)FieldOf(script, name).GetValue(script); }
 
 	static void EmptyPublicReferences(Component script)
 	{
