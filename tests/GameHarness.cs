@@ -142,6 +142,26 @@ public sealed class GameHarness : IDisposable
 		return win;
 	}
 
+	// The friend window, opened from the menu, once its list has loaded.
+	public Menu_FriendWindow FriendWindow()
+	{
+		var win = Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
+		Assert.True(RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
+		return win;
+	}
+
+	// The user looks a player up by user code on the friend window's search tab; returns the result row.
+	public Menu_FriendListContent FindByCode(Menu_FriendWindow win, string code)
+	{
+		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
+		var find = win.GetComponentGroup_Find();
+		F<UnityEngine.UI.InputField>(find, "m_InputText").text = code;
+		find.Click_Find();
+		var row = F<GameObject>(find, "m_SearchContent");
+		Assert.True(RunUntil(() => row.activeSelf, 300));
+		return row.GetComponent<Menu_FriendListContent>();
+	}
+
 	public static string BattleState { get { return Scene_Battle.IsInstance() ? F<object>(Scene_Battle.Instance, "m_State").ToString() : ""; } }
 
 	public bool InBattle(string state, int frames)

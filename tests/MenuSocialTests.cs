@@ -24,16 +24,8 @@ public class MenuSocialTests
 		string code = AppManager.UserData.m_UserCode;
 		bobId = AppManager.UserData.m_UserID;
 		h.NewUserInMenu("Alice");
-		win = h.Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
-		var list = win.GetComponentGroup_List();
-		Assert.True(h.RunUntil(() => F<object>(list, "m_Task") == null, 300));
-		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
-		var find = win.GetComponentGroup_Find();
-		F<InputField>(find, "m_InputText").text = code;
-		find.Click_Find();
-		var row = F<GameObject>(find, "m_SearchContent");
-		Assert.True(h.RunUntil(() => row.activeSelf, 300));
-		return row.GetComponent<Menu_FriendListContent>();
+		win = h.FriendWindow();
+		return h.FindByCode(win, code);
 	}
 
 	[Fact]

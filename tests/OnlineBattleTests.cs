@@ -25,15 +25,6 @@ public class OnlineBattleTests
 		return string.Join(" ", Battle.GetTeamFromSide(side).GetBattleUnitList().Select(u => u.GetUnitParamCalc().m_UnitID + ":" + u.GetHpRemain()));
 	}
 
-	static Menu_FriendWindow FriendWindow(GameHarness g)
-	{
-		Scene_MenuCube.Instance.PopFriendWindow();
-		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
-		var win = node.GetChild(node.childCount - 1).GetComponent<Menu_FriendWindow>();
-		Assert.True(g.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
-		return win;
-	}
-
 	// Plays the battle to its result; the winner and each side's units left, this player's side first.
 	static string PlayToResult(GameHarness g)
 	{
@@ -63,6 +54,16 @@ public class OnlineBattleTests
 		return w;
 	}
 
+	// The friend window once its list has loaded (taps on its tabs follow at once).
+	static Menu_FriendWindow FriendWindow(GameHarness g)
+	{
+		Scene_MenuCube.Instance.PopFriendWindow();
+		var node = Scene_MenuCube.Instance.GetPopupNode().transform;
+		var win = node.GetChild(node.childCount - 1).GetComponent<Menu_FriendWindow>();
+		Assert.True(g.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
+		return win;
+	}
+
 	// A second or third game: a new user who ("entrant") enters the tournament with the given ID from the
 	// recommended list and starts its battle, or asks the player with the given user code to be friends, then
 	// ("guest") asks friends for a battle and plays it, or ("watch") watches that player's battle from the
@@ -89,14 +90,9 @@ public class OnlineBattleTests
 			return 0;
 		}
 		var win = FriendWindow(g);
-		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
-		var find = win.GetComponentGroup_Find();
-		F<InputField>(find, "m_InputText").text = args[1];
-		find.Click_Find();
-		var row = F<GameObject>(find, "m_SearchContent");
-		Assert.True(g.RunUntil(() => row.activeSelf, 300));
-		row.GetComponent<Menu_FriendListContent>().Click_Standby_Applying();
-		Assert.True(g.RunUntil(() => F<SERVER_TASK_FRIEND_CTRL>(row.GetComponent<Menu_FriendListContent>(), "m_Task").IsStateOK(), 300));
+		var row = g.FindByCode(win, args[1]);
+		row.Click_Standby_Applying();
+		Assert.True(g.RunUntil(() => F<SERVER_TASK_FRIEND_CTRL>(row, "m_Task").IsStateOK(), 300));
 		if (args[0] == "guest")
 		{
 			win.Click_RequestBattle();

@@ -84,12 +84,6 @@ public class ProfileTimelineTests
 		Assert.True(h.RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
 	}
 
-	Menu_FriendWindow FriendWindow()
-	{
-		var win = h.Popup<Menu_FriendWindow>(Scene_MenuCube.Instance.PopFriendWindow);
-		Assert.True(h.RunUntil(() => F<object>(win.GetComponentGroup_List(), "m_Task") == null, 300));
-		return win;
-	}
 
 	// The time line's shown row for the first entry that matches, once the time line is loaded.
 	Menu_FriendTimelineContent Row(Menu_FriendWindow win, Func<T_TIME_LINE, bool> match)
@@ -116,19 +110,13 @@ public class ProfileTimelineTests
 		string code = AppManager.UserData.m_UserCode;
 		h.NewUserInMenu("Asker");
 		var asker = SavedLogin();
-		var win = FriendWindow();
-		win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.FIND);
-		var find = win.GetComponentGroup_Find();
-		F<InputField>(find, "m_InputText").text = code;
-		find.Click_Find();
-		var found = F<GameObject>(find, "m_SearchContent");
-		Assert.True(h.RunUntil(() => found.activeSelf, 300));
+		var win = h.FriendWindow();
 		int from = h.ServerLog.Length;
-		found.GetComponent<Menu_FriendListContent>().Click_Standby_Applying();
+		h.FindByCode(win, code).Click_Standby_Applying();
 		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
 
 		LogIn(giver);
-		win = FriendWindow();
+		win = h.FriendWindow();
 		from = h.ServerLog.Length;
 		Row(win, t => t.m_Action == T_TIME_LINE.eAction.FRIEND_APPLYING && t.m_UserID == asker.Item1).Click_Button(0);
 		Assert.True(h.RunUntil(() => Asked("Friend Push", from), 300));
@@ -140,7 +128,7 @@ public class ProfileTimelineTests
 	{
 		var (giver, asker) = Friends();
 		// Giver asks his friends for DNA, the item the request window offers every day.
-		var win = FriendWindow();
+		var win = h.FriendWindow();
 		var req = h.Popup<Menu_RequestWindow>(win.Click_RequestItem);
 		Menu_RequestContent dna = null;
 		Assert.True(h.RunUntil(() => (dna = req.GetComponentsInChildren<Menu_RequestContent>().FirstOrDefault(c => c.GetItemParam().m_ItemID == (int)ITEM_ID.UNIT_DNA)) != null, 300));
@@ -151,7 +139,7 @@ public class ProfileTimelineTests
 		int had = AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA);
 
 		LogIn(asker);
-		win = FriendWindow();
+		win = h.FriendWindow();
 		var row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.ITEM_REQUEST_START && t.m_UserID == giver.id);
 		Assert.True(F<TIME_LINE_BUTTON>(row, "m_ButtonR").m_Enable);
 		int dnaHeld = AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA), coins = AppManager.UserData.GetCoin();
@@ -164,7 +152,7 @@ public class ProfileTimelineTests
 
 		// Giver's own row now carries the donation; receiving it adds the donated DNA to his.
 		LogIn(giver);
-		win = FriendWindow();
+		win = h.FriendWindow();
 		row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.ITEM_REQUEST_START && t.m_UserID == giver.id);
 		Assert.Equal(1, F<T_TIME_LINE>(row, "m_TimeLine").m_Value);
 		row.Click_Button(0);
@@ -186,7 +174,7 @@ public class ProfileTimelineTests
 	public void AFriendBattleRequestTakesBothToMatchingAsAFriendBattle()
 	{
 		var (_, asker) = Friends();
-		var win = FriendWindow();
+		var win = h.FriendWindow();
 		win.Click_RequestBattle();
 		h.RunFrames(5);
 		F<Menu_FriendPop_Battle>(win, "m_PopBattle").Click_BattleSingle();
@@ -197,7 +185,7 @@ public class ProfileTimelineTests
 		CancelMatching();
 
 		LogIn(asker);
-		win = FriendWindow();
+		win = h.FriendWindow();
 		Row(win, t => t.m_Action == T_TIME_LINE.eAction.BATTLE_REQUEST && t.m_AutoID == request).Click_Button(0);
 		Assert.True(h.RunUntil(() => h.Scene == "Matching", 600), "scene " + h.Scene);
 		Assert.Equal(eBattleType.FRIEND_SINGLE, AppManager.GameData.GetBattleRoom().m_BattleType);
