@@ -239,6 +239,8 @@ public sealed class GameHarness : IDisposable
 		Scene_MenuCube menu = null;
 		Assert.True(RunUntil(() =>
 		{
+			// With an introducer's code in its field, the popup shows the code's check and waits for a tap.
+			if (popup != null && F<Action>(popup, "m_ResultAct") != null) { popup.ClickMessage_Reslut(); popup = null; }
 			(UnityEngine.Object.FindObjectOfType(typeof(Scene_LoginTitle)) as Scene_LoginTitle)?.TapStart();
 			return (menu = UnityEngine.Object.FindObjectOfType(typeof(Scene_MenuCube)) as Scene_MenuCube) != null && menu.IsStepExec();
 		}), "scene " + Scene);

@@ -33,7 +33,7 @@ public class OnlineBattleTests
 	}
 
 	// Runs frames, tapping the guides and the OK of a message that come up, until the condition holds.
-	static bool Tapping(GameHarness g, Func<bool> done)
+	internal static bool Tapping(GameHarness g, Func<bool> done)
 	{
 		return g.RunUntil(() =>
 		{
@@ -46,7 +46,7 @@ public class OnlineBattleTests
 	}
 
 	// The tournament window, opened as the menu does, once it is ready.
-	static Menu_GameCompetitions_window Tournaments(GameHarness g)
+	internal static Menu_GameCompetitions_window Tournaments(GameHarness g)
 	{
 		Scene_MenuCube.Instance.Queue_Push("Pop:Tournament");
 		Menu_GameCompetitions_window w = null;
@@ -68,10 +68,47 @@ public class OnlineBattleTests
 	// recommended list and starts its battle, or asks the player with the given user code to be friends, then
 	// ("guest") asks friends for a battle and plays it, or ("watch") watches that player's battle from the
 	// friend list once the server says it runs; prints the end it saw.
+	// A game opened from a link (GAME_DYNAMIC_LINK): one opened from an invite ("invited") prints the code its
+	// registration shows and registers with it; one opened from a tournament's link ("linked") prints how the
+	// tournament's window, opening once the menu runs, ends: entered, or the game's message that it is gone.
 	public static int Main(string[] args)
 	{
 		var g = new GameHarness(true);
+		if (args[0] == "invited")
+		{
+			Login_RegistPopup regist = null;
+			Assert.True(g.RunUntil(() => (regist = Find<Login_RegistPopup>()) != null), "no regist popup");
+			g.RunFrames(1);
+			Console.WriteLine("RESULT " + F<InputField>(regist, "m_Input_Introducer").text);
+			g.NewUser(args[0]);
+			g.Dispose();
+			return 0;
+		}
 		g.NewUserInMenu(args[0]);
+		if (args[0] == "linked")
+		{
+			Menu_GameCompetitions_information_window info = null;
+			Menu_MessagePopup gone = null;
+			Assert.True(g.RunUntil(() => (info = Find<Menu_GameCompetitions_information_window>()) != null && F<object>(info, "_Mode").ToString() == "Exec"
+				|| (gone = Find<Menu_MessagePopup>()) != null && gone.IsOpenEnd(), 600), "no tournament window");
+			var tw = Find<Menu_GameCompetitions_window>();
+			if (info != null)
+			{
+				info.ClickEntry();
+				Assert.True(Tapping(g, () => F<object>(tw, "_Mode").ToString() == "Participation"), "not entered");
+				Console.WriteLine("RESULT entered " + ((SERVER_TASK_COMPETITIONS)F<object>(tw, "m_Task")).m_CompetitionsData.m_Competitions.m_CompetitionsID);
+			}
+			else
+			{
+				bool own = F<System.Collections.Generic.List<string>>(gone, "m_MessageList").Contains(M_MESSAGE_MULTI_DICT.GetText("mesFriend_Share_UserGame_03"));
+				gone.ClickOk();
+				tw.ClickClose();
+				Assert.True(g.RunUntil(() => !tw && Scene_MenuCube.Instance.IsStepExec(), 300), "menu stopped");
+				Console.WriteLine("RESULT gone " + own);
+			}
+			g.Dispose();
+			return 0;
+		}
 		if (args[0] == "entrant")
 		{
 			var tw = Tournaments(g);
@@ -123,9 +160,10 @@ public class OnlineBattleTests
 		return 0;
 	}
 
-	static Process Start(string mode, string code, Action<string> result)
+	internal static Process Start(string mode, string code, Action<string> result, string link = null)
 	{
 		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		if (link != null) psi.Environment["GAME_DYNAMIC_LINK"] = link;
 		psi.ArgumentList.Add(typeof(OnlineBattleTests).Assembly.Location);
 		psi.ArgumentList.Add(mode);
 		psi.ArgumentList.Add(code);

@@ -1,6 +1,6 @@
 // Stand-in for the Firebase SDK (Analytics, Crashlytics, Messaging, Dynamic Links): nothing leaves
-// the machine. What the game logs is written to the console; no message, token or link is ever
-// delivered.
+// the machine. What the game logs is written to the console; no message or token is ever delivered,
+// and a link only when the game is opened from one (GAME_DYNAMIC_LINK).
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -75,8 +75,24 @@ namespace Firebase.DynamicLinks
 		public ReceivedDynamicLink ReceivedDynamicLink { get; internal set; }
 	}
 
+	// The game opened from a link: the link given by GAME_DYNAMIC_LINK is raised once, to the first handler
+	// that subscribes (as a link that opened the app reaches it once it listens).
 	public static class DynamicLinks
 	{
-		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived;
+		static EventHandler<ReceivedDynamicLinkEventArgs> s_Received;
+		static bool s_Delivered;
+
+		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived
+		{
+			add
+			{
+				s_Received += value;
+				string link = Environment.GetEnvironmentVariable("GAME_DYNAMIC_LINK");
+				if (s_Delivered || string.IsNullOrEmpty(link)) return;
+				s_Delivered = true;
+				s_Received(null, new ReceivedDynamicLinkEventArgs { ReceivedDynamicLink = new ReceivedDynamicLink { Url = new Uri(link) } });
+			}
+			remove { s_Received -= value; }
+		}
 	}
 }

@@ -634,7 +634,9 @@ static partial class Server
 		["Competitions/GetUIData"] = r => new { m_CompetitionsUI = T("M_COMPETITIONS")[0], m_RewardList = CompeRewards() },
 		["Competitions/UserParticipation"] = r =>
 			Compe(Parts.FirstOrDefault(x => x.m_UserID == r.I("ID") && !Ended(x.m_EndDatetime, 0))?.m_CompetitionsID ?? 0, r.I("TYPE") == 1),
-		["Competitions/GetCompeData"] = r => Compe(r.I("ID"), false),
+		// A tournament that is not there is answered as none (a linked tournament's lookup reads it so).
+		["Competitions/GetCompeData"] = r => Comps.ElementAtOrDefault(r.I("ID") - 1) != null ? Compe(r.I("ID"), false)
+			: new { m_ReturnState = 0, m_CompetitionsData = new Dictionary<string, object> { ["m_Competitions"] = null } },
 		["Competitions/GetParticipationList"] = r => Compe(r.I("ID"), true),
 		["Competitions/LastRanking"] = r => Compe(r.I("ID"), true),
 		["Competitions/GetReward"] = r => new { m_RewardList = CompeRewards() },
@@ -662,7 +664,7 @@ static partial class Server
 				c.m_PowerLimitLevel = u.Units.Max(x => x.m_Level);
 				c.m_PowerLimitSkill = u.Units.Max(x => x.m_Skill);
 			}
-			c.m_DynamicLink = Host + "link/competitions/" + c.m_CompetitionsID;
+			c.m_DynamicLink = Host + "link?tournament=" + c.m_CompetitionsID;
 			Comps.Add(c);
 			Join(u, c);
 			return Compe(c.m_CompetitionsID, true);

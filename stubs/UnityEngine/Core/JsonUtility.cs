@@ -164,6 +164,8 @@ namespace UnityEngine
 				foreach (var x in items) list.Add(x);
 				return (true, list);
 			}
+			// An object written as null is read as none.
+			if (k == JsonValueKind.Null && !t.IsValueType) return (true, null);
 			if (k != JsonValueKind.Object) return (false, null);
 			var obj = existing ?? New(t);
 			Populate(e, obj);
