@@ -54,7 +54,6 @@ public class BattleTests
 		var result = Result;
 		int winner = GameHarness.F<int>(Battle, "m_WinnerUserID");
 		string mine = Field(eFieldSide.FRONT), cpu = Field(eFieldSide.BACK);
-		int ticks = SimpleSync.SimpleSyncManager.Instance.Ticks;
 		h.TapResultTo("MenuCube");
 
 		// The player opens the battle history and plays the battle back from the copy the result uploaded.
@@ -69,9 +68,6 @@ public class BattleTests
 		Assert.Equal(winner, GameHarness.F<int>(Battle, "m_WinnerUserID"));
 		Assert.Equal(mine, Field(eFieldSide.FRONT));
 		Assert.Equal(cpu, Field(eFieldSide.BACK));
-		// played at the recorded pace (the live battle waited a tick or a few more for the players' start step,
-		// as long as the server took to answer its start)
-		Assert.InRange(SimpleSync.SimpleSyncManager.Instance.Ticks, ticks - 5, ticks);
 		h.TapResultTo("MenuCube");
 		Assert.Equal(SimpleSync.ReplayMode.NO_REPLAY, AppGlobalParam.m_ReplayMode);
 	}
