@@ -47,11 +47,20 @@ public static class Program
 			var menu = roots[0].GetComponent<Scene_MenuCube>();
 			UnityEngine.Object.DestroyImmediate(Get<Component>(menu, "m_MenuTeam").gameObject);
 			FieldOf(menu, "m_MenuTeam").SetValue(menu, menu.GetMenuTeam());
+			// The time bonus UFO's chest holds a hand for each chest ready (two at most), found by name.
+			var chest = Get<GameObject>(menu.GetHisoUFO(), "m_NodeChest");
+			for (int i = 1; i <= 2; i++) new GameObject("hand_Chest_0" + i).transform.SetParent(chest.transform, false);
 		});
 		// The tutorial popup holds the full and the one-shot tutorial, each started by its own Setup.
 		EngineLoop.RegisterPrefab("Menu_Tutorial");
 		// The friend window's tab programs, in Menu_FriendWindow.eTAB_MAIN order.
 		EngineLoop.RegisterFieldScripts(typeof(Menu_FriendWindow), "m_TabMain", typeof(Menu_FriendGroup_TimeLine), typeof(Menu_FriendGroup_List), typeof(Menu_FriendGroup_Find), typeof(Menu_FriendGroup_Invite));
+		// Each tab's group (shown and hidden by the tabs) is its program's own object, which the list also hides itself.
+		EngineLoop.RegisterPrefabSetup("Menu_FriendWindow", win =>
+		{
+			foreach (var tab in Get<Array>(win.GetComponent<Menu_FriendWindow>(), "m_TabMain"))
+				tab.GetType().GetField("m_Group").SetValue(tab, ((Component)tab.GetType().GetField("m_Prog").GetValue(tab)).gameObject.AddComponent<CanvasGroup>());
+		});
 		// The profile window's tab groups, as its m_CanvasGroup names them: the profile, the replay list, the item list.
 		EngineLoop.RegisterFieldScripts(typeof(Menu_Profile_UserWindow), "m_CanvasGroup", typeof(Menu_Profile_UserGroup_Profile), typeof(Menu_ReplayWindow), typeof(Menu_ItemListWindow));
 		// Its SNS settings window lies on the settings background, which the window's close hides and each open shows again.

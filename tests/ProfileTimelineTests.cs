@@ -162,6 +162,52 @@ public class ProfileTimelineTests
 		Assert.True(h.RunUntil(() => AppManager.UserData.GetHaveItemNum(ITEM_ID.UNIT_DNA) == had + 1, 300));
 	}
 
+	// Asker stays away 30 days on the server's clock: only then does Giver's list offer the call back
+	// (the sub menu's button 8, COMEBACK_REQ). Asker's return then shows on Giver's time line, and its
+	// reward is received once: the row then reads as received.
+	[Fact]
+	public void AFriendCalledBackAfterThirtyDaysPaysTheCallerOnceOnReturn()
+	{
+		var (giver, asker) = Friends();
+		// The sub menu Giver opens on Asker's row of his friend list.
+		Menu_FriendPop_SubMenu SubMenu()
+		{
+			var win = h.FriendWindow();
+			win.Click_TabHader((int)Menu_FriendWindow.eTAB_MAIN.LIST);
+			Menu_FriendListContent friend = null;
+			Assert.True(h.RunUntil(() => (friend = UnityEngine.Object.FindObjectsOfType<Menu_FriendListContent>().FirstOrDefault(c => c.GetFriendData()?.m_T_USER_PROFILE.m_UserID == asker.id)) != null, 300));
+			friend.Click_SubMenu();
+			return win.GetComponentPopSubMenu();
+		}
+		// Its buttons are named by their eSubMenu value, 8 COMEBACK_REQ; one not offered takes no tap.
+		bool Offered(Menu_FriendPop_SubMenu sub) { return F<GameObject>(sub, "m_BtnTemplate").transform.parent.Find("8").GetComponentInChildren<Image>(true).raycastTarget; }
+		Assert.False(Offered(SubMenu()));
+		// 30 days go by on the server's clock.
+		new System.Net.Http.HttpClient().Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:" + h.Port + "/clock?days=30")).EnsureSuccessStatusCode();
+		LogIn(giver);
+		var sub = SubMenu();
+		Assert.True(Offered(sub));
+		int from = h.ServerLog.Length;
+		sub.Click_Btn(new UnityEngine.EventSystems.PointerEventData { pointerPress = new GameObject("8") });
+		Find<Menu_FriendPop_OkCancel>().Click_Ok();
+		Assert.True(h.RunUntil(() => Asked("Friend ComebackRequest", from), 300));
+
+		LogIn(asker);
+		LogIn(giver);
+		var win = h.FriendWindow();
+		var row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.COMEBACK_LOGIN && t.m_UserID == asker.id);
+		Assert.True(F<TIME_LINE_BUTTON>(row, "m_ButtonR").m_Enable);
+		int energy = AppManager.UserData.GetEnergyFree();
+		from = h.ServerLog.Length;
+		row.Click_Button(0);
+		Assert.True(h.RunUntil(() => Asked("Friend ComebackReceive", from) && Find<Battle_ResultRewardWindow>() != null, 300));
+		row = Row(win, t => t.m_Action == T_TIME_LINE.eAction.COMEBACK_RECEIVE && t.m_UserID == asker.id);
+		Assert.False(F<TIME_LINE_BUTTON>(row, "m_ButtonR").m_Enable);
+		Assert.Equal("btnCom_AlreadyRecived", F<TIME_LINE_BUTTON>(row, "m_ButtonR").m_Label);
+		Assert.Equal(energy + 5, AppManager.UserData.GetEnergyFree());
+		Assert.Single(h.ServerSince(from), l => l.StartsWith("Friend ComebackReceive "));
+	}
+
 	// Cancel is taken once the search runs; the menu comes back.
 	void CancelMatching()
 	{

@@ -46,7 +46,7 @@ static partial class Server
 			var u = r.U;
 			var l = u.Login;
 			bool first = !DateTime.TryParse(l.m_LastLoginDatetime, out var last);
-			int days = first ? 1 : (DateTime.Now.Date - last.Date).Days;
+			int days = first ? 1 : (Clock.Date - last.Date).Days;
 			if (days > 0)
 			{
 				l.m_LoginDayNum++;
@@ -55,6 +55,11 @@ static partial class Server
 			}
 			l.m_LoginNum++;
 			l.m_LastLoginDatetime = Now();
+			// The first login after friends called the user back writes the return (COMEBACK_LOGIN, seen by all its
+			// friends; m_Value the reward's count): each caller's time line offers its reward, and the user's own.
+			var calls = Rels.Values.Where(x => x.m_ToUserID == u.Id && x.m_Comeback == 1).ToList();
+			if (calls.Count > 0) Line(u.Id, 601, 0, value: (int)M["COMEBACK_REWARD"][2]);
+			calls.ForEach(x => x.m_Comeback = 2);
 			if (u.BonusDay != Today()) u.Prof.m_NewsFlag |= 2;	// news bit 1: today's login bonus is not stamped yet
 			if (r.S("SOCIAL_ID") != "") u.Social = r.S("SOCIAL_ID");
 			return Data(u);
@@ -493,7 +498,8 @@ static partial class Server
 			var ids = FriendsOf(r.U, 3).Select(x => x.Id).Append(r.U.Id).ToHashSet();
 			return new
 			{
-				m_TimeLineList = Lines.Where(t => (ids.Contains(t.m_UserID) || t.m_ToUserID == r.U.Id) && (r.I("ID") <= 0 || t.m_AutoID < r.I("ID")))
+				// From ID: TYPE 0 the newer rows (a reload), 1 the older ones (scrolled to the end).
+				m_TimeLineList = Lines.Where(t => (ids.Contains(t.m_UserID) || t.m_ToUserID == r.U.Id) && (r.I("ID") <= 0 || (r.I("TYPE") == 0 ? t.m_AutoID > r.I("ID") : t.m_AutoID < r.I("ID"))))
 					.OrderByDescending(t => t.m_AutoID).Take(30).ToList(),
 				m_GroupID_List = Lines.Where(t => t.m_UserID == r.U.Id && t.m_GroupID > 0).Select(t => t.m_GroupID).Distinct().ToList(),
 			};
@@ -522,9 +528,9 @@ static partial class Server
 			var q = u.ReqItem;
 			var m = Row("M_ITEM", "m_ItemID", r.I("ID"));
 			Need(m != null, "no such item", 2);
-			Need(q.m_ItemID == 0 && (q.m_RequestDatetime == "" || DateTime.Now >= DateTime.Parse(q.m_RequestDatetime).AddHours(8)), "a request is already running");
+			Need(q.m_ItemID == 0 && (q.m_RequestDatetime == "" || Clock >= DateTime.Parse(q.m_RequestDatetime).AddHours(8)), "a request is already running");
 			// Open for donations three days (T_REQUEST_ITEM.GetRequestPeriodDatetime), up to m_Request_Num items.
-			var t = Line(u.Id, 500, 0, Fmt(DateTime.Now.AddDays(3)), reference: N(m, "m_Request_Num"), re: r.I("ID"));
+			var t = Line(u.Id, 500, 0, Fmt(Clock.AddDays(3)), reference: N(m, "m_Request_Num"), re: r.I("ID"));
 			q.m_ItemID = r.I("ID");
 			q.m_TimeLine = t.m_AutoID;
 			q.m_Num = t.m_Reference;
@@ -567,7 +573,7 @@ static partial class Server
 		{
 			var u = r.U;
 			var q = u.ReqBattle;
-			Need(q.m_TimeLine == 0 || DateTime.Now >= DateTime.Parse(q.m_RequestDatetime).AddMinutes(1), "wait before asking again");
+			Need(q.m_TimeLine == 0 || Clock >= DateTime.Parse(q.m_RequestDatetime).AddMinutes(1), "wait before asking again");
 			// m_ReID: the battle type, 16 FRIEND_MULTI (TYPE 1, to all friends) or 15 FRIEND_SINGLE; m_Value: the rooms joined.
 			var t = Line(u.Id, 200, r.I("ID"), re: r.I("TYPE") == 1 ? 16 : 15);
 			t.m_String = q.m_RoomName = "req_" + u.Id + "_" + t.m_AutoID;
@@ -588,17 +594,30 @@ static partial class Server
 			if (r.U.ReqBattle.m_TimeLine == r.I("ID")) r.U.ReqBattle = new ReqBattle { m_UserID = r.U.Id, m_RequestDatetime = r.U.ReqBattle.m_RequestDatetime };
 			return With(Data(r.U), new { m_T_TIME_LINE = LineAt(r.I("ID")) });
 		},
-		["Friend/ComebackRequest"] = r => { Line(Other(r).u.Id, 600, r.I("ID")); return new { m_RewardBindList = None }; },
-		// A friend's "come back" call pays 5 free energy once.
+		// A friend away 30 days or more (as FRIEND_DATA.IsComebackTime counts) is called back once.
+		["Friend/ComebackRequest"] = r =>
+		{
+			var (u, o) = Other(r);
+			var x = RelOf(u.Id, o.Id);
+			Need(x?.m_Status == 3 && x.m_Comeback == 0 && DateTime.TryParse(o.Login.m_LastLoginDatetime, out var last) && (Clock - last).TotalDays >= 30, "no call back");
+			x.m_Comeback = 1;
+			Line(u.Id, 600, o.Id);
+			return new { m_RewardBindList = None };
+		},
+		// A return (COMEBACK_LOGIN) pays COMEBACK_REWARD once to each caller and to the returner; the receipt
+		// (COMEBACK_RECEIVE) groups the return's row under it, so the row reads as received.
 		["Friend/ComebackReceive"] = r =>
 		{
+			var u = r.U;
 			var t = LineAt(r.I("ID"));
-			Need(t?.m_Action == 600 && t.m_ToUserID == r.U.Id && t.m_Reference == 0, "nothing to receive");
-			t.m_Reference = 1;
+			Need(t?.m_Action == 601 && (t.m_UserID == u.Id || RelOf(u.Id, t.m_UserID)?.m_Comeback == 2)
+				&& !Lines.Any(x => x.m_Action == 602 && x.m_UserID == u.Id && x.m_GroupID == t.m_AutoID), "nothing to receive");
+			if (t.m_UserID != u.Id) RelOf(u.Id, t.m_UserID).m_Comeback = 0;
+			var g = M["COMEBACK_REWARD"];
 			var rw = new List<object>();
-			Grant(r.U, 10, 120, 5, rw);
-			Line(r.U.Id, 602, t.m_UserID);
-			return With(Data(r.U), new { m_RewardBindList = rw });
+			Grant(u, (int)g[0], (int)g[1], (int)g[2], rw);
+			Line(u.Id, 602, t.m_UserID, group: t.m_AutoID);
+			return With(Data(u), new { m_RewardBindList = rw });
 		},
 		["Friend/Gift"] = r =>
 		{
@@ -648,7 +667,7 @@ static partial class Server
 			int[] tickets = A(ui, "m_UseTicketNum"), totals = A(ui, "m_TotalList");
 			Need(k >= 0 && k < tickets.Length && k < totals.Length, "no such prize", 2);
 			if (!Pay(u, 302, tickets[k])) return new { m_ReturnState = 3 };
-			var start = DateTime.Now.AddMinutes(r.I("CMP_START_TIME"));
+			var start = Clock.AddMinutes(r.I("CMP_START_TIME"));
 			var c = new Comp
 			{
 				m_CompetitionsID = Comps.Count + 1, m_UserID = u.Id, m_StartDatetime = Fmt(start), m_EndDatetime = Fmt(start.AddHours(r.I("CMP_DURING"))),
@@ -1072,7 +1091,7 @@ static partial class Server
 		var rw = new List<object>();
 		if (take)
 		{
-			int chests = Math.Min(2, (int)(DateTime.Now - DateTime.Parse(b.m_UpdateDatetime)).TotalMinutes / (Math.Max(1, N(g, "m_RequirementWork")) * 60));
+			int chests = Math.Min(2, (int)(Clock - DateTime.Parse(b.m_UpdateDatetime)).TotalMinutes / (Math.Max(1, N(g, "m_RequirementWork")) * 60));
 			Need(chests > 0, "no bonus yet");
 			GrantAll(u, g, "m_Apply", rw, chests);
 			b.m_Value += chests;
@@ -1142,7 +1161,7 @@ static partial class Server
 			m_RewardList = None,
 		};
 	}
-	static bool Ended(string end, int hoursBefore) => DateTime.Now > DateTime.Parse(end).AddHours(-hoursBefore);
+	static bool Ended(string end, int hoursBefore) => Clock > DateTime.Parse(end).AddHours(-hoursBefore);
 	static void Join(User u, Comp c) => Parts.Add(new Part { m_UserID = u.Id, m_CompetitionsID = c.m_CompetitionsID, m_EntryDatetime = Now(), m_UpdateDatetime = Now(), m_EndDatetime = c.m_EndDatetime });
 	static object CompeData(Comp c) => new { m_UserProfile = Users[c.m_UserID].Prof, m_Competitions = c };
 	static List<object> CompeRewards() => M["COMPE_REWARD"].AsArray().Select(x => Rw((int)x[0], (int)x[1], (int)x[2], Bind((int)x[0], (int)x[1]), null, (int)x[3])).ToList();

@@ -1,8 +1,9 @@
 // Stand-in for the game's server: a plain HTTP program on 127.0.0.1 that answers the client's
 // AppServerTask requests as /work/dev/PROTOCOL.md fixes (a form POST to host + API, answered by one
 // JSON object holding the RESPONSE_STATUS fields beside the task's own fields), and hands back the
-// replay files a battle result uploaded (GET resource/replay/<user>_<room>.txt). State is kept in
-// memory only; the master tables come from master.json beside the program.
+// replay files a battle result uploaded (GET resource/replay/<user>_<room>.txt); runs and tests move its
+// clock on by whole days (GET clock?days=N). State is kept in memory only; the master tables come from
+// master.json beside the program.
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -97,8 +98,14 @@ static partial class Server
 		if (ctx.Request.HttpMethod == "GET")
 		{
 			string key = path.StartsWith("resource/replay/") && path.EndsWith(".txt") ? path[16..^4] : "", text;
+			// Runs and tests (the game never) move the clock on by whole days: GET clock?days=30 answers the new time.
+			if (path == "clock")
+			{
+				Days += Math.Max(0, int.Parse(ctx.Request.QueryString["days"] ?? "0"));
+				text = Now();
+			}
 			// The web pages the game's web view and links open (M_MESSAGE_UI webView_*, urlView_*): a small page each.
-			if (path.StartsWith("resource/web/"))
+			else if (path.StartsWith("resource/web/"))
 				text = "<html><head><meta name=\"viewport\" content=\"\"><title>" + path[13..] + "</title></head><body>" + path[13..] + "</body></html>";
 			else if (!Replays.TryGetValue(key, out text))
 			{
@@ -161,12 +168,14 @@ static partial class Server
 		if (!ok) throw new Err(code, msg);
 	}
 
-	//	Time: server time as the client parses it.
-	static string Now() => Fmt(DateTime.Now);
+	//	Time: server time as the client parses it; the clock runs Days (moved on by GET clock) ahead of this machine's.
+	static int Days;
+	static DateTime Clock => DateTime.Now.AddDays(Days);
+	static string Now() => Fmt(Clock);
 	static string Fmt(DateTime d) => d.ToString("yyyy/MM/dd HH:mm:ss");
-	static string Today() => DateTime.Now.ToString("yyyy/MM/dd");
+	static string Today() => Clock.ToString("yyyy/MM/dd");
 	static bool InTime(string from, string to) =>
-		(from == "" || DateTime.Parse(from) <= DateTime.Now) && (to == "" || DateTime.Now <= DateTime.Parse(to));
+		(from == "" || DateTime.Parse(from) <= Clock) && (to == "" || Clock <= DateTime.Parse(to));
 
 	//	Master tables.
 	static JsonArray T(string name) => M[name] as JsonArray ?? new JsonArray();

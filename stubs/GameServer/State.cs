@@ -55,8 +55,9 @@ class FInfo { public int m_MaxFriend, m_MaxPending, m_NumFrined, m_NumApplying, 
 class Rel
 {
 	// m_Status: 1 they applied (PENDING: awaiting my approval), 2 I applied (APPLYING), 3 friends (T_FRIEND.eStatus,
-	// as the friend list, its rows and the time line read it)
-	public int m_UserID, m_ToUserID, m_Status, m_Favorite;
+	// as the friend list, its rows and the time line read it); m_Comeback: 1 called back, 2 back (the return's
+	// reward waits), 0 again once received
+	public int m_UserID, m_ToUserID, m_Status, m_Favorite, m_Comeback;
 	public string m_LinkDatetime = "", m_UpdateDatetime = "";
 }
 class TL { public int m_AutoID, m_UserID, m_Action, m_ToUserID, m_GroupID, m_ReID, m_Value, m_Reference; public string m_Datetime = "", m_String = ""; }
@@ -152,7 +153,7 @@ static partial class Server
 		var star = u.It(40);
 		int cap = N(Row("M_ITEM", "m_ItemID", 40), "m_TypeValue");
 		if (star.m_ExpireDatetime == "" || star.m_Num >= cap) star.m_ExpireDatetime = Now();
-		int hours = (int)(DateTime.Now - DateTime.Parse(star.m_ExpireDatetime)).TotalHours;
+		int hours = (int)(Clock - DateTime.Parse(star.m_ExpireDatetime)).TotalHours;
 		if (star.m_Num < cap && hours > 0)
 		{
 			star.m_Num = Math.Min(cap, star.m_Num + hours);
