@@ -104,6 +104,13 @@ public sealed class GameHarness : IDisposable
 		RunFrames(1);
 	}
 
+	// The saved user boots again and taps the title until the menu runs.
+	public void LogIn()
+	{
+		Reboot();
+		Assert.True(RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + Scene);
+	}
+
 	public void RunFrames(int frames)
 	{
 		RunUntil(() => false, frames);

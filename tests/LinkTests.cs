@@ -26,8 +26,7 @@ public class LinkTests
 		Assert.True(h.RunUntil(() => AppManager.UserData.m_DynamicLink.Contains("invite="), 300));
 		Assert.Equal(AppManager.UserData.m_UserCode, OpenedFrom("invited", AppManager.UserData.m_DynamicLink));
 		// The inviter's next login brings the count that the friend window's invite tab shows.
-		h.Reboot();
-		Assert.True(h.RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
+		h.LogIn();
 		Assert.Equal(1, AppManager.UserData.m_InviteCount);
 	}
 

@@ -80,8 +80,7 @@ public class ProfileTimelineTests
 		AppPlayerPrefs.UserID = login.id;
 		AppPlayerPrefs.ConnectionID = login.cnet;
 		AppPlayerPrefs.SaveData();
-		h.Reboot();
-		Assert.True(h.RunUntil(() => { Find<Scene_LoginTitle>()?.TapStart(); return Find<Scene_MenuCube>() is Scene_MenuCube m && m.IsStepExec(); }), "scene " + h.Scene);
+		h.LogIn();
 	}
 
 
