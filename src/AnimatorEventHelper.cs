@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 // アニメーションのイベントからアニメーター変数を操作する為のアニメーターイベント受け用のヘルパー
@@ -81,7 +82,7 @@ public class AnimatorEventHelper : MonoBehaviour
                 float     number_float = now_anim.GetFloat(param[(int)CHECK_COMMAND.CHK_PARAM_NAME]);
                 // The value field must parse as the chosen type, or Parse throws before any
                 // comparison is made.
-                float compare_float = float.Parse(param[(int)CHECK_COMMAND.CHECK_VALUE]);
+                float compare_float = float.Parse(param[(int)CHECK_COMMAND.CHECK_VALUE], CultureInfo.InvariantCulture);
                 switch (param[(int)CHECK_COMMAND.CHK_COMPARE])
                 {
                     case "=="  : isSuccess = (number_float == compare_float)? true : false; break;
@@ -126,7 +127,7 @@ public class AnimatorEventHelper : MonoBehaviour
             switch (param[(int)CHECK_COMMAND.SET_PARAM_TYPE])
             {
                 // 更新先の値がfloat型の場合
-                case "float": dist_anim.SetFloat(   param[(int)CHECK_COMMAND.SET_PARAM_NAME], float.Parse(param[(int)CHECK_COMMAND.SET_PARAM_VALUE])); return;
+                case "float": dist_anim.SetFloat(   param[(int)CHECK_COMMAND.SET_PARAM_NAME], float.Parse(param[(int)CHECK_COMMAND.SET_PARAM_VALUE], CultureInfo.InvariantCulture)); return;
                 // 更新先の値がint型の場合
                 case "int"  : dist_anim.SetInteger( param[(int)CHECK_COMMAND.SET_PARAM_NAME], int.Parse(  param[(int)CHECK_COMMAND.SET_PARAM_VALUE])); return;
                 // 更新先の値がbool型の場合

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace AnimatorStateMachineHelper {
@@ -62,10 +63,10 @@ namespace AnimatorStateMachineHelper {
                         else
                         {
                             float result;
-                            // TryParse follows the current culture's number format. On failure
-                            // only this entry is skipped and logged, and the remaining entries
-                            // still run.
-                            if (float.TryParse(param.valueStr, out result))
+                            // TryParse reads the invariant number format, so a dot decimal
+                            // parses on every device. On failure only this entry is skipped and
+                            // logged, and the remaining entries still run.
+                            if (float.TryParse(param.valueStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                             {
                                 animator.SetFloat(param.paramStr, result);
                             }
