@@ -34,6 +34,7 @@ public class YoutubeAPI : IDisposable
     private string code;
     private string state;
     private string codeVerifier;
+    private volatile string serverError;
 
     System.Threading.SynchronizationContext mainThreadContext;
     HttpListener listener;
@@ -68,6 +69,7 @@ public class YoutubeAPI : IDisposable
         }
 
         // httpサーバー開始
+        serverError = null;
         LocalServer((c) => code = c);
 
         // ログインページを表示
@@ -83,7 +85,12 @@ public class YoutubeAPI : IDisposable
                            $"&code_challenge_method=S256";
         launchUrl(URL);
 
-        yield return new WaitUntil(() => code != "");
+        yield return new WaitUntil(() => code != "" || serverError != null);
+        if (code == "")
+        {
+            onError?.Invoke(serverError);
+            yield break;
+        }
 
         // リクエストトークン
         code = System.Uri.UnescapeDataString(code);
@@ -223,6 +230,7 @@ window.onload = function()
             catch (Exception ex)
             {
                 Debug.LogError(ex);
+                serverError = ex.Message;
             }
             finally
             {
