@@ -176,7 +176,7 @@ public class BattleFukidashi : MonoBehaviour
 		m_TogeShadow.GetComponent<RectTransform>().transform.localPosition = pos;
 
 		// 戻りの向き		
-		Quaternion q = new Quaternion(0, 0, 0, 0);
+		Quaternion q = Quaternion.identity;
 		if (togeDir == eTogeDir.Top)
 		{
 			q = new Quaternion(0, 0, 180, 0);
