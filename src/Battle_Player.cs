@@ -1510,9 +1510,7 @@ public class Battle_Player : MonoBehaviour {
           _attackReactionValue = 1.0f;
         }
 
-        if( _unitInfo.ParamCalc.m_SubUnitID != 0 ) {
-          // The condition checks m_SubUnitID, but the sub info is built from the tap-skill sub ID
-          // field.
+        if( _unitInfo.ParamCalc.m_TapSkillSubUnitID != 0 ) {
           _subUnit = _unitInfo.CreateSubUnitInfo("m_TapSkillSubUnitID");
         }
         float _collisionSize = _subUnit.ParamCalc.m_CollisionSize;
@@ -1532,7 +1530,7 @@ public class Battle_Player : MonoBehaviour {
         UNIT_INFO _subUnit = _unitInfo;
 
         int _unit_num = ( _unitInfo.ParamCalc.m_TapSkillSubUnitCount + 3 );
-        if( _unitInfo.ParamCalc.m_SubUnitID != 0 )
+        if( _unitInfo.ParamCalc.m_TapSkillSubUnitID != 0 )
         {
           _subUnit = _unitInfo.CreateSubUnitInfo("m_TapSkillSubUnitID");
         }
@@ -2514,15 +2512,13 @@ public class Battle_Player : MonoBehaviour {
       if ( _unit.m_TargetHealUnit == _stageUnit )
       {
 
-        // This reads _unit.m_TargetUnit, which may already have been cleared to null above when it
-        // targeted the same unit.
-        if ( _unit.m_TargetUnit.GetUnitParamCalc().m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL_ATTACKPOWERUP )
+        if ( _stageUnit.GetUnitParamCalc().m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL_ATTACKPOWERUP )
         {
           _unit.DyingAttackPowerUpTimeClear();
           _unit.HealClear();
         }
 
-        if ( _unit.m_TargetUnit.GetUnitParamCalc().m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL )
+        if ( _stageUnit.GetUnitParamCalc().m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL )
         {
           _unit.HealClear();
         }
@@ -2796,8 +2792,8 @@ public class Battle_Player : MonoBehaviour {
           float _fix_x = ssRandom.rand_f32_clamp( -0.1f, 0.1f );
           float _fix_y = ssRandom.rand_f32_clamp( -0.1f, 0.1f );
 
-          Vector2 _pos_left = new Vector2( -1.6f + _fix_x, (_next_pos_y + _fix_x) );
-          Vector2 _pos_right = new Vector2( 1.6f + _fix_y, (_next_pos_y + _fix_y) );
+          Vector2 _pos_left = new Vector2( -1.6f + _fix_x, (_next_pos_y + _fix_x) * _side );
+          Vector2 _pos_right = new Vector2( 1.6f + _fix_y, (_next_pos_y + _fix_y) * _side );
 
           float _len_left = ( op_king_pos - _pos_left ).magnitude;
           float _len_right = ( op_king_pos - _pos_right ).magnitude;
@@ -2816,8 +2812,8 @@ public class Battle_Player : MonoBehaviour {
         float _fix_x = ssRandom.rand_f32_clamp( -0.1f, 0.1f );
         float _fix_y = ssRandom.rand_f32_clamp( -0.1f, 0.1f );
 
-        Vector2 _pos_left = new Vector2( -1.6f + _fix_x, (_next_pos_y + _fix_x) );
-        Vector2 _pos_right = new Vector2( 1.6f + _fix_y, (_next_pos_y + _fix_y) );
+        Vector2 _pos_left = new Vector2( -1.6f + _fix_x, (_next_pos_y + _fix_x) * _side );
+        Vector2 _pos_right = new Vector2( 1.6f + _fix_y, (_next_pos_y + _fix_y) * _side );
 
         float _len_left = ( op_king_pos - _pos_left ).magnitude;
         float _len_right = ( op_king_pos - _pos_right ).magnitude;
