@@ -78,6 +78,11 @@ public class Battle_ResultBaseWindow : MonoBehaviour
 		if (SingletonMonoBehaviour<AppManager>.IsInstance())
 		{
 			SingletonMonoBehaviour<AppManager>.Instance.PopAndroidBackFunc(base.gameObject);
+			if (this.m_bPushMask)
+			{
+				this.m_bPushMask = false;
+				SingletonMonoBehaviour<AppManager>.Instance.PopClickMask();
+			}
 		}
 	}
 
