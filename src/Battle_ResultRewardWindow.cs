@@ -103,14 +103,14 @@ public class Battle_ResultRewardWindow : Battle_ResultBaseWindow
 				}
 
 				// A duplicate unit with a conversion amount gets an extra item 500 entry ahead of
-				// it. That entry takes its count from GetUnit_Overlap and shares the unit's
+				// it. That entry takes its count from GetUnit_OverItemNum and shares the unit's
 				// m_Clone and m_BindData.
 				if (rewardObject.GetUnit_Overlap() > 0 &&
 					rewardObject.GetUnit_OverItemNum() > 0) {
 					M_REWARD_APPLY overItem = new M_REWARD_APPLY();
 					overItem.m_ApplyType = eApplyType.ITEM;
 					overItem.m_ApplyID = 500;
-					overItem.m_ApplyNum = rewardObject.GetUnit_Overlap();
+					overItem.m_ApplyNum = rewardObject.GetUnit_OverItemNum();
 					overItem.m_Clone = rewardObject.m_Clone;
 					overItem.m_BindData = rewardObject.m_BindData;
 					m_RewardList.Add(overItem);
