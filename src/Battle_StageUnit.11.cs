@@ -670,6 +670,9 @@ public partial class Battle_StageUnit : SimpleSyncObject {
                             float addY = cnt * adj - adj;
 
                             int colRest = m_CurrentUnitParam.m_SecondAttackSubUnitCount % cnt;
+                            if (colRest == 0) {
+                                colRest = cnt;
+                            }
 
                             int xLen = 0;
                             int yLen = 0;
@@ -762,6 +765,9 @@ public partial class Battle_StageUnit : SimpleSyncObject {
                             float addY = cnt * adj - adj;
 
                             int colRest = m_CurrentUnitParam.m_SecondAttackSubUnitCount % cnt;
+                            if (colRest == 0) {
+                                colRest = cnt;
+                            }
 
                             int xLen = 0;
                             int yLen = 0;
