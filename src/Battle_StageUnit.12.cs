@@ -774,12 +774,15 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		{
 			m_TapWaitTime -= m_AppManagerInstance.FixedDeltaTime;
 
-			// The backed-up state is restored on every step while the wait runs. If that state is
+			// The backed-up state is restored once the wait runs out. If that state is
 			// TAP_WAIT itself, the unit moves instead.
-			m_State = m_TapBackupState;
-			if( m_State == eState.TAP_WAIT )
+			if( m_TapWaitTime <= 0.0f )
 			{
-				SetMoveState();
+				m_State = m_TapBackupState;
+				if( m_State == eState.TAP_WAIT )
+				{
+					SetMoveState();
+				}
 			}
 		}
 	}
