@@ -743,7 +743,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 					if(m_GuardExecFirstInitFlg == true){
 						m_StatusTimer.GetComponent<Animator>().SetFloat("speed_appear", 1.0f / m_GuardExecFirstTime * SimpleSyncManager.Instance.GetGameSpeed());
 					} else {
-						m_StatusTimer.GetComponent<Animator>().SetFloat("speed_appear", 1.0f / AppGlobalParam.m_HealerExecTime * SimpleSyncManager.Instance.GetGameSpeed());
+						m_StatusTimer.GetComponent<Animator>().SetFloat("speed_appear", 1.0f / AppGlobalParam.m_GuardExecTime * SimpleSyncManager.Instance.GetGameSpeed());
 					}
 					m_GuardExecFirstInitFlg= false;
 
