@@ -206,7 +206,7 @@ public partial class Battle_StageUnit : SimpleSync.SimpleSyncObject {
 			case ColorAnim.GUARD_TARGET_OFF:	GuardTargetMarkClear();							break;
 			// Tap animations and status are only toggled on this player's own units.
 			case ColorAnim.TAP_ON:				if(IsMyUnit(this)) { animKey.SetBool("tap",true); StatusTap_Enable(true);}					break;
-			case ColorAnim.TAP_OFF:				if(IsMyUnit(this)) { animKey.SetBool("tap",true); StatusTap_Enable(false);}					break;
+			case ColorAnim.TAP_OFF:				if(IsMyUnit(this)) { animKey.SetBool("tap",false); StatusTap_Enable(false);}					break;
 			case ColorAnim.TAP_EXECUTE_ON:		animScale.SetBool("tap_execute",true);	animKey.SetBool("tap_execute",true);										break;
 			case ColorAnim.TAP_EXECUTE_OFF:		animScale.SetBool("tap_execute",false);	animKey.SetBool("tap_execute",false);										break;
 			case ColorAnim.TAP_KING_EXECUTE_ON:	animScale.SetBool("tap_king",true);											break;
