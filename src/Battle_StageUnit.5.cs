@@ -67,7 +67,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
     /// <returns></returns>
     public bool IsDyingAttackPowerUp()
     {
-        return m_SleepTime > 0;
+        return m_DyingAttackPowerUpTime > 0;
     }
 
     public void SetContinuationSpeedDown(bool _flg, float _value)
@@ -1213,7 +1213,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
                         }
                         attack_target = target_unit_tmp;
                     }
-                    else if (boss_attack_target.IsGroundUnit())
+                    else if (boss_attack_target != null && boss_attack_target.IsGroundUnit())
                     {
                         attack_target = boss_attack_target;
                     }
