@@ -506,10 +506,9 @@ public partial class Battle_StageUnit : SimpleSync.SimpleSyncObject {
                         pos.y = zeroPos.y + (toX * 0.5f) - (landSize * addSub) * flipSize;
 						pos.z = 0;
 						
-                        // When the count is a perfect square, x is 0, so x never equals border and
-                        // the first row is still shifted. The count == x reset can never match, so
-                        // rows fill by border only.
-                        if (addSub == 0 && x != border) {
+                        // When the count fills rows exactly, x is 0: the first row is full and not
+                        // shifted, and the count == x reset never matches, so rows fill by border.
+                        if (addSub == 0 && x != 0) {
                             float left = zeroPos.x + (fromX * 0.5f) + (landSize * (x - 1)) * flipSize;
                             float right = zeroPos.x + (fromX * 0.5f) + (landSize * (border - 1)) * flipSize;
                             float half = (right - left) * 0.5f;
@@ -576,7 +575,7 @@ public partial class Battle_StageUnit : SimpleSync.SimpleSyncObject {
                             pos.y = zeroPos.y + (toX * 0.5f) - (landSize * addSub) * flipSize;
                             pos.z = 0;
 
-                            if (addSub == 0 && x != border) {
+                            if (addSub == 0 && x != 0) {
                                 float left = zeroPos.x + (fromX * 0.5f) + (landSize * (x - 1)) * flipSize;
                                 float right = zeroPos.x + (fromX * 0.5f) + (landSize * (border - 1)) * flipSize;
                                 float half = (right - left) * 0.5f;

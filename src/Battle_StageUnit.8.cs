@@ -207,7 +207,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 
 				// This centres the shorter first row under the full rows. For example, with 3
 				// columns and 2 units it shifts by half a cell.
-				if ( ( yCount == 0 ) && ( bottomSpawnCount != putBaseXCount ) )
+				if ( ( yCount == 0 ) && ( bottomSpawnCount != 0 ) )
 				{
 					float fixXPos = pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( bottomSpawnCount - 1 ) * workRatio );
 					float centeringX = ( ( ( pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( putBaseXCount - 1 ) * workRatio ) ) - fixXPos ) * 0.5f);
@@ -480,7 +480,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				appPos.y = pos.y + ( yStartPos * 0.5f) - ( oneTipCenterSize * yCount * workRatio );
 				appPos.z = 0;
 
-				if ( ( yCount == 0 ) && ( bottomSpawnCount != putBaseXCount ) )
+				if ( ( yCount == 0 ) && ( bottomSpawnCount != 0 ) )
 				{
 					float fixXPos = pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( bottomSpawnCount - 1 ) * workRatio );
 					float centeringX = ( ( ( pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( putBaseXCount - 1 ) * workRatio ) ) - fixXPos ) * 0.5f);
@@ -823,7 +823,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				appPos.y = pos.y + ( yStartPos * 0.5f) - ( oneTipCenterSize * yCount * workRatio );
 				appPos.z = 0;
 
-				if ( ( yCount == 0 ) && ( bottomSpawnCount != putBaseXCount ) )
+				if ( ( yCount == 0 ) && ( bottomSpawnCount != 0 ) )
 				{
 					float fixXPos = pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( bottomSpawnCount - 1 ) * workRatio );
 					float centeringX = ( ( ( pos.x + ( xStartPos * 0.5f) + ( oneTipCenterSize * ( putBaseXCount - 1 ) * workRatio ) ) - fixXPos ) * 0.5f);
