@@ -151,9 +151,16 @@ public partial class Battle_StageUnit : SimpleSyncObject
 	// 
 	// 特殊スキル:突き落とし（物理攻撃ダウン）.
 	// 
-	private void TapNockBackAttackPowerDownExec()
+	private bool TapNockBackAttackPowerDownExec( bool _flg )
 	{
-		CreateSkill( SkillType.EF_TAP_SKILL_NOCKBACK_ATTACK_POWER_DOWN, this, null, GetViewPosition(), m_CurrentUnitParam.m_TapSkillAttackDamageRange, 0.0f );
+		if( _flg == true ){
+			CreateSkill( SkillType.EF_TAP_SKILL_NOCKBACK_ATTACK_POWER_DOWN, this, null, GetViewPosition(), m_CurrentUnitParam.m_TapSkillAttackDamageRange, 0.0f );
+		}else{
+			if( CheckAreaUnit( GetViewPosition(), m_CurrentUnitParam.m_TapSkillAttackDamageRange ) == true ){
+				return true;
+			}
+		}
+		return false;
 	}
 	// 
 	// 特殊スキル:突き落とし（移動速度ダウン）.

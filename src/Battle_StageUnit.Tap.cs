@@ -174,7 +174,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
                 // The short first row is shifted right by half the gap between its last slot and a
                 // full row's last slot. With 2 units in a 3-wide grid the shift is 0.5s, which
                 // places them at -0.5s and +0.5s, centred above the row below.
-                if (_yi == 0 && _kousaCnt != _yokoCount)
+                if (_yi == 0 && _kousaCnt != 0)
                 {
                     float _ashiX = _startPos.x + (_baseX * 0.5f) + (_size * (_kousaCnt - 1) * _ashiFlg);
                     float _ashiX2 = _startPos.x + (_baseX * 0.5f) + (_size * (_yokoCount - 1) * _ashiFlg);
@@ -269,7 +269,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
                 _targetPos.x = _startPos.x + (_baseX * 0.5f) + (_size * _xi * _ashiFlg);
                 _targetPos.y = _startPos.y + (_baseY * 0.5f) - (_size * _yi * _ashiFlg);
                 _targetPos.z = 0;
-                if (_yi == 0 && _kousaCnt != _yokoCount)
+                if (_yi == 0 && _kousaCnt != 0)
                 {
                     float _ashiX = _startPos.x + (_baseX * 0.5f) + (_size * (_kousaCnt - 1) * _ashiFlg);
                     float _ashiX2 = _startPos.x + (_baseX * 0.5f) + (_size * (_yokoCount - 1) * _ashiFlg);
@@ -359,7 +359,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
                 _targetPos.x = _startPos.x + (_baseX * 0.5f) + (_size * _xi * _ashiFlg);
                 _targetPos.y = _startPos.y + (_baseY * 0.5f) - (_size * _yi * _ashiFlg);
                 _targetPos.z = 0;
-                if (_yi == 0 && _kousaCnt != _yokoCount)
+                if (_yi == 0 && _kousaCnt != 0)
                 {
                     float _ashiX = _startPos.x + (_baseX * 0.5f) + (_size * (_kousaCnt - 1) * _ashiFlg);
                     float _ashiX2 = _startPos.x + (_baseX * 0.5f) + (_size * (_yokoCount - 1) * _ashiFlg);
@@ -556,7 +556,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
                 _check = TapZeroDarkRangeExec(_exec_flg);
                 break;
             case TapSkillType.TAP_SKILL_NOCKBACK_ATTACK_POWER_DOWN:     //ノックバック攻撃力ダウン
-                _check = TapDivisionExec(_exec_flg);
+                _check = TapNockBackAttackPowerDownExec(_exec_flg);
                 break;
             case TapSkillType.TAP_SKILL_NOCKBACK_MOVE_SPEED_DOWN:     //ノックバック移動速度ダウン
                 _check = TapNockBackMoveSpeedDownExec(_exec_flg);
