@@ -1876,7 +1876,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 	// ----------------------------------------
 	public bool IsAttackPowerUp()
 	{
-		return m_AttackPowerUpTime > 0 || m_StateContinuationAttackPowerDownExecFlag ? true : false;
+		return m_AttackPowerUpTime > 0 || m_StateContinuationAttackPowerUpExecFlag ? true : false;
 	}
 
 	// ----------------------------------------
