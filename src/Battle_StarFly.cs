@@ -48,7 +48,7 @@ public class Battle_StarFly : MonoBehaviour
 
         m_pos_power.z = 0f;
         m_pos_power /= 2f;
-        m_pos_power += m_pos_start + (diff / 2f);
+        m_pos_power += m_pos_start - (diff / 2f);
 
         transform.localPosition = m_pos_start;
     }
