@@ -183,11 +183,11 @@ public class Battle_TestUnitAnim : MonoBehaviour
         }
         else
         {
-			// Attack timing adds up the walk timings, not the attack ones, up to m_AttackTimming
+			// Attack timing adds up the attack timings up to m_AttackTimming
 			// frames.
 			for( int i = 0; i < m_UnitAnim.m_AttackTimming; i++ )
 			{
-				timing += (float)m_UnitAnim.m_Walk[i];
+				timing += (float)m_UnitAnim.m_Attack[i];
 			}
 			timing *= 0.01f;
 		}
