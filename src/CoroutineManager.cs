@@ -144,10 +144,11 @@ public class CoroutineManager : MonoBehaviour
 					}
 						
 					// When the budget is exceeded mid-pass, the loop yields and then resumes the
-					// same snapshot next frame, with ts still from the earlier frame.
+					// same snapshot next frame, with ts reset for the new frame.
 					if(Time.realtimeSinceStartup - ts > m_TargetTime)
 					{
 						yield return null;
+						ts = Time.realtimeSinceStartup;
 					}
 					else
 					{
