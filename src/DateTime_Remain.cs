@@ -5,7 +5,7 @@ using System;
 /// <summary>
 /// Dateの日時情報と現在時間のDateを計算して残り時間を表す
 /// </summary>
-public class DateTime_Remain
+public class DateTime_Remain : MonoBehaviour
 {
 	[SerializeField] UnityEngine.UI.Text m_RemainText;
 	[SerializeField] string m_Label;
