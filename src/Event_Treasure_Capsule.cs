@@ -89,6 +89,7 @@ public class Event_Treasure_Capsule : MonoBehaviour
 				Parameter pRoute = new Parameter("route", "capsule");
 				Parameter pName = new Parameter("name", m_ITEM.m_Name_JP);
 				FirebaseAnalytics.LogEvent("item_use", pID, pNum, pRoute, pName);
+				m_Type = 0;
 			}
 		}
 	}
