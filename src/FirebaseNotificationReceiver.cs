@@ -19,7 +19,7 @@ public class FirebaseNotificationReceiver : MonoBehaviour
 	}
 	public static async Task Unsubscribe(eServerType prevServerType)
 	{
-		await FirebaseMessaging.UnsubscribeAsync("/topics/" + AppConfig.cServerType);
+		await FirebaseMessaging.UnsubscribeAsync("/topics/" + prevServerType);
 		Debug.Log("FirebaseNotificationReceiver] Unsubscribe Topics");
 	}
 
