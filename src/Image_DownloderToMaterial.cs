@@ -122,6 +122,8 @@ public static class TextureExt
 		texture2D.Apply();
 
 		RenderTexture.active = saveTexture;
+		renderTexture.Release();
+		Object.Destroy(renderTexture);
 		
 		return texture2D;
 	}
