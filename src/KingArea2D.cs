@@ -209,7 +209,7 @@ public class KingArea2D : MonoBehaviour {
                 GetComponent<Renderer> ().sharedMaterial.SetTexture ("_KingTex", _KingTex);
                 GetComponent<Renderer> ().sharedMaterial.SetTexture ("_KingMaskTex", _KingMaskTex);
                 GetComponent<Renderer> ().sharedMaterial.SetTexture ("_ItemTex", _ItemTex);
-            }else if(gameObject.GetComponent<Image>() != null && gameObject.GetComponent<Image>().material == null) {
+            }else if(gameObject.GetComponent<Image>() != null) {
                 CanvasImage.material.SetTexture ("_KingTex", _KingTex);
                 CanvasImage.material.SetTexture ("_KingMaskTex", _KingMaskTex);
                 CanvasImage.material.SetTexture ("_ItemTex", _ItemTex);
