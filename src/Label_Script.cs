@@ -24,7 +24,7 @@ public class Label_Script : MonoBehaviour
 			// size measured from the centre, then into real screen pixels. It is centred on a
 			// 100x20 rect.
 			screen_pos *= 100.0f;
-			screen_pos.x = ( AppManager.BASE_SCREEN_SIZE.x / 2.0f - screen_pos.x )/ AppManager.BASE_SCREEN_SIZE.x;
+			screen_pos.x = ( AppManager.BASE_SCREEN_SIZE.x / 2.0f + screen_pos.x )/ AppManager.BASE_SCREEN_SIZE.x;
 			screen_pos.y = ( AppManager.BASE_SCREEN_SIZE.y / 2.0f - screen_pos.y )/ AppManager.BASE_SCREEN_SIZE.y;
 			screen_pos.x *= (float)Screen.width;
 			screen_pos.y *= (float)Screen.height;
