@@ -280,7 +280,7 @@ public class Login_RegistPopup : Menu_PopupWindowBase
             // the click handlers recheck the text themselves.
             ButtonOnOff(m_Button_InheritingOK, (!string.IsNullOrEmpty(m_Input_ID.text)) && (!string.IsNullOrEmpty(m_Input_Pass.text)));
         }
-        if (m_Button_InheritingOK != null)
+        if (m_Button_NikeNameOK != null && m_Input_NikeName != null)
         {
             ButtonOnOff(m_Button_NikeNameOK, (!string.IsNullOrEmpty(m_Input_NikeName.text)));
         }
