@@ -564,8 +564,7 @@ public class M_UNIT_PARAM_DICT : DB_TASK_TEMPLATE
 	// リスト登録
 	public void InitList(List<M_UNIT_PARAM> list)
 	{
-		// The flag is reset here but never set by this method, so IsFeatureType returns false
-		// after every load.
+		// The flag is reset here and rebuilt from the feature type of each loaded unit.
 		m_FeatureTypeFlag = 0;
 		m_Dictionary = new Dictionary<int, M_UNIT_PARAM>();
 		foreach ( M_UNIT_PARAM param in list )
@@ -573,6 +572,7 @@ public class M_UNIT_PARAM_DICT : DB_TASK_TEMPLATE
 			// Duplicate unit IDs in the list throw, leaving the dictionary partly filled and the
 			// state not set to OK.
 			m_Dictionary.Add( param.m_UnitID, param );
+			m_FeatureTypeFlag |= 1u << (int)param.m_Feature;
 		}
 		SetStateOK();
 	}
