@@ -172,6 +172,7 @@ public class Menu_BannerSlide : MonoBehaviour
         }
         if ( dispFlag)
         {
+            m_CurrentIndex = GetDispIndex(m_CurrentIndex, num);
             SetDispIndex(m_CurrentIndex, num);
             gameObject.SetActive(dispFlag);
         }
@@ -235,6 +236,12 @@ public class Menu_BannerSlide : MonoBehaviour
                     // The open count is read again here because banners may have opened or closed
                     // during the slide.
                     int num = GetDispNum();
+                    if (num == 0)
+                    {
+                        SingletonSceneBase<Scene_MenuCube>.Instance.SetBanner(false);
+                        SetDisp(false);
+                        break;
+                    }
                     m_CurrentIndex = GetDispIndex( m_CurrentIndex + m_Slide, num);
                     SetDispIndex(m_CurrentIndex, num);
                 }
