@@ -143,9 +143,8 @@ public class Menu_CompetitionsPop_Filter : MonoBehaviour
 	public void Click_Fliter_All()
 	{
 		m_FilterFlag = 0;
-		// Sets bits 0..childCount-1. The buttons read bits from 1 upward, so the highest
-		// filter-node bit and the member bits follow a different mapping.
-		for(int i = 0; i < m_FilterNode.transform.childCount; i++){
+		// Sets bits 1..m_GameObjectList.Count, matching the buttons, which read bits from 1 upward.
+		for(int i = 1; i <= m_GameObjectList.Count; i++){
 			m_FilterFlag |= ((uint)1 << i);
 		}
 		SetupFilterButton();
