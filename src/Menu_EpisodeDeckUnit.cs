@@ -116,6 +116,13 @@ public class Menu_EpisodeDeckUnit : MonoBehaviour
 				}
 				else
 				{
+					if ( m_DeckChange != false )
+					{
+						m_DeckChange = false;
+						M_UNIT_PARAM	mUnitParam = transform.GetChild(0).GetComponent<Menu_IconCommon>().Setup_T_UNIT( m_UnitData, false );
+
+						AppManager.Resource.SetResAtlasSpr( transform.GetChild(1).gameObject, eAtlas.UNIT_ICON_FEATURE, (int)mUnitParam.m_Feature );
+					}
 					t = 1.0f;
 					m_DeckScaleDir = 0;
 					m_DeckScaleTime = 0;
