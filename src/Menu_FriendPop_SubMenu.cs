@@ -124,7 +124,7 @@ public class Menu_FriendPop_SubMenu : MonoBehaviour {
                 // to be in a watchable battle; otherwise the button also shows the chance signal.
                 if ( AppManager.UserData.m_T_REQUEST_BATTLE.IsRequest() == false ) {
                     SetBtn_Disable( menuList[i] );
-                } else if( friendData.IsWatch() == true ) {
+                } else if( (friendData.m_T_FRIEND == null) || (friendData.IsWatch() == true) ) {
                     SetBtn_Disable( menuList[i] );
                 } else {
                     Transform target = GetBtn_Find( menuList[i] );
@@ -134,7 +134,7 @@ public class Menu_FriendPop_SubMenu : MonoBehaviour {
                 }
                 continue;
             case eSubMenu.WATCH:
-                if ( friendData.IsWatch() == false ) { SetBtn_Disable( menuList[i] ); }
+                if ( (friendData.m_T_FRIEND == null) || (friendData.IsWatch() == false) ) { SetBtn_Disable( menuList[i] ); }
                 continue;
             case eSubMenu.TOURNAMENT:
                 // A positive competition ID means the friend has a tournament to join.
