@@ -172,10 +172,12 @@ public class Menu_GachaPopupWindow : MonoBehaviour
 			Setup_PickupUnit(m_GachaDetail);
 			Setup_GachaNormal(m_Node_Normal);
 
-			// Shows the first entry of the pickup list. This assumes Setup_PickupUnit produced at
-			// least one unit, so a draw with no pickup IDs and no unit rewards leaves the list
-			// empty here.
-			m_Normal_PopPict.Setup(m_UnitPickupList[0]);
+			// Shows the first entry of the pickup list. A draw with no pickup IDs and no unit
+			// rewards leaves the list empty, and then no entry is shown.
+			if (m_UnitPickupList.Count > 0)
+			{
+				m_Normal_PopPict.Setup(m_UnitPickupList[0]);
+			}
 		}
 
 
