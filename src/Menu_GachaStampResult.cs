@@ -106,7 +106,7 @@ public class Menu_GachaStampResult : MonoBehaviour
             M_REWARD_APPLY item = new M_REWARD_APPLY();
             item.m_ApplyType = eApplyType.ITEM;
             item.m_ApplyID = 500;
-            item.m_ApplyNum = reward.GetUnit_Overlap();
+            item.m_ApplyNum = reward.GetUnit_OverItemNum();
             item.m_Clone = reward.m_Clone;
             item.m_BindData = reward.m_BindData;
             icon_common = Menu_IconCommon.Create(m_RewardNode);
@@ -258,6 +258,8 @@ public class Menu_GachaStampResult : MonoBehaviour
                     {
                         ratio = 1;
                         m_RewardStampList[1].StartPush();
+                        m_LastIconReward = m_RewardStampList[1];
+                        m_State = eState.POP_REWARD;
                     }
                     Vector3 offset = new Vector3(0, 0.85f * ratio, 0);
                     // m_RewardStep was advanced past the revealed icon, so this loop covers every
@@ -266,11 +268,11 @@ public class Menu_GachaStampResult : MonoBehaviour
                     {
                         if (i == 0)
                         {
-                            m_RewardStampList[i].transform.localScale = -offset;
+                            m_RewardStampList[i].transform.localPosition = -offset;
                         }
                         else
                         {
-                            m_RewardStampList[i].transform.localScale = offset;
+                            m_RewardStampList[i].transform.localPosition = offset;
                         }
                     }
                 }
