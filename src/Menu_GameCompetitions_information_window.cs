@@ -429,7 +429,7 @@ public class Menu_GameCompetitions_information_window : Menu_PopupWindowBase
         {
             // Only rewards whose apply_rate equals the tournament's total reward ID belong to this
             // tournament.
-            if( data.apply_rate != m_MyCompetitionsTask.m_CompetitionsData.m_Competitions.m_TotalRewardID ) continue;
+            if( data.apply_rate != _CompetitionsData.m_Competitions.m_TotalRewardID ) continue;
 
             // remainStop picks the row: -1 host, 0 every entrant, 1 to 5 the rank. Each index is
             // advanced by SetupRewardData through ref, so an index past its list's length throws.
