@@ -91,9 +91,9 @@ public class Menu_ItemListWindow : MonoBehaviour
         // A target at offset zero, or one not found, leaves the list at the top.
         if (sizeMax > 0.0f && sizeTarget > 0.0f)
         {
-            // The viewport height is scaled by 0.01 before it is compared with the content
+            // The viewport height is compared with the content
             // heights.
-            float scrollRectSizeY = m_ScrollBar.transform.parent.GetComponent<RectTransform>().sizeDelta.y * 0.01f;
+            float scrollRectSizeY = m_ScrollBar.transform.parent.GetComponent<RectTransform>().sizeDelta.y;
             if (sizeMax > scrollRectSizeY)
             {
                 sizeMax -= scrollRectSizeY;
