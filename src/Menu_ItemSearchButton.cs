@@ -149,9 +149,9 @@ public class Menu_ItemSearchButton : MonoBehaviour
         {
             Scene_MenuCube menuCube = SingletonSceneBase<Scene_MenuCube>.Instance;
             Menu_Shop shop = menuCube.GetMenuShop();
-            // With no shop data given, the shop list opens filtered to this item under the energy
-            // shop type.
-            shop.SetFilterShopItemId(eShopType.ENERGY, _itemId);
+            // With no shop data given, the shop list opens filtered to this item under the
+            // configured shop type.
+            shop.SetFilterShopItemId((eShopType)_shopType, _itemId);
         }
         else
         {
