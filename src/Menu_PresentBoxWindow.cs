@@ -22,6 +22,8 @@ public class Menu_PresentBoxWindow : Menu_PopupWindowBase
     private Image m_BulkReceptionImage;
     [SerializeField]
     private Text m_BulkReceptionText;
+    private Color m_BulkReceptionImageColor;
+    private Color m_BulkReceptionTextColor;
 
     private int m_Tab = 0;
     /// <summary>
@@ -37,6 +39,8 @@ public class Menu_PresentBoxWindow : Menu_PopupWindowBase
     protected override void Awake()
     {
         base.Awake();
+        m_BulkReceptionImageColor = m_BulkReceptionImage.color;
+        m_BulkReceptionTextColor = m_BulkReceptionText.color;
         m_NothingText.SetActive(false);
         m_GroupTab[0].SetActive(true);
         m_GroupTab[0].GetComponent<CanvasGroup>().alpha = 1.0f;
@@ -168,10 +172,16 @@ public class Menu_PresentBoxWindow : Menu_PopupWindowBase
 
         if(presentList.Count == 0)
         {
-            // The bulk button is only ever greyed here, never restored for a later non-empty page.
+            // The bulk button is greyed for an empty page and restored for a later non-empty page.
             m_BulkReceptionImage.raycastTarget = false;
             m_BulkReceptionImage.color = Color.gray;
             m_BulkReceptionText.color = Color.gray;
+        }
+        else
+        {
+            m_BulkReceptionImage.raycastTarget = true;
+            m_BulkReceptionImage.color = m_BulkReceptionImageColor;
+            m_BulkReceptionText.color = m_BulkReceptionTextColor;
         }
 
         if (m_Tab == 0)
