@@ -424,22 +424,22 @@ public class Menu_Profile_UnitStatus : MonoBehaviour
         float fCompatibilityRate = 1.0f;
         if (0 <= format.IndexOf("KP{0:"))
         {
-            // Unlike GetValue_String, only the unit rate applies here, and the feature rate is
-            // left out.
-            fCompatibilityRate = M_COMPATIBILITY_DICT.Instance.GetUnitCompatibilityRate(unitInfo.ID, 1);
+            // As in GetValue_String, both the feature rate and the unit rate apply here.
+            fCompatibilityRate *= M_COMPATIBILITY_DICT.Instance.GetFeatureCompatibilityRate(unitInfo.ParamCalc.m_Feature, FeatureType.NONE);
+            fCompatibilityRate *= M_COMPATIBILITY_DICT.Instance.GetUnitCompatibilityRate(unitInfo.ID, 1);
             format = format.Replace("KP{0:", "{0:");
         }
 
         if (statusData.m_StatsuNo == 46 || statusData.m_StatsuNo == 47)
         {
 			int level = unitInfo.Level;
-			// For plain levels addLevel is used, but the tap-skill sub-unit level always steps by
-			// one count.
+			// For plain levels addLevel is added to the level; the tap-skill sub-unit level steps
+			// by addLevel counts.
 			int newLevel = unitInfo.Level + addLevel;
 			if(statusData.m_StatsuStr == "m_TapSkillSubUnitLevel")
 			{
 				level = stepupData.CalcInt32(unitInfo.ParamBase, up_count);
-				newLevel = stepupData.CalcInt32(unitInfo.ParamBase, up_count + 1);
+				newLevel = stepupData.CalcInt32(unitInfo.ParamBase, up_count + addLevel);
 			}
             if (newLevel == level)
             {
