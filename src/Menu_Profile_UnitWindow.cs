@@ -334,7 +334,7 @@ public class Menu_Profile_UnitWindow : Menu_PopupWindowBase
 	public void SetClassData(int class_id)
 	{
 		// プレゼンステージ用にレアリティ毎のエフェクトを獲得する
-		if (!SingletonSceneBase<Scene_MenuCube>.IsInstance())
+		if (SingletonSceneBase<Scene_MenuCube>.IsInstance())
 		{
 			string effectName = "";
 			switch (class_id)
@@ -1368,10 +1368,15 @@ public class Menu_Profile_UnitWindow : Menu_PopupWindowBase
 
 	public void ClickCloseOut()
 	{
-		// While the unit panel is visible, the window closes without popping the profile camera.
+		// While the unit panel is visible, the window closes and pops the profile camera.
 		if (m_GroupUnit.gameObject.GetActive())
 		{
 			ClickClose();
+			if (SingletonSceneBase<Scene_MenuCube>.IsInstance())
+			{
+				SingletonSceneBase<Scene_MenuCube>.Instance.PopCameraProfile();
+			}
+			Menu_Team_Unit_Select.m_CheckLevelUp = true;
 			return;
 		}
 
