@@ -183,7 +183,7 @@ public class Menu_Profile_UnitWindow_Step : MonoBehaviour
 		T_USER_DATA userData = AppManager.GameData.GetUserData();
 
 		// 最大要素数.
-		int maxCount = Mathf.Min(m_UseItemListID.Length+1, m_ItemNodeRoot.transform.childCount-1);
+		int maxCount = Mathf.Min(m_UseItemListID.Length + (0 < stepPtn.m_Material_Coin_Num ? 1 : 0), m_ItemNodeRoot.transform.childCount-1);
 
 		// 所持個数の表示位置保存.
 		m_BackupNumPosition.Clear();
@@ -288,6 +288,7 @@ public class Menu_Profile_UnitWindow_Step : MonoBehaviour
 			if (0 < m_KingChipNum)
 			{
 				m_IsBattleResult = true;
+				m_KingObjectRoot.SetActive(true);
 
 				// 効果ごとに文言を変更.
 				switch (stepup_id)
