@@ -150,7 +150,7 @@ public class Menu_Profile_UserGroup_Profile : MonoBehaviour
 						{
 							// A NONE user with an ID of 10000 or less and rank 1 cannot be sent a
 							// request, even when neither side is at its limit.
-							if (profileUser.m_T_USER_PROFILE.m_UserID <= 10000 && profileUser.m_T_ARENA_RANK.m_RankID == 1)
+							if (profileUser.m_T_USER_PROFILE.m_UserID <= 10000 && profileUser.m_T_ARENA_RANK?.m_RankID == 1)
 							{
 								SetupBtnFriend("btnFriend_Search_Result_01", false);
 							}
