@@ -92,9 +92,9 @@ public class Menu_Profile_User_SNS_Setting : MonoBehaviour
 		}
 		set
 		{
-			// Only a change away from an earlier, already-known setting marks the panel dirty; the
-			// first assignment from loaded data (while still None) never does.
-			if ( _RereaseSetting != eReleaseSetting.None )
+			// Any change to a known setting marks the panel dirty; SetupWait clears the flag again
+			// after assigning the loaded data.
+			if ( value != eReleaseSetting.None )
 			{
 				if ( _RereaseSetting != value )
 				{
@@ -364,8 +364,8 @@ public class Menu_Profile_User_SNS_Setting : MonoBehaviour
 		// Waits one frame before touching UI and reading user data.
 		yield return null;
 
-		// Cleared first so loading the saved release setting below cannot count as a player
-		// change.
+		// Cleared here and again after loading the saved release setting below, so that load
+		// cannot count as a player change.
 		m_isDirty = false;
 
 		m_Type = type;
@@ -392,6 +392,7 @@ public class Menu_Profile_User_SNS_Setting : MonoBehaviour
 
 			// The stored integer is cast directly, so it must be -1 to 2 to match eReleaseSetting.
 			ReleaseSetting = (eReleaseSetting)( m_Type == eType.Twitter ? data.m_T_USER_SNS.m_ReleaseSetting_Twitter : data.m_T_USER_SNS.m_ReleaseSetting_Youtube );
+			m_isDirty = false;
 		}
 
 	}
