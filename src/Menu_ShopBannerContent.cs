@@ -67,7 +67,7 @@ public class Menu_ShopBannerContent : MonoBehaviour
 	public bool CheckData(SHOP_DATA shopData)
 	{
 		// IDが違うものの場合
-		if (m_ShopData.m_M_SHOP.m_ShopID != shopData.m_M_SHOP.m_ShopID)
+		if (m_ShopData == null || m_ShopData.m_M_SHOP.m_ShopID != shopData.m_M_SHOP.m_ShopID)
 		{
 			// Only replaces data with the same shop ID, so callers can offer an update to every
 			// banner.
