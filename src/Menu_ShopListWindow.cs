@@ -307,7 +307,7 @@ public class Menu_ShopListWindow : Menu_PopupWindowBase {
 	private int m_FilterImteId;
 	private int m_FourcusShopId;
 	private bool m_IsAutoPopup;
-	private GameObject m_FourcesObj;
+	private SHOP_LINEUP m_FourcesObj;
 	public void SetFilterShopItemId(int id) {
 		m_FilterImteId = id;
 		m_IsAutoPopup = true;
@@ -392,10 +392,6 @@ public class Menu_ShopListWindow : Menu_PopupWindowBase {
 				// Cards are centred 1.2 below the running top, with a height of 2.2 taken from
 				// sizeContent.
 				pos2.y -= 1.2f;
-				if (m_FourcusShopId == workData.m_M_SHOP.m_ShopID) {
-					// This stores the category header, not the card, as the focus target.
-					m_FourcesObj = objectIndex;
-				}
 
 				SHOP_LINEUP shopLineup = new SHOP_LINEUP()
 				{
@@ -403,6 +399,9 @@ public class Menu_ShopListWindow : Menu_PopupWindowBase {
 					m_Pos = pos2,
 				};
 				m_ShopLineupList.Add(shopLineup);
+				if (m_FourcusShopId == workData.m_M_SHOP.m_ShopID) {
+					m_FourcesObj = shopLineup;
+				}
 
 				sizeTotal.y += sizeContent.y;
 
@@ -431,19 +430,17 @@ public class Menu_ShopListWindow : Menu_PopupWindowBase {
 
 		if (m_IsAutoPopup == true) {
 			if (m_FilterImteId != -1 && totalNum == 1) {
-				objectIndex.GetComponent<Menu_ShopContent>().AutoContentClick();
+				m_FourcesObj = m_ShopLineupList[0];
 			}
 
 			if (m_FourcusShopId != -1) {
 				m_FourcusShopId = -1;
 
-				if (m_FourcesObj) {
-					m_FourcesObj.GetComponent<Menu_ShopContent>().AutoContentClick();
-
+				if (m_FourcesObj != null) {
 					// Scrolls the focus target to the viewport centre. Example: view 8.4, target
 					// at 10, content 30 gives (10-4.2)/(30-8.4)≈0.27, so the position is 0.73.
 					float viewSizeY = m_ScrollView.GetComponent<RectTransform>().sizeDelta.y / 100.0f;
-					float posY = -m_FourcesObj.transform.localPosition.y;
+					float posY = -m_FourcesObj.m_Pos.y;
 					float norm = 0.0f;
 					if (posY > viewSizeY / 2.0f) {
 						posY -= viewSizeY / 2.0f;
@@ -482,6 +479,11 @@ public class Menu_ShopListWindow : Menu_PopupWindowBase {
 			m_ContentRing.Update(
 				workData => {
 					workData.m_Content.Setup(workData.m_Work.m_ShopData);
+					// The product that the filter or focus picked opens once its card is bound.
+					if (workData.m_Work == m_FourcesObj) {
+						m_FourcesObj = null;
+						workData.m_Content.AutoContentClick();
+					}
 				}, m_ShopLineupList, norm.y);
 		}
 	}
