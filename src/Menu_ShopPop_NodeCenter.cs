@@ -142,8 +142,8 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 
 	/// <summary>
-	/// Keyed by the tag between brackets; it is never cleared, so calling Setup twice on this
-	/// component with the same tags makes Add throw on a duplicate key.
+	/// Keyed by the tag between brackets; it is cleared on each parse, and a repeated tag keeps
+	/// its last value.
 	/// </summary>
 	Dictionary<string,string>		m_Analysis = new Dictionary<string, string>();
 
@@ -152,6 +152,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 	/// price_text -&gt; "120"; a piece with no ']' or more than one ']' is skipped.
 	/// </summary>
 	void CommentAnalysis( string dataString ) {
+		m_Analysis.Clear();
 		// 解析
 		if ( !string.IsNullOrEmpty( dataString ) ) {
 			string[]  pageArray = dataString.Split( '[' );
@@ -159,7 +160,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 			foreach ( string page in pageArray ) {
 				string[] endArray = page.Split( ']' );
 				if ( endArray.Length == 2 ) {
-					m_Analysis.Add( endArray[0], endArray[1].Trim() );
+					m_Analysis[endArray[0]] = endArray[1].Trim();
 				}
 			}
 		}
