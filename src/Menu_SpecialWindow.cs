@@ -99,6 +99,10 @@ public class Menu_SpecialWindow : Menu_PopupWindowBase
 		bool result = true;
 		bool batch			= false;
 
+		if ( m_TaskCopy == null ) {
+			return;
+		}
+
 		foreach ( M_EVENT_BANNER_PLUS data in m_TaskCopy.m_M_EVENT_BANNER_PLUS ) {
 
 			switch ( data.m_ID ) {
