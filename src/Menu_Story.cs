@@ -128,6 +128,9 @@ public class Menu_Story : Menu_CubeBase {
 			//演出中に日付が経過した.
 			if( m_AnimStart ) {
 				m_story_prefb.GetComponent<Menu_StoryChapter>().AnimStart();
+				if( !m_New_open ) {
+					DisplayChapter( m_story_prefb.GetComponent<Menu_StoryChapter>().GetChapter() );
+				}
 			}
 			return;
 		}
