@@ -137,7 +137,7 @@ public class Menu_Team_Unit_Select : MonoBehaviour
         // Each button beyond the first raises the lower clamp by 0.3, so taller windows stay on
         // screen.
         float addPos = (m_BtnSize - 1) * 0.3f;
-        float offset = -0.4f * 100;
+        float offset = -0.4f;
 
         float min, max;
 
