@@ -220,9 +220,9 @@ public class StepupData
                     try
                     {
                         int step = int.Parse(ws[1]);
-                        // float.Parse uses the current culture, so a device locale with a comma
-                        // decimal mark can reject "1.5".
-                        float rate = float.Parse(ws[2]);
+                        // float.Parse uses the invariant culture, so "1.5" parses the same
+                        // whatever decimal mark the device locale uses.
+                        float rate = float.Parse(ws[2], System.Globalization.CultureInfo.InvariantCulture);
                         stepup_data_list.Add(new StepupData(type, step, rate, ws[3]));
                     }
                     catch
