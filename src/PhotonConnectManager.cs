@@ -591,7 +591,7 @@ public class PhotonConnectManager : Photon.MonoBehaviour
                                             if (AppManager.UserData.m_T_MATCHING.IsCheck_Protect(_target_userId))
                                             {
                                                 _OPEN = false;
-                                                break;
+                                                continue;
                                             }
                                         }
 
@@ -602,7 +602,7 @@ public class PhotonConnectManager : Photon.MonoBehaviour
                                         if (_matching_index >= 0 && _matching_index < M_SYSTEM.Setting.SAME_USER_COUNT)
                                         {
                                             _OPEN = false;
-                                            break;
+                                            continue;
                                         }
                                     }
                                 }
