@@ -274,6 +274,11 @@ public class PresetAnimWindow : MonoBehaviour
 		// 開く
 		m_State = eState.OPEN;
 		
+		if ( m_CanvasGroup != null )
+		{
+			m_CanvasGroup.alpha = 1.0f;
+		}
+		
 		// 開くときだけ
 		if ( m_IsOpenSE )
 		{
