@@ -29,8 +29,13 @@ public class ResourceCache
 		if ( m_CacheGameObject.ContainsKey( key ) )
 		{
 			// A cached entry can be null while an async load is pending, or if it found nothing;
-			// it is returned and instantiated as is.
+			// a null entry is loaded synchronously and stored before instantiation.
 			baseGameObject = m_CacheGameObject[key];
+			if ( baseGameObject == null )
+			{
+				baseGameObject = Util.LoadResources( resourceName );
+				m_CacheGameObject[key] = baseGameObject;
+			}
 		}
 		else
 		{
