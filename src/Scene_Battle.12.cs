@@ -750,8 +750,8 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 
 		List<Battle_StageUnit> list = player.GetMyTeam().GetBattleUnitList();
 		Battle_StageUnit unit = null;
-		// The last unit whose unique number matches is used. When nothing matches, the call below
-		// runs on null.
+		// The last unit whose unique number matches is used. When nothing matches, no unit is
+		// moved.
 		for (int i = 0; i < list.Count; i++)
 		{
 			Battle_StageUnit work = list[i];
@@ -760,7 +760,10 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 				unit = work;
 			}
 		}
-		unit.OutPosChangeDirect(pos.x, pos.y);
+		if (unit != null)
+		{
+			unit.OutPosChangeDirect(pos.x, pos.y);
+		}
 	}
 
 	/// <summary>
