@@ -503,7 +503,8 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 								break;
 						}
 
-						m_TimingCounter = m_Timming + Random.Range(0.0f, m_TimmingRand);
+						m_TimingCounterMax = m_Timming + Random.Range(0.0f, m_TimmingRand);
+						m_TimingCounter = m_TimingCounterMax;
 						m_GimmickState = 3;
 						m_LoopSE = Scene_Battle.Instance.PlayBTLoopSE(eBTSEID.SE_GMK_wind_lp);
 						// The loop starts muted and its volume then follows the wind weight in
