@@ -595,8 +595,9 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
                     buf.Add(unit_no);
 
                     var c = GetEndCount(m_Root[unit_no].m_RootLink[i], endlist[j], buf);
-                    // A -1 result from GetEndCount is below min_count, so an unreachable link is
-                    // taken as the best choice. Any later link with a real count is then rejected.
+                    // A -1 result from GetEndCount means the goal cannot be reached through this
+                    // link, so the link is skipped.
+                    if(c < 0) { continue; }
                     if(c >= min_count) { continue; }
 
                     min_count = c;
