@@ -282,6 +282,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		if( m_TeamFromSide[0].IsSetupEnd() && m_TeamFromSide[1].IsSetupEnd() ){
 			// Resets the shared counter so the next step's first send happens at once.
 			m_SendCounter = 0;
+			m_MatchingTimeoutTime = 0.0f;
 			return true;
 		}else{
 			if( IsPlayer() ){
