@@ -859,7 +859,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		}
 		Battle_Player battle_player = m_PlayerFromNo[_playerID];
 		int all_count = 1 + 2;
-		if (battle_player.m_PlayerUnitParamCount < all_count)
+		if (battle_player.m_PlayerKingParamCount < all_count)
 		{
 			battle_player.SetEntryUnit(_unitInfo);
 			battle_player.m_PlayerKingParamCount++;
