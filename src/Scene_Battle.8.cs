@@ -132,8 +132,8 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle> {
 						m_Fukidashi.GetComponent<BattleFukidashi>().Open(
 															m_SerifTarget,
 															m_StoryBattleStage.SERIF[m_ExecSerifNo].STRING[m_StoryBattleStage.SERIF[m_ExecSerifNo].m_StringCounter],
-															BattleFukidashi.eTogeDir.Bottom,
-															m_SerifTarget.GetPosHeadOfs(),
+															(m_StoryBattleStage.SERIF[m_ExecSerifNo].SIDE != eFieldSide.FRONT) ? BattleFukidashi.eTogeDir.Top : BattleFukidashi.eTogeDir.Bottom,
+															(m_StoryBattleStage.SERIF[m_ExecSerifNo].SIDE != eFieldSide.FRONT) ? 0.0f : m_SerifTarget.GetPosHeadOfs(),
 															100.0f,
 															50.0f);
 					}
