@@ -232,10 +232,14 @@ public class Scene_UnitSettingSub : SimpleSyncBehaviour
 		GUILayout.Label( _name );
 		GUILayout.EndArea();
 		GUILayout.BeginArea( GetGuiRect( _edit_x , y , 120.0f , 20.0f ) );
-		// int.Parse throws on an empty or non-numeric entry, for example while the field has just
-		// been cleared, which interrupts the rest of this GUI pass. The same holds for every Parse
-		// call on a TextField in this file.
-		_param = int.Parse( GUILayout.TextField( _param.ToString() , 25 ) );
+		// An empty or non-numeric entry, for example while the field has just been cleared, keeps
+		// the previous value. Other Parse calls on a TextField in this file still throw on such
+		// entries, which interrupts the rest of that GUI pass.
+		int _val;
+		if( int.TryParse( GUILayout.TextField( _param.ToString() , 25 ) , out _val ) )
+		{
+			_param = _val;
+		}
 		GUILayout.EndArea();
 		y += _row_plus;
 	}
@@ -301,10 +305,10 @@ public class Scene_UnitSettingSub : SimpleSyncBehaviour
 		GUILayout.BeginArea( GetGuiRect( 10.0f , y , AppManager.GUI_SCREEN_SIZE.x , AppManager.GUI_SCREEN_SIZE.y ) );
 		GUILayout.Label( _name );
 		GUILayout.EndArea();
-		// The label reads _param + 1, so a _param of _item.Length - 1 indexes past the end. The
-		// "<" button can also set _param to _item.Length, which falls back to item 0.
+		// The label reads _param + 1; a _param of _item.Length - 1 or more falls back to item 0.
+		// The "<" button can also set _param to _item.Length, which falls back the same way.
 		string tag = _item[ 0 ];
-		if( _param < _item.Length )
+		if( _param + 1 < _item.Length )
 		{
 			tag = _item[ _param + 1 ];
 		}
@@ -2620,7 +2624,7 @@ GUILayout.BeginArea( GetGuiRect( 10.0f , y , AppManager.GUI_SCREEN_SIZE.x , AppM
 		GUILayout.Label( "ボム配置タイミング"  );
 		GUILayout.EndArea();
 		GUILayout.BeginArea( SingletonSceneBase<Scene_UnitSetting>.GetGuiRect( 160.0f , y , 220.0f , 20.0f ) );
-		_unit.m_SecondAttackBombTimming = int.Parse( GUILayout.TextField( _unit.m_SecondAttackBombTimming.ToString() , 25 ) );
+		_unit.m_SecondAttackBombTimming = float.Parse( GUILayout.TextField( _unit.m_SecondAttackBombTimming.ToString() , 25 ) );
 		GUILayout.EndArea();
 		y += _row_plus;
 
