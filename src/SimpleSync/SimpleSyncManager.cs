@@ -397,15 +397,16 @@ public class SimpleSyncManager : SingletonMonoBehaviour<SimpleSyncManager>{
         {
             // Queued behaviours go into the general list first; initGeneralBehaviors then moves
             // those with a known owner into that owner's per-player list.
-            m_GeneralBehaviours.AddRange( m_QueuedBehaviours );
-            initGeneralBehaviors( m_QueuedBehaviours, true );
-            for ( int _i = 0, _i_cnt = m_QueuedBehaviours.Count; _i < _i_cnt; ++_i )
+            var _queued = new List<SimpleSyncManagedBehaviour>( m_QueuedBehaviours );
+            m_QueuedBehaviours.Clear();
+            m_GeneralBehaviours.AddRange( _queued );
+            initGeneralBehaviors( _queued, true );
+            for ( int _i = 0, _i_cnt = _queued.Count; _i < _i_cnt; ++_i )
             {
-                var _SimpleSyncMB = m_QueuedBehaviours[_i];
+                var _SimpleSyncMB = _queued[_i];
                 _SimpleSyncMB.SetGameInfo( m_Core.LocalPlayer.m_PlayerInfo, m_Core.Players.Count );
                 _SimpleSyncMB.OnSyncedStart();
             }
-            m_QueuedBehaviours.Clear();
         }
     }
 
