@@ -393,26 +393,24 @@ public class StageDataXml
 	static Vector2	LoadVector2(XmlNode node)
 	{
 		Vector2 vector2 = Vector2.zero;
-		// float.Parse uses the current culture, so in a locale with comma decimals "1.5" fails or
-		// reads wrongly.
-		vector2.x = float.Parse (node.Attributes [ "x" ].Value);
-		vector2.y = float.Parse (node.Attributes [ "y" ].Value);
+		vector2.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vector2.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
 		return vector2;
 	}
 	static Vector2	LoadSize2(XmlNode node)
 	{
 		Vector2 vector2 = Vector2.zero;
-		vector2.x = float.Parse (node.Attributes[ "w" ].Value);
-		vector2.y = float.Parse (node.Attributes [ "h" ].Value);
+		vector2.x = float.Parse (node.Attributes[ "w" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vector2.y = float.Parse (node.Attributes [ "h" ].Value, System.Globalization.CultureInfo.InvariantCulture);
 		return vector2;
 	}
 
 	static Vector3	LoadVector3(XmlNode node)
 	{
 		Vector3 vector3 = Vector3.zero;
-		vector3.x = float.Parse (node.Attributes [ "x" ].Value);
-		vector3.y = float.Parse (node.Attributes [ "y" ].Value);
-		vector3.z = float.Parse (node.Attributes [ "z" ].Value);
+		vector3.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vector3.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vector3.z = float.Parse (node.Attributes [ "z" ].Value, System.Globalization.CultureInfo.InvariantCulture);
 		return vector3;
 	}
 
@@ -421,10 +419,10 @@ public class StageDataXml
 		// Every color channel needs an attribute; a missing one throws rather than keeping the
 		// white default.
 		Color color = Color.white;
-		color.r = float.Parse ( node.Attributes [ "r" ].Value );
-		color.g = float.Parse ( node.Attributes [ "g" ].Value  );
-		color.b = float.Parse ( node.Attributes [ "b" ].Value );
-		color.a = float.Parse ( node.Attributes [ "a" ].Value );
+		color.r = float.Parse ( node.Attributes [ "r" ].Value, System.Globalization.CultureInfo.InvariantCulture );
+		color.g = float.Parse ( node.Attributes [ "g" ].Value, System.Globalization.CultureInfo.InvariantCulture  );
+		color.b = float.Parse ( node.Attributes [ "b" ].Value, System.Globalization.CultureInfo.InvariantCulture );
+		color.a = float.Parse ( node.Attributes [ "a" ].Value, System.Globalization.CultureInfo.InvariantCulture );
 		return color;
 	}
 }
