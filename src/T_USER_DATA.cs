@@ -808,8 +808,11 @@ public class T_USER_DATA
 		{
 			// id_listというので、協力ユニット対策
 			T_UNIT_DATA unit_data = FindHaveUnitID( id_list[i] );
-			level_total  += unit_data.m_Level;
-			skill_total  += unit_data.m_Skill;
+			if( unit_data != null )
+			{
+				level_total  += unit_data.m_Level;
+				skill_total  += unit_data.m_Skill;
+			}
 			//
 			rarity_total += M_UNIT_PARAM_DICT.Instance.Find(id_list[i]).m_ClassID;
 		}
