@@ -84,7 +84,7 @@ public class TwitterPost
                     ojb_Intent.Call<AndroidJavaObject>("setAction", "android.intent.action.SEND");
                     ojb_Intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", message);
                     ojb_Intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.STREAM", path);
-                    ojb_Intent.Call<AndroidJavaObject>("setType", "text/plain");
+                    ojb_Intent.Call<AndroidJavaObject>("setType", "image/*");
 
                     ojb_Activity.Call("startActivity", ojb_Intent);
                 }
