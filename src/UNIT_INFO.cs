@@ -487,9 +487,8 @@ public class UNIT_INFO
 		int upOverlap = Data.m_Overlap;
 
 		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
-		// Sized by the max level step but indexed by class rank up to the max class step, so more
-		// class steps than level steps overrun it.
-		int[] haveItemArray = new int[nowMaxStepNum];
+		// Indexed by class rank up to the max class step.
+		int[] haveItemArray = new int[M_STEP_PTN_LIST.Instance.GetMaxStep_Class( ParamCalc.m_PTN_ID_Class ) + 1];
 
 		//プレイヤー所持情報格納
 		for ( int i = 1; i <= M_STEP_PTN_LIST.Instance.GetMaxStep_Class( ParamCalc.m_PTN_ID_Class ); i++ )
@@ -546,7 +545,7 @@ public class UNIT_INFO
 		int haveCoin = userData.GetCoin();
 
 		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
-		int[] haveItemArray = new int[nowMaxStepNum];
+		Dictionary<int, int> haveItemArray = new Dictionary<int, int>();
 
 		//プレイヤー所持情報格納
 		for (int i = 1; i <= M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level ); i++)
@@ -564,9 +563,8 @@ public class UNIT_INFO
 			for (int j = 0; j < itemList.Length; j++)
 			{
 				int itemHaveNum = userData.GetHaveItemNum(itemList[j] );
-				// Stored by material slot, not by step, so a later step with the same slot
-				// overwrites the stock read for an earlier one.
-				haveItemArray[j] = itemHaveNum;
+				// Stored by item ID, so each item keeps its own stock.
+				haveItemArray[itemList[j]] = itemHaveNum;
 			}
 		}
 
@@ -589,11 +587,15 @@ public class UNIT_INFO
 
 			for ( int j = 0; j < list_ItemID.Length; j++ )
 			{
-				if ( haveItemArray[j] < list_ItemNum[j] )
+				if ( !haveItemArray.ContainsKey(list_ItemID[j]) )
+				{
+					haveItemArray[list_ItemID[j]] = userData.GetHaveItemNum(list_ItemID[j]);
+				}
+				if ( haveItemArray[list_ItemID[j]] < list_ItemNum[j] )
 				{
 					return count;
 				}
-				haveItemArray[j] -= list_ItemNum[j];
+				haveItemArray[list_ItemID[j]] -= list_ItemNum[j];
 			}
 
 			haveCoin -= p.m_Material_Coin_Num;
@@ -610,7 +612,7 @@ public class UNIT_INFO
 		int haveCoin = userData.GetCoin();
 
 		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Skill( ParamCalc.m_PTN_ID_Skill );
-		int[] haveItemArray = new int[nowMaxStepNum];
+		Dictionary<int, int> haveItemArray = new Dictionary<int, int>();
 
 		//プレイヤー所持情報格納
 		for ( int i = 1; i <= M_STEP_PTN_LIST.Instance.GetMaxStep_Skill( ParamCalc.m_PTN_ID_Skill ); i++ )
@@ -627,7 +629,7 @@ public class UNIT_INFO
 			for ( int j = 0; j < itemList.Length; j++ )
 			{
 				int itemHaveNum = userData.GetHaveItemNum(itemList[j]);
-				haveItemArray[j] = itemHaveNum;
+				haveItemArray[itemList[j]] = itemHaveNum;
 			}
 		}
 
@@ -648,11 +650,15 @@ public class UNIT_INFO
 
 			for ( int j = 0; j < list_ItemID.Length; j++ )
 			{
-				if ( haveItemArray[j] < list_ItemNum[j] )
+				if ( !haveItemArray.ContainsKey(list_ItemID[j]) )
+				{
+					haveItemArray[list_ItemID[j]] = userData.GetHaveItemNum(list_ItemID[j]);
+				}
+				if ( haveItemArray[list_ItemID[j]] < list_ItemNum[j] )
 				{
 					return count;
 				}
-				haveItemArray[j] -= list_ItemNum[j];
+				haveItemArray[list_ItemID[j]] -= list_ItemNum[j];
 			}
 
 			haveCoin -= p.m_Material_Coin_Num;
