@@ -144,8 +144,8 @@ namespace obroBex.Dynamics
 					// C is never positive, so temp points along the normal: A is pushed against it
 					// and B along it, each scaled by its own mass term.
 					Vector2 temp = -pc.m_Points[j].m_EqualizedMass * C * normal;
-					bodyA.m_Pos = bodyA.m_Pos - (massA * temp) - bodyA.m_Center;
-					bodyB.m_Pos = bodyB.m_Pos + (massB * temp) - bodyB.m_Center;
+					bodyA.m_Pos = bodyA.m_Pos - (massA * temp);
+					bodyB.m_Pos = bodyB.m_Pos + (massB * temp);
 				}
 			}
 
