@@ -121,9 +121,11 @@ namespace obroBex.Dynamics
 			// Mass is the reciprocal of the argument: 0.5 gives mass 2.
 			massData.m_Mass = 1.0f / _density;
 			massData.m_Center = this.m_Center;
+			if (_flg)
+				massData.m_Mass = 0.0f;
 			SetMass(massData);
 
-			// Forces the body static after SetMass, overriding the type it just chose.
+			// Keeps the body static with zero mass when the flag is set.
 			if (_flg)
 			{
 				this.m_Type = ObjectType.Static;
@@ -179,7 +181,7 @@ namespace obroBex.Dynamics
 			if (m_Mass > 0.0f)
 			{
 				m_InvMass = 1f;
-				center *= m_InvMass;
+				center *= 1.0f / m_Mass;
 			}
 			m_Center = center;
 
