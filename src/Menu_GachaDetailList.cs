@@ -70,14 +70,14 @@ public class Menu_GachaDetailList : MonoBehaviour
 	// 矢印表示設定
 	public void SetArrowDisp(bool enable, int index, int count)
 	{
-		// Even with paging possible the arrow root stays hidden here; only the left and right
-		// children are set, so a flick can check them.
+		// With paging possible the arrow root is shown, and the left and right children are set,
+		// so a flick can check them.
 		if (enable == false)
 		{
 			// 左右操作
 			if (count > 1)
 			{
-				m_Node_Arrow.SetActive(false);
+				m_Node_Arrow.SetActive(true);
 				// Child 0 is hidden on the first page and child 1 on the last; with count 3 and
 				// index 2 only child 0 stays on.
 				m_Node_Arrow.transform.GetChild(0).gameObject.SetActive(index != 0);
