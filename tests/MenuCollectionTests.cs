@@ -213,6 +213,14 @@ public class MenuCollectionTests
 		Menu_PresentBoxWindow box = null;
 		Assert.True(h.RunUntil(() => (box = Find<Menu_PresentBoxWindow>()) != null && F<object>(box, "m_Task") == null));
 		Assert.Equal(2, F<PAGE_DATA[]>(box, "m_PageData")[0].m_Count);
+		// The history tab is empty for a new user; back on the unopened ones, claim-all takes taps again.
+		foreach (int tab in new[] { 1, 0 })
+		{
+			Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd()));
+			box.ClickTab(tab);
+			Assert.True(h.RunUntil(() => F<object>(box, "m_Task") == null));
+		}
+		Assert.True(F<Image>(box, "m_BulkReceptionImage").raycastTarget);
 
 		box.ClickReceivePage();
 
