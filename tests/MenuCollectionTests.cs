@@ -74,9 +74,12 @@ public class MenuCollectionTests
 		var slots = F<List<Menu_Team_Unit>>(team, "m_ListDeck");
 		int first = AppManager.UserData.GetSelectedDeckUnitID(0), second = AppManager.UserData.GetSelectedDeckUnitID(1);
 
-		// Tap slot 1, choose "use", tap slot 2: the two units change places.
+		// Tap slot 1 (its menu opens on screen beside it), choose "use", tap slot 2: the two units change places.
 		slots[0].ClickMode(0);
-		F<Menu_Team_Unit_Select>(team, "m_FocusUnit").Click_Used();
+		var select = F<Menu_Team_Unit_Select>(team, "m_FocusUnit");
+		h.RunFrames(1);
+		Assert.InRange(select.transform.position.y, -1f, 3.4f);
+		select.Click_Used();
 		slots[1].ClickMode(0);
 		Assert.True(h.RunUntil(() => AppManager.Server.IsTaskEnd()));
 
@@ -161,6 +164,19 @@ public class MenuCollectionTests
 		h.RunFrames(2);
 	}
 
+	// A quick swipe across the gacha detail, the finger lifted on it; then the page shown once the detail takes input again.
+	int Flick(Menu_Gacha gacha, float dx)
+	{
+		Input.mousePosition = new Vector3(380, 700);
+		Input.SetKey(KeyCode.Mouse0, true);
+		h.RunFrames(1);
+		Input.mousePosition = new Vector3(380 + dx, 700);
+		Input.SetKey(KeyCode.Mouse0, false);
+		F<Menu_GachaPopupWindow>(gacha, "m_GachaDetail").CechkFkick();
+		Assert.True(h.RunUntil(() => !F<GameObject>(gacha, "m_MaskBlock").activeSelf));
+		return F<Menu_GachaPopupWindow>(gacha, "m_GachaDetail").GetGachaData().m_M_GACHA.m_GachaID;
+	}
+
 	// Each unit held counts once, and once more for each duplicate (its DNA).
 	static int UnitCopies() { return AppManager.UserData.m_T_UNIT.Sum(u => 1 + u.m_Overlap); }
 
@@ -169,6 +185,12 @@ public class MenuCollectionTests
 	public void GachaDrawIsPaidWithEnergy()
 	{
 		var window = OpenGacha();
+		// With two gachas the detail's arrows show; a flick left pages to the other one and a flick right back.
+		var gacha = Find<Menu_Gacha>();
+		Assert.True(F<Menu_GachaDetailList>(gacha, "m_DetailList").m_Node_Arrow.activeSelf);
+		Assert.Equal(2, Flick(gacha, -300));
+		Assert.Equal(1, Flick(gacha, 300));
+		window = F<Menu_GachaPopupWindow>(gacha, "m_GachaDetail");
 		int energy = AppManager.UserData.GetEnergy(), price = window.GetGachaData().m_M_GACHA.m_ConsumeNumArray[1], copies = UnitCopies();
 
 		h.TakeLog();
