@@ -142,8 +142,8 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 
 	/// <summary>
-	/// Keyed by the tag between brackets; it is never cleared, so calling Setup twice on this
-	/// component with the same tags makes Add throw on a duplicate key.
+	/// Keyed by the tag between brackets; it is cleared on each parse, and a repeated tag keeps
+	/// its last value.
 	/// </summary>
 	Dictionary<string,string>		m_Analysis = new Dictionary<string, string>();
 
@@ -152,6 +152,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 	/// price_text -&gt; "120"; a piece with no ']' or more than one ']' is skipped.
 	/// </summary>
 	void CommentAnalysis( string dataString ) {
+		m_Analysis.Clear();
 		// 解析
 		if ( !string.IsNullOrEmpty( dataString ) ) {
 			string[]  pageArray = dataString.Split( '[' );
@@ -159,10 +160,24 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 			foreach ( string page in pageArray ) {
 				string[] endArray = page.Split( ']' );
 				if ( endArray.Length == 2 ) {
-					m_Analysis.Add( endArray[0], endArray[1].Trim() );
+					m_Analysis[endArray[0]] = endArray[1].Trim();
 				}
 			}
 		}
+	}
+
+
+	/// <summary>
+	/// Each content node's position before the first setup moved it, so a Refresh of the popup
+	/// moves it from there again instead of further.
+	/// </summary>
+	Dictionary<Transform,Vector3>	m_DefaultPos = new Dictionary<Transform, Vector3>();
+
+	void ResetPos( Transform trans ) {
+		if ( !m_DefaultPos.ContainsKey( trans ) ) {
+			m_DefaultPos.Add( trans, trans.localPosition );
+		}
+		trans.localPosition = m_DefaultPos[trans];
 	}
 
 
@@ -294,6 +309,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 		GameObject		contentNode = node.transform.Find("Special/base/ContentNode").gameObject;
 
 		// Every reward in the offer goes into the content node at a size of 45.
+		ResetPos( contentNode.transform );
 		Menu_ShopPopup.SetIconNode( true, contentNode, 45, ref shopData.m_M_SHOP.m_ApplyTypeArray, ref shopData.m_M_SHOP.m_ApplyIDArray, ref shopData.m_M_SHOP.m_ApplyNumArray );
 	}
 
@@ -333,6 +349,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 		// 報酬の取得
 		if ( item_reward != null ) {
+			ResetPos( contentNode.transform );
 			Menu_ShopPopup.SetIconNode( false, contentNode, 45, ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
 
 			int			set_index = FindIndexArray( ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
@@ -399,6 +416,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 		// 報酬の取得
 		if ( item_reward != null ) {
+			ResetPos( contentNode.transform );
 			Menu_ShopPopup.SetIconNode( false, contentNode, 45, ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
 		} else {
 			contentNode.SetActive( false );
