@@ -192,7 +192,7 @@ public class AppServerUtil : MonoBehaviour
 		}
 	}
 
-	//	1タスクの送信 (PROTOCOL: POSTのフォームでパラメータを送り、JSONを受け取る)
+	//	1タスクの送信 (POSTのフォームでパラメータを送り、JSONを受け取る)
 	private IEnumerator Send( AppServerTask task, int generation )
 	{
 		m_RequestTime = 0.0f;

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: a plain HTTP program on 127.0.0.1 that answers the client's
-// AppServerTask requests as /work/dev/PROTOCOL.md fixes (a form POST to host + API, answered by one
+// AppServerTask requests (a form POST to host + API, answered by one
 // JSON object holding the RESPONSE_STATUS fields beside the task's own fields), and hands back the
 // replay files a battle result uploaded (GET resource/replay/<user>_<room>.txt); runs and tests move its
 // clock on by whole days (GET clock?days=N). State is kept in memory only; the master tables come from
