@@ -249,44 +249,44 @@ public class Battle_DeckUnit : MonoBehaviour
 			unitAnim.m_UnitID = unitParam.m_UnitID;
 		}
 		// Fixed walk frame used as the drag pose. The array must hold more than 48 frames.
-		int num = 48;
-		Sprite[] array = AppManager.Resource.LoadUnitAnims(unitAnim.m_UnitID, "anim_walk");
+		int walkFrame = 48;
+		Sprite[] walkSprites = AppManager.Resource.LoadUnitAnims(unitAnim.m_UnitID, "anim_walk");
 		SpriteRenderer spriteRenderer = walkObj.GetComponent<SpriteRenderer>();
-		if (array.Length <= num)
+		if (walkSprites.Length <= walkFrame)
 		{
 			spriteRenderer.sprite = m_PhotoAnim_Deck[0];
 			return;
 		}
-		spriteRenderer.sprite = array[num];
-		Vector3 vector = Vector3.one;
+		spriteRenderer.sprite = walkSprites[walkFrame];
+		Vector3 scale = Vector3.one;
 		Vector3 localPosition = walkObj.transform.localPosition;
-		walkObj.transform.localScale = vector;
+		walkObj.transform.localScale = scale;
 		float spriteSize = unitParam.GetSpriteSize();
 		gameObject.transform.localScale = new Vector3(spriteSize, spriteSize * SingletonSceneBase<Scene_Battle>.Instance.ScaleLookingDown, 1f);
-		float num2 = unitAnim.m_Anchor_Walk;
-		float num3 = 0.01f * vector.y;
-		float num4 = spriteSize * 0.01f * vector.y;
+		float walkAnchor = unitAnim.m_Anchor_Walk;
+		float pixelSize = 0.01f * scale.y;
+		float scaledPixelSize = spriteSize * 0.01f * scale.y;
 		// Head height above the walk anchor: sprite height × scale × (walk anchor − head anchor)
 		// percent. For example, 100 px × 0.01 × 40 = 0.4 units at scale 1.
-		float num5 = spriteRenderer.sprite.rect.height * num4 * (unitAnim.m_Anchor_Walk - unitAnim.m_Anchor_Head) * 0.01f;
-		localPosition.y = spriteRenderer.sprite.rect.height * (num2 * 0.01f - 0.5f);
-		localPosition.y *= num3;
+		float headHeight = spriteRenderer.sprite.rect.height * scaledPixelSize * (unitAnim.m_Anchor_Walk - unitAnim.m_Anchor_Head) * 0.01f;
+		localPosition.y = spriteRenderer.sprite.rect.height * (walkAnchor * 0.01f - 0.5f);
+		localPosition.y *= pixelSize;
 		// Floating units use their fixed height for both the body and the status node. Ground
 		// units only shift the body by the first walk offset.
 		if (unitAnim.m_FloatingHeight > 0f)
 		{
 			localPosition.y += unitAnim.m_FloatingHeight;
-			num5 += unitAnim.m_FloatingHeight;
+			headHeight += unitAnim.m_FloatingHeight;
 		}
 		else
 		{
-			localPosition.y += num3 * (float)unitAnim.m_WalkOffset[0];
+			localPosition.y += pixelSize * (float)unitAnim.m_WalkOffset[0];
 		}
 		walkObj.transform.localPosition = localPosition;
 		if (status_node != null)
 		{
 			localPosition = status_node.transform.localPosition;
-			localPosition.y = num5;
+			localPosition.y = headHeight;
 			status_node.transform.localPosition = localPosition;
 		}
 	}
@@ -385,49 +385,49 @@ public class Battle_DeckUnit : MonoBehaviour
 		{
 			dragStatusNode.transform.SetAsLastSibling();
 		}
-		GameObject gameObject = m_DragNode.transform.Find("status/level").gameObject;
-		GameObject gameObject2 = gameObject.transform.Find("LV_offset").gameObject;
-		GameObject gameObject3 = gameObject2.transform.Find("LV").gameObject;
-		GameObject gameObject4 = gameObject.transform.Find("level_num").gameObject;
-		gameObject.transform.Find("name").GetComponent<Text>().text = unitInfo.ParamCalc.GetName();
-		GameObject gameObject5 = gameObject4.transform.Find("01").gameObject;
-		GameObject gameObject6 = gameObject4.transform.Find("10").gameObject;
-		gameObject3.GetComponent<Image_Change>().ChangeIndex(GetUnitParamCalc().m_ClassID - 1);
+		GameObject levelNode = m_DragNode.transform.Find("status/level").gameObject;
+		GameObject lvOffset = levelNode.transform.Find("LV_offset").gameObject;
+		GameObject lvLabel = lvOffset.transform.Find("LV").gameObject;
+		GameObject levelNum = levelNode.transform.Find("level_num").gameObject;
+		levelNode.transform.Find("name").GetComponent<Text>().text = unitInfo.ParamCalc.GetName();
+		GameObject onesDigit = levelNum.transform.Find("01").gameObject;
+		GameObject tensDigit = levelNum.transform.Find("10").gameObject;
+		lvLabel.GetComponent<Image_Change>().ChangeIndex(GetUnitParamCalc().m_ClassID - 1);
 		int level = unitInfo.Level;
 		// Ones digit, then tens digit. For example, level 47 gives {7, 4}. Level 100 or more uses
 		// sprite 11 for both digits, and the LV label and number are then hidden.
-		int[] array = new int[2]
+		int[] digits = new int[2]
 		{
 			level % 10,
 			level / 10 % 10
 		};
 		if (level >= 100)
 		{
-			array[0] = 11;
-			array[1] = 11;
+			digits[0] = 11;
+			digits[1] = 11;
 		}
-		AppManager.Resource.SetResAtlasSpr(gameObject5, eAtlas.NUMBER_LV, array[0]);
+		AppManager.Resource.SetResAtlasSpr(onesDigit, eAtlas.NUMBER_LV, digits[0]);
 		// Two-digit levels shift the number right and the LV label left by their own widths. This
 		// adds to the current positions, so running it twice would shift them twice.
-		if (array[1] > 0)
+		if (digits[1] > 0)
 		{
-			AppManager.Resource.SetResAtlasSpr(gameObject6, eAtlas.NUMBER_LV, array[1]);
-			gameObject6.SetActive(true);
-			Vector3 localPosition = gameObject4.transform.localPosition;
-			localPosition.x += gameObject4.GetComponent<RectTransform>().sizeDelta.x;
-			gameObject4.transform.localPosition = localPosition;
-			localPosition = gameObject2.transform.localPosition;
-			localPosition.x -= gameObject2.GetComponent<RectTransform>().sizeDelta.x;
-			gameObject2.transform.localPosition = localPosition;
+			AppManager.Resource.SetResAtlasSpr(tensDigit, eAtlas.NUMBER_LV, digits[1]);
+			tensDigit.SetActive(true);
+			Vector3 localPosition = levelNum.transform.localPosition;
+			localPosition.x += levelNum.GetComponent<RectTransform>().sizeDelta.x;
+			levelNum.transform.localPosition = localPosition;
+			localPosition = lvOffset.transform.localPosition;
+			localPosition.x -= lvOffset.GetComponent<RectTransform>().sizeDelta.x;
+			lvOffset.transform.localPosition = localPosition;
 		}
 		else
 		{
-			gameObject6.SetActive(false);
+			tensDigit.SetActive(false);
 		}
 		if (level >= 100)
 		{
-			gameObject2.SetActive(false);
-			gameObject4.SetActive(false);
+			lvOffset.SetActive(false);
+			levelNum.SetActive(false);
 		}
 		SetSwitchDragNode(value: false);
 	}
@@ -725,10 +725,10 @@ public class Battle_DeckUnit : MonoBehaviour
 		}
 		// Only a fully charged card dropped on the stage counts as a deploy. Analytics are logged
 		// for it, except in watch or replay mode.
-		bool flag = false;
+		bool onStage = false;
 		if (m_Action >= 1f)
 		{
-			flag = m_Player.OnStageWorldPos(pos);
+			onStage = m_Player.OnStageWorldPos(pos);
 			if (!SingletonSceneBase<Scene_Battle>.Instance.IsWatchGame() && AppGlobalParam.m_ReplayMode != ReplayMode.LOAD_REPLAY)
 			{
 				Parameter parameter = new Parameter("id", (long)m_UnitInfo.ParamBase.m_UnitID);
@@ -743,7 +743,7 @@ public class Battle_DeckUnit : MonoBehaviour
 		}
 		// If the drop does not count, the card's own position is passed, so DeckDragEnd is given a
 		// spot that is not a deploy.
-		if (!flag)
+		if (!onStage)
 		{
 			pos = base.transform.position;
 		}
@@ -751,9 +751,9 @@ public class Battle_DeckUnit : MonoBehaviour
 		// the entry effect can fly from the old spot to the new one.
 		Vector3 position = base.transform.position;
 		base.transform.position = pos;
-		bool flag2 = m_Player.DeckDragEnd(this, flag);
+		bool deployed = m_Player.DeckDragEnd(this, onStage);
 		base.transform.position = position;
-		if (flag2 && m_Player.IsMy() && !m_UnitInfo.IsKing && m_UnitInfo.ParamCalc.m_UnitType != UnitType.SKILL && !SingletonSceneBase<Scene_Battle>.Instance.IsWatchGame())
+		if (deployed && m_Player.IsMy() && !m_UnitInfo.IsKing && m_UnitInfo.ParamCalc.m_UnitType != UnitType.SKILL && !SingletonSceneBase<Scene_Battle>.Instance.IsWatchGame())
 		{
 			GameObject gameObject = AppManager.Resource.Scene_Prefab("Battle_EntryUnit");
 			Util.SetParentAndLayer(gameObject, m_Player.GetScene().GetNode_UI());

@@ -6,7 +6,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 {
 	/// <summary>
 	/// Every FixedDeltaTime tick this counts down. When the timer goes below zero it resets to
-	/// BossDivisionTimeMax and spawns num copies in a small grid around the boss.
+	/// BossDivisionTimeMax and spawns copyCount copies in a small grid around the boss.
 	/// </summary>
 	public void BossDivision()
 	{
@@ -15,9 +15,9 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		{
 			this.BossDivisionTime = this.BossDivisionTimeMax;
 			this.CreateEffectOneShot(null, "division_smoke01a", this.GetViewPosBody());
-			int num = 3;
-			// num2 is the number of columns. For 3 copies: ceil(sqrt(3)) = 2 columns and 2 rows.
-			int num2 = Mathf.CeilToInt(Mathf.Sqrt((float)num));
+			int copyCount = 3;
+			// columns is the column count. For 3 copies: ceil(sqrt(3)) = 2 columns and 2 rows.
+			int columns = Mathf.CeilToInt(Mathf.Sqrt((float)copyCount));
 			Vector3 viewPosition = this.GetViewPosition();
 			Vector3 pos = viewPosition;
 			T_UNIT_DATA effectUnitData = new T_UNIT_DATA();
@@ -25,31 +25,32 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			UNIT_INFO unitInfo = new UNIT_INFO();
 			unitInfo.SetDataParam(effectUnitData, null);
 			unitInfo.BattleCalcSetupLevelFix(this.GetUnitInfo().Level);
-			// A reaction value of 0 is treated as 1 so the spacing d never collapses to zero.
-			float num3 = this.m_CurrentUnitParam.m_TapSkillReactionValue;
-			if (num3 == 0f)
+			// A reaction value of 0 is treated as 1 so the spacing never collapses to zero.
+			float spacingRate = this.m_CurrentUnitParam.m_TapSkillReactionValue;
+			if (spacingRate == 0f)
 			{
-				num3 = 1f;
+				spacingRate = 1f;
 			}
-			float d = (float)unitInfo.ParamCalc.m_CollisionSize * num3 * 0.2f;
-			// a and num4 are the grid extents. With 2 columns, a = -2d + d = -d and num4 = d, so
-			// a*0.5 and num4*0.5 put the first cell half a cell left of and above the centre.
-			float a = (float)(-(float)(num2 * d)) + d;
-			float num4 = (float)((float)(num2 * d) - d);
-			// num5 is how many units go in the first row. For 3 copies with 2 columns, 3 % 2 = 1.
-			// When it is 0, the first row is full.
-			int num5 = num % num2;
-			int num6 = 0;
-			int num7 = 0;
-			float num8 = (float)(num2 * d - (float)num5 * d);
-			float num9 = 1f;
+			float spacing = (float)unitInfo.ParamCalc.m_CollisionSize * spacingRate * 0.2f;
+			// extentX and extentY are the grid extents. With 2 columns, extentX = -2*spacing +
+			// spacing = -spacing and extentY = spacing, so extentX*0.5 and extentY*0.5 put the
+			// first cell half a cell left of and above the centre.
+			float extentX = (float)(-(float)(columns * spacing)) + spacing;
+			float extentY = (float)((float)(columns * spacing) - spacing);
+			// firstRowCount is how many units go in the first row. For 3 copies with 2 columns,
+			// 3 % 2 = 1. When it is 0, the first row is full.
+			int firstRowCount = copyCount % columns;
+			int column = 0;
+			int row = 0;
+			float firstRowGap = (float)(columns * spacing - (float)firstRowCount * spacing);
+			float sideSign = 1f;
 			// The back side mirrors every offset so the grid opens toward that side's front.
 			if (this.m_Player.GetFieldSide() == eFieldSide.BACK)
 			{
-				num8 *= -1f;
-				a *= -1f;
-				num4 *= -1f;
-				num9 *= -1f;
+				firstRowGap *= -1f;
+				extentX *= -1f;
+				extentY *= -1f;
+				sideSign *= -1f;
 			}
 			// The reversed view mirrors the centre point. Z is recomputed from the new y so draw
 			// priority stays consistent.
@@ -59,37 +60,37 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				viewPosition.y *= -1f;
 				viewPosition = new Vector3(viewPosition.x, viewPosition.y, this.m_Player.CalcPriorityZ(viewPosition.y));
 			}
-			float num10 = 1f;
-			for (int i = 0; i < num; i++)
+			float hpRate = 1f;
+			for (int i = 0; i < copyCount; i++)
 			{
-				pos.x = viewPosition.x + a * 0.5f + d * (float)num6 * num9;
-				pos.y = viewPosition.y + num4 * 0.5f - d * (float)num7 * num9;
+				pos.x = viewPosition.x + extentX * 0.5f + spacing * (float)column * sideSign;
+				pos.y = viewPosition.y + extentY * 0.5f - spacing * (float)row * sideSign;
 				pos.z = 0f;
-				// A short first row is centred. With num5 = 1 and num2 = 2, the row's first x is
-				// centre - d/2 and a full row would end at centre + d/2. Half the gap, d/2, moves
-				// the single unit to the centre.
-				if (num7 == 0 && num5 != num2)
+				// A short first row is centred. With firstRowCount = 1 and columns = 2, the row's
+				// first x is centre - spacing/2 and a full row would end at centre + spacing/2. Half
+				// the gap, spacing/2, moves the single unit to the centre.
+				if (row == 0 && firstRowCount != columns)
 				{
-					float num11 = viewPosition.x + a * 0.5f + d * (float)(num5 - 1) * num9;
-					float num12 = (viewPosition.x + a * 0.5f + d * (float)(num2 - 1) * num9 - num11) * 0.5f;
-					pos.x += num12;
+					float firstRowStartX = viewPosition.x + extentX * 0.5f + spacing * (float)(firstRowCount - 1) * sideSign;
+					float halfGap = (viewPosition.x + extentX * 0.5f + spacing * (float)(columns - 1) * sideSign - firstRowStartX) * 0.5f;
+					pos.x += halfGap;
 				}
-				num6++;
-				// The first row ends after num5 units and later rows after num2. If num5 is 0,
-				// num6 never equals it after the increment, so the first row fills num2 columns
-				// like the others.
-				if (num7 == 0 && num6 == num5)
+				column++;
+				// The first row ends after firstRowCount units and later rows after columns. If
+				// firstRowCount is 0, column never equals it after the increment, so the first row
+				// fills all columns like the others.
+				if (row == 0 && column == firstRowCount)
 				{
-					num6 = 0;
-					num7++;
+					column = 0;
+					row++;
 				}
-				else if (num6 == num2)
+				else if (column == columns)
 				{
-					num6 = 0;
-					num7++;
+					column = 0;
+					row++;
 				}
 				// Only the first spawn (i == 0) passes true in that argument.
-				this.m_Player.SyncAddStageUnit(unitInfo, pos, true, i == 0, num10, 0, true, null);
+				this.m_Player.SyncAddStageUnit(unitInfo, pos, true, i == 0, hpRate, 0, true, null);
 			}
 		}
 	}
@@ -127,8 +128,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		private void UnitMoveExec()
 	{
 		Vector3 pos = this.m_Pos;
-		float num = (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize;
-		float num2 = (float)this.m_CurrentUnitParam.m_AttackSearchRange * this.m_AppManagerInstance.OneGridSize;
+		float attackRange = (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize;
+		float searchRange = (float)this.m_CurrentUnitParam.m_AttackSearchRange * this.m_AppManagerInstance.OneGridSize;
 		this.SetDensity(1f);
 		if (this.m_Player.m_MoveStop)
 		{
@@ -136,29 +137,29 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		}
 		// Movement mode: 0 is player-steered (king, healer, guard), 1 attacks in place (skill
 		// units) and 2 chases targets automatically.
-		int num3 = 2;
+		int moveMode = 2;
 		if (this.IsKing() || this.IsHealer() || this.IsGuard())
 		{
-			num3 = 0;
+			moveMode = 0;
 		}
 		if (this.IsSkillUnit())
 		{
-			num3 = 1;
+			moveMode = 1;
 		}
 		if (this.IsBoss())
 		{
 			if (this.m_SceneBattleInstance.m_TagMatchBattle)
 			{
-				num3 = 0;
+				moveMode = 0;
 			}
 			// A king boss in EVENT_SARA battles chases targets automatically even during a tag
 			// match.
 			if (this.IsKing() && this.IsBoss() && AppManager.GameData.GetBattleRoom().m_BattleType == eBattleType.EVENT_SARA)
 			{
-				num3 = 2;
+				moveMode = 2;
 			}
 		}
-		if (num3 == 0)
+		if (moveMode == 0)
 		{
 			if (this.m_MoveControlExecFlag)
 			{
@@ -184,7 +185,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			{
 				// This acts as an infinite starting distance, so the first valid unit in range
 				// always wins.
-				float num4 = 9.999999E+06f;
+				float nearestDistance = 9.999999E+06f;
 				List<Battle_StageUnit> list;
 				// Confused units pick targets from their own team.
 				if (this.IsConfusion())
@@ -209,23 +210,23 @@ public partial class Battle_StageUnit : SimpleSyncObject
 									// The distance is measured to the edge of the target's hit
 									// collision. Healers count as closer by m_HealerAdjustLength,
 									// clamped at 0.
-									float num5 = Util.CalcVec2Length(GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize;
+									float distance = Util.CalcVec2Length(GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize;
 									bool flag = true;
 									if (battle_StageUnit.IsHealer())
 									{
-										num5 -= AppGlobalParam.m_HealerAdjustLength;
-										if (num5 < 0f)
+										distance -= AppGlobalParam.m_HealerAdjustLength;
+										if (distance < 0f)
 										{
-											num5 = 0f;
+											distance = 0f;
 										}
 									}
 									// Only units inside attack range qualify, and the nearest one
 									// is kept. m_TargetUnit is not cleared first, so an existing
 									// target stays when nothing in range is found.
-									if (num5 < num && num5 < num4 && flag)
+									if (distance < attackRange && distance < nearestDistance && flag)
 									{
 										this.m_TargetUnit = battle_StageUnit;
-										num4 = num5;
+										nearestDistance = distance;
 									}
 								}
 							}
@@ -255,7 +256,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				}
 			}
 		}
-		else if (num3 == 1)
+		else if (moveMode == 1)
 		{
 			this.SetAttackState();
 			this.m_AttackWaitTime = 0f;
@@ -308,16 +309,16 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				}
 				else
 				{
-					Vector2 vector = this.GetPosition();
-					Vector2 vector2 = targetUnit.GetPosition();
+					Vector2 myPos = this.GetPosition();
+					Vector2 levelPoint = targetUnit.GetPosition();
 					// A ground unit first moves vertically along its own x. It heads for the
 					// target itself only once it is within 1.5 of the target's level beyond the
 					// hit size.
-					vector2.x = vector.x;
-					Vector2 vector3 = vector - vector2;
-					if (vector3.magnitude - targetUnit.m_CurrentUnitParam.m_HitCollisionSize > 1.5f)
+					levelPoint.x = myPos.x;
+					Vector2 toLevel = myPos - levelPoint;
+					if (toLevel.magnitude - targetUnit.m_CurrentUnitParam.m_HitCollisionSize > 1.5f)
 					{
-						pos = vector2;
+						pos = levelPoint;
 					}
 					else
 					{
@@ -407,11 +408,11 @@ public partial class Battle_StageUnit : SimpleSyncObject
 					}
 				}
 			}
-			// A new target is taken from units inside the search range (num2), not the attack
+			// A new target is taken from units inside the search range (searchRange), not the attack
 			// range.
 			if (this.m_TargetUnit == null)
 			{
-				float num6 = 9.999999E+06f;
+				float nearestDistance = 9.999999E+06f;
 				List<Battle_StageUnit> list2;
 				if (this.IsConfusion())
 				{
@@ -442,22 +443,22 @@ public partial class Battle_StageUnit : SimpleSyncObject
 										{
 											if (!battle_StageUnit3.IsStone() && !battle_StageUnit3.IsGhost())
 											{
-												float num7 = Util.CalcVec2Length(GetPosition(), battle_StageUnit3.GetPosition()) - battle_StageUnit3.m_CurrentUnitParam.m_HitCollisionSize;
+												float distance = Util.CalcVec2Length(GetPosition(), battle_StageUnit3.GetPosition()) - battle_StageUnit3.m_CurrentUnitParam.m_HitCollisionSize;
 												bool flag3 = true;
-												if (num7 < num2)
+												if (distance < searchRange)
 												{
 													if (battle_StageUnit3.IsHealer())
 													{
-														num7 -= AppGlobalParam.m_HealerAdjustLength;
-														if (num7 < 0f)
+														distance -= AppGlobalParam.m_HealerAdjustLength;
+														if (distance < 0f)
 														{
-															num7 = 0f;
+															distance = 0f;
 														}
 													}
-													if (num7 < num6 && flag3)
+													if (distance < nearestDistance && flag3)
 													{
 														// During a confusion tap attack, a confused enemy is
-														// kept only as a fallback. num6 is still lowered, so
+														// kept only as a fallback. nearestDistance is still lowered, so
 														// only units closer than that one can become the
 														// main target.
 														if (battle_StageUnit3.IsConfusion() && this.m_SpecialTapSkillAttackTime > 0f && this.m_SpecialTapSkillAttackType == TapSkillType.TAP_SKILL_CONFUSION_ATTACK)
@@ -468,7 +469,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 														{
 															this.m_TargetUnit = battle_StageUnit3;
 														}
-														num6 = num7;
+														nearestDistance = distance;
 													}
 												}
 											}
@@ -488,9 +489,9 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			{
 				// A heal target within its second-attack range grants the return-heal effects when
 				// the unit was tapped. At full HP, those effects and the heal target are cleared.
-				float num8 = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
-				float num9 = (float)this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackRange * this.m_AppManagerInstance.OneGridSize;
-				if (num8 < num9)
+				float targetDistance = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
+				float secondAttackRange = (float)this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackRange * this.m_AppManagerInstance.OneGridSize;
+				if (targetDistance < secondAttackRange)
 				{
 					if (this.m_TapFlag && this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL_ATTACKPOWERUP)
 					{
@@ -519,8 +520,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			}
 			else
 			{
-				float num10 = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
-				if (num10 < num && this.m_DebugAttack)
+				float targetDistance = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
+				if (targetDistance < attackRange && this.m_DebugAttack)
 				{
 					this.SetAttackState();
 					this.m_AttackPos = this.m_Pos;
@@ -775,31 +776,31 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		private void UnitJumpExec()
 	{
 		Vector3 v = this.m_JumpEndPos;
-		Vector2 vector = this.m_JumpEndPos - this.m_JumpStartPos;
-		Vector2 normalized = vector.normalized;
-		float magnitude = vector.magnitude;
-		if (magnitude == 0f)
+		Vector2 jump = this.m_JumpEndPos - this.m_JumpStartPos;
+		Vector2 direction = jump.normalized;
+		float jumpLength = jump.magnitude;
+		if (jumpLength == 0f)
 		{
-			magnitude = 1f;
+			jumpLength = 1f;
 		}
 		// Speed per step is length / time / 30, which assumes 30 steps per second. A zero-length
 		// jump uses length 1 to avoid dividing by zero.
-		float num = magnitude / this.m_JumpTimeMax / 30f;
-		if (num > 0f)
+		float speed = jumpLength / this.m_JumpTimeMax / 30f;
+		if (speed > 0f)
 		{
-			this.UnitJumpCalc(this.m_Pos, v, normalized, num, true);
+			this.UnitJumpCalc(this.m_Pos, v, direction, speed, true);
 		}
 		this.m_JumpTime -= this.m_AppManagerInstance.FixedDeltaTime;
-		Vector2 vector2 = this.m_Pos;
-		Vector2 vector3 = this.m_JumpEndPos - vector2;
-		float magnitude2 = vector3.magnitude;
-		// num2 is the fraction of the jump done.
-		float num2 = 1f - magnitude2 / magnitude;
-		float num3 = 1.5f;
-		// Height example: at num2 = 0.5, sin = 1, so (1 - 0^1.5) * JumpHeight * 0.5 = JumpHeight *
+		Vector2 pos = this.m_Pos;
+		Vector2 toEnd = this.m_JumpEndPos - pos;
+		float remaining = toEnd.magnitude;
+		// progress is the fraction of the jump done.
+		float progress = 1f - remaining / jumpLength;
+		float exponent = 1.5f;
+		// Height example: at progress = 0.5, sin = 1, so (1 - 0^1.5) * JumpHeight * 0.5 = JumpHeight *
 		// 0.5. At 0 and 1 the height is 0.
-		float num4 = (1f - Mathf.Pow(1f - Mathf.Sin(3.1415927f * num2), num3)) * (this.m_JumpHeight * num2);
-		this.m_StageUnitAnimI.SetJumpHeight(num4);
+		float height = (1f - Mathf.Pow(1f - Mathf.Sin(3.1415927f * progress), exponent)) * (this.m_JumpHeight * progress);
+		this.m_StageUnitAnimI.SetJumpHeight(height);
 		if (this.m_DashJumpAura != null)
 		{
 			Vector3 viewPosBody = this.GetViewPosBody();
@@ -807,7 +808,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			this.m_DashJumpAura.transform.localPosition = viewPosBody;
 		}
 		// The jump ends on arrival or when its time runs out, whichever comes first.
-		if (magnitude2 < 0.0001f || this.m_JumpTime <= 0f)
+		if (remaining < 0.0001f || this.m_JumpTime <= 0f)
 		{
 			this.SetMoveState();
 			this.m_StageUnitAnimI.SetJumpHeight(0f);

@@ -315,8 +315,8 @@ public partial class Battle_StageUnit : SimpleSyncObject {
     /// <summary>
     /// True if the segment from aV0 to aV1 comes within aCircleRadius of the centre. The projection
     /// of the centre onto the segment picks the nearest endpoint or the perpendicular distance.
-    /// Example: for the segment (0,0)-(4,0) and a circle at (2,1) with radius 1, num2 is 8 and num3
-    /// is 16, so num4 is 5 - 8/16*8 = 1, which is within 1 and returns true.
+    /// Example: for the segment (0,0)-(4,0) and a circle at (2,1) with radius 1, projection is 8 and
+    /// segmentLengthSq is 16, so distanceSq is 5 - 8/16*8 = 1, which is within 1 and returns true.
     /// </summary>
     public static bool Check_SegmentWithCircle(
       Vector2 aV0,
@@ -324,27 +324,27 @@ public partial class Battle_StageUnit : SimpleSyncObject {
       Vector2 aCircleCenter,
       float aCircleRadius)
     {
-        float num = aCircleRadius * aCircleRadius;
+        float radiusSq = aCircleRadius * aCircleRadius;
         Vector2 v2 = aV1 - aV0;
         Vector2 v1 = aCircleCenter - aV0;
-        float num2 = DotProduct(v2, v1);
+        float projection = DotProduct(v2, v1);
         // The centre lies behind aV0, so aV0 is the nearest point.
-        if (num2 < 0f)
+        if (projection < 0f)
             return v1.magnitude <= aCircleRadius;
-        float num3 = DotProduct(v2, v2);
+        float segmentLengthSq = DotProduct(v2, v2);
         // The centre lies past aV1, so aV1 is the nearest point. A zero-length segment never
-        // reaches here, because num2 is then 0 and not greater than num3.
-        if (num2 > num3)
+        // reaches here, because projection is then 0 and not greater than segmentLengthSq.
+        if (projection > segmentLengthSq)
         {
             float magnitude = (aV1 - aCircleCenter).magnitude;
-            return magnitude * magnitude <= num;
+            return magnitude * magnitude <= radiusSq;
         }
         else
         {
             // Squared perpendicular distance: |v1|² minus the squared length of v1's projection
             // onto the segment.
-            float num4 = DotProduct(v1, v1) - num2 / num3 * num2;
-            return num4 <= num;
+            float distanceSq = DotProduct(v1, v1) - projection / segmentLengthSq * projection;
+            return distanceSq <= radiusSq;
         }
     }
 

@@ -392,26 +392,26 @@ public class StageDataXml
 
 	static Vector2	LoadVector2(XmlNode node)
 	{
-		Vector2 vector2 = Vector2.zero;
-		vector2.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		vector2.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		return vector2;
+		Vector2 vec = Vector2.zero;
+		vec.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vec.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		return vec;
 	}
 	static Vector2	LoadSize2(XmlNode node)
 	{
-		Vector2 vector2 = Vector2.zero;
-		vector2.x = float.Parse (node.Attributes[ "w" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		vector2.y = float.Parse (node.Attributes [ "h" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		return vector2;
+		Vector2 size = Vector2.zero;
+		size.x = float.Parse (node.Attributes[ "w" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		size.y = float.Parse (node.Attributes [ "h" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		return size;
 	}
 
 	static Vector3	LoadVector3(XmlNode node)
 	{
-		Vector3 vector3 = Vector3.zero;
-		vector3.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		vector3.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		vector3.z = float.Parse (node.Attributes [ "z" ].Value, System.Globalization.CultureInfo.InvariantCulture);
-		return vector3;
+		Vector3 vec = Vector3.zero;
+		vec.x = float.Parse (node.Attributes [ "x" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vec.y = float.Parse (node.Attributes [ "y" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		vec.z = float.Parse (node.Attributes [ "z" ].Value, System.Globalization.CultureInfo.InvariantCulture);
+		return vec;
 	}
 
 	static Color	LoadColor(XmlNode node)
