@@ -94,7 +94,7 @@ public static class Program
 			EmptyPublicReferences(roots[0].GetComponent<Scene_Battle>());
 			roots[1].GetComponent<SimpleSync.SimpleSyncManager>().m_PlayerPrefabs = new[] { Resources.Load<GameObject>("SyncPlayer") };
 			var teams = Get<Battle_PlayerTeam[]>(roots[0].GetComponent<Scene_Battle>(), "m_TeamFromSide");
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < (int)eFieldSide.NUM; i++)
 			{
 				FieldOf(teams[i], "m_FieldSide").SetValue(teams[i], (eFieldSide)i);
 				FieldOf(teams[i], "m_OpponentTeam").SetValue(teams[i], teams[1 - i]);

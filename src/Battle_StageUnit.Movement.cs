@@ -101,8 +101,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		float d = 1f;
 		// The counter is in degrees. x runs at twice the y frequency, giving a figure-eight around
 		// (1.5, 2.5) with amplitudes 1 in x and 0.7 in y.
-		result.x += Mathf.Sin(0.017453292f * this.m_BossTabeleMoveCounter * 2f) * d;
-		result.y += Mathf.Cos(0.017453292f * this.m_BossTabeleMoveCounter) * d * 0.7f;
+		result.x += Mathf.Sin(Mathf.Deg2Rad * this.m_BossTabeleMoveCounter * 2f) * d;
+		result.y += Mathf.Cos(Mathf.Deg2Rad * this.m_BossTabeleMoveCounter) * d * 0.7f;
 		// The counter advances once per call, so the path speed depends on
 		// m_BossTabeleMoveCounterSpeed and the call rate.
 		this.m_BossTabeleMoveCounter += this.m_BossTabeleMoveCounterSpeed;
@@ -250,7 +250,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 						// target. Atan2(x, y) gives the angle from the +y axis in degrees.
 						Vector2 a = this.m_TargetUnit.GetPosition() - this.GetPosition();
 						Vector2 normalized = a.normalized;
-						float rotate = Mathf.Atan2(normalized.x, normalized.y) * 180f / 3.1415927f;
+						float rotate = Mathf.Atan2(normalized.x, normalized.y) * 180f / Mathf.PI;
 						this.m_StageUnitAnimI.SetRotateFix(rotate);
 					}
 				}
@@ -799,7 +799,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		float exponent = 1.5f;
 		// Height example: at progress = 0.5, sin = 1, so (1 - 0^1.5) * JumpHeight * 0.5 = JumpHeight *
 		// 0.5. At 0 and 1 the height is 0.
-		float height = (1f - Mathf.Pow(1f - Mathf.Sin(3.1415927f * progress), exponent)) * (this.m_JumpHeight * progress);
+		float height = (1f - Mathf.Pow(1f - Mathf.Sin(Mathf.PI * progress), exponent)) * (this.m_JumpHeight * progress);
 		this.m_StageUnitAnimI.SetJumpHeight(height);
 		if (this.m_DashJumpAura != null)
 		{

@@ -96,7 +96,7 @@ public class Menu_Battle : Menu_CubeBase
             }
             else
             {
-                step.GetComponent<Menu_RookieStep>().Setup(AppManager.UserData.m_T_ARENA_RANK.m_RankID, AppManager.UserData.GetHaveItemNum(10), M_ARENA_BATTLE_LIST.Instance.FindID(2).m_PromotedValue);
+                step.GetComponent<Menu_RookieStep>().Setup(AppManager.UserData.m_T_ARENA_RANK.m_RankID, AppManager.UserData.GetHaveItemNum(ITEM_ID.ARENA_POINT), M_ARENA_BATTLE_LIST.Instance.FindID(2).m_PromotedValue);
             }
 
             step.transform.SetParent(transform,false);

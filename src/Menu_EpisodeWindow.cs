@@ -491,7 +491,7 @@ public class Menu_EpisodeWindow : Menu_PopupWindowBase {
         }
 
         T_ITEM item = new T_ITEM();
-        item.m_ItemID = 30;
+        item.m_ItemID = (int)ITEM_ID.COIN;
         item.m_Num = mStory.m_CoinNum - userData.GetCoin();
 
         SingletonSceneBase< Scene_MenuCube >.Instance.PopupCreate( "Menu_LackWarningWindow" ).GetComponent<Menu_LackWarningWindow>().SetupSearchItem( item );
@@ -515,7 +515,7 @@ public class Menu_EpisodeWindow : Menu_PopupWindowBase {
 
         T_ITEM item = new T_ITEM();
         // Energy shortages use item 100; coins use item 30.
-        item.m_ItemID = 100;
+        item.m_ItemID = (int)ITEM_ID.ENERGY;
         item.m_Num = needEnergy - userData.GetEnergy();
 
         SingletonSceneBase<Scene_MenuCube>.Instance.PopupCreate( "Menu_LackWarningWindow" ).GetComponent<Menu_LackWarningWindow>().SetupSearchItem( item );

@@ -346,12 +346,12 @@ public class Menu_EventBattle_window : Menu_PopupWindowBase
 		if (userData.GetHaveItemNum(ITEM_ID.STAR) < m_Task.m_M_EventBattle.m_UseStarNum)
 		{
 			//----------------------------------------
-			T_ITEM item = AppManager.UserData.FindHaveItemID(40);	//スターは40
+			T_ITEM item = AppManager.UserData.FindHaveItemID((int)ITEM_ID.STAR);	//スターは40
 			if (item == null)
 			{
 				item = new T_ITEM();
-				item.m_ItemID = 40;
-				item.m_Num = m_Task.m_M_EventBattle.m_UseStarNum - userData.GetHaveItemNum(40);
+				item.m_ItemID = (int)ITEM_ID.STAR;
+				item.m_Num = m_Task.m_M_EventBattle.m_UseStarNum - userData.GetHaveItemNum(ITEM_ID.STAR);
 			}
 			SingletonSceneBase<Scene_MenuCube>.Instance.PopupCreate("Menu_LackWarningWindow").GetComponent<Menu_LackWarningWindow>().SetupSearchItem(item);
 

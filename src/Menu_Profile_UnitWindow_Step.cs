@@ -223,11 +223,11 @@ public class Menu_Profile_UnitWindow_Step : MonoBehaviour
 				{
 					boostFlag = true;	// 効果は最大1つに固定.
 					// ゴールドのアイテムID.
-					meIcon.Setup_ApplyType(eApplyType.ITEM, 30);
-					stepItem.SetItem(30, stepPtn.m_Material_Coin_Num, userData.GetCoin(), onScroll, breakFlag, false);
+					meIcon.Setup_ApplyType(eApplyType.ITEM, (int)ITEM_ID.COIN);
+					stepItem.SetItem((int)ITEM_ID.COIN, stepPtn.m_Material_Coin_Num, userData.GetCoin(), onScroll, breakFlag, false);
 					this.SetHaveItemNum(haveNum, userData.GetCoin(), stepPtn.m_Material_Coin_Num);
 
-					meIcon.m_ItemID = 30;
+					meIcon.m_ItemID = (int)ITEM_ID.COIN;
 					meIcon.m_ItemNum = (int)userData.GetCoin();
 				}
 				else

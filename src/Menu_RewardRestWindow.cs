@@ -121,7 +121,7 @@ public class Menu_RewardRestWindow : Menu_PopupWindowBase
         if ( userEnagy < m_Energy )
         {
             T_ITEM item = new T_ITEM();
-            item.m_ItemID = 100;
+            item.m_ItemID = (int)ITEM_ID.ENERGY;
             item.m_Num    = m_Energy - userEnagy;
             Scene_MenuCube.Instance.PopupCreate( "Menu_LackWarningWindow" ).GetComponent<Menu_LackWarningWindow>().SetupSearchItem( item );
             return;

@@ -984,10 +984,10 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		if (m_TremorFrame > 0.1f)
 		{
 			int rad = Random.Range(0, 360);
-			// 0.017453292 converts degrees to radians, so the offset is a random direction whose
+			// Deg2Rad converts degrees to radians, so the offset is a random direction whose
 			// length is power times the current decay.
-			pos.x += Mathf.Sin(0.017453292f * rad) * m_TremorPower * m_TremorFrame;
-			pos.y += Mathf.Cos(0.017453292f * rad) * m_TremorPower * m_TremorFrame;
+			pos.x += Mathf.Sin(Mathf.Deg2Rad * rad) * m_TremorPower * m_TremorFrame;
+			pos.y += Mathf.Cos(Mathf.Deg2Rad * rad) * m_TremorPower * m_TremorFrame;
 			// Each call keeps 90% of the strength, so starting from 1.0 it drops below the 0.1
 			// cutoff after 22 calls, and then the camera returns to m_CamPos.
 			m_TremorFrame *= 0.9f;

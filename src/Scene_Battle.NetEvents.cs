@@ -730,11 +730,11 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
     private SortedDictionary<int, SetupUserData> m_UserDataText = new SortedDictionary<int, SetupUserData>();
 
     [SerializeField]
-    private Battle_PlayerTeam[] m_TeamFromSide = new Battle_PlayerTeam[2];
+    private Battle_PlayerTeam[] m_TeamFromSide = new Battle_PlayerTeam[(int)eFieldSide.NUM];
 
 	private Dictionary<eBTSEID, string> m_SETable = new Dictionary<eBTSEID, string>();
 
-    [SerializeField] AudioClip[] m_BM_SE = new AudioClip[7];
+    [SerializeField] AudioClip[] m_BM_SE = new AudioClip[(int)eBM_SE.SE_NUM];
     [SerializeField] AudioClip[] m_BM_SINGLE = new AudioClip[3];
 
     float m_TremorPower = 1.0f;

@@ -14,7 +14,7 @@ public class MenuShopEventsTests
 	readonly GameHarness h;
 	public MenuShopEventsTests(GameHarness harness) { h = harness; }
 
-	static int Coins { get { return AppManager.UserData.GetHaveItemNum(30); } }
+	static int Coins { get { return AppManager.UserData.GetHaveItemNum(ITEM_ID.COIN); } }
 
 
 

@@ -93,7 +93,7 @@ public class StoryEventBattleTests
 		var window = EventWindow();
 		var task = F<SERVER_TASK_EVENT_BATTLE>(window, "m_Task");
 		Assert.Equal(0, task.m_T_EventBattle.m_WinPoint);
-		int stars = AppManager.UserData.GetHaveItemNum(40), coins = AppManager.UserData.GetHaveItemNum(30);
+		int stars = AppManager.UserData.GetHaveItemNum(ITEM_ID.STAR), coins = AppManager.UserData.GetHaveItemNum(ITEM_ID.COIN);
 		window.ClickBattleStart();
 		// Nobody else is matching: after the set number of time-outs the CPU steps in.
 		Assert.Equal(1, WinByKingFall().m_BattlePoint);
@@ -102,8 +102,8 @@ public class StoryEventBattleTests
 		Assert.True(InMenu(), "scene " + h.Scene);
 
 		// One star paid, the first count's reward (500 coins) given, and the window shows one win.
-		Assert.Equal(stars - 1, AppManager.UserData.GetHaveItemNum(40));
-		Assert.Equal(coins + 500, AppManager.UserData.GetHaveItemNum(30));
+		Assert.Equal(stars - 1, AppManager.UserData.GetHaveItemNum(ITEM_ID.STAR));
+		Assert.Equal(coins + 500, AppManager.UserData.GetHaveItemNum(ITEM_ID.COIN));
 		task = F<SERVER_TASK_EVENT_BATTLE>(EventWindow(), "m_Task");
 		Assert.Equal(1, task.m_T_EventBattle.m_WinPoint);
 		Assert.DoesNotContain(h.TakeLog(), l => l.StartsWith("[Exception]"));

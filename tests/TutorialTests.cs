@@ -74,7 +74,7 @@ public class TutorialTests
 	{
 		h.NewUser("Learner");
 		var user = AppManager.UserData;
-		int scrolls = user.GetHaveItemNum(20101), dna = user.GetHaveItemNum(500);
+		int scrolls = user.GetHaveItemNum(20101), dna = user.GetHaveItemNum(ITEM_ID.UNIT_DNA);
 		var done = new List<string>();
 		var results = new List<GameData.eBattleResult>();
 		Assert.True(h.RunUntil(() =>
@@ -91,6 +91,6 @@ public class TutorialTests
 		Assert.Equal(2, user.FindHaveUnitID(21).m_Level);
 		// Skill scrolls: 3 given, 1 spent on the skill up; DNA: 5 given, 2 spent on the class up.
 		Assert.Equal(scrolls + 3 - 1, user.GetHaveItemNum(20101));
-		Assert.Equal(dna + 5 - 2, user.GetHaveItemNum(500));
+		Assert.Equal(dna + 5 - 2, user.GetHaveItemNum(ITEM_ID.UNIT_DNA));
 	}
 }

@@ -44,7 +44,7 @@ namespace obroBex.Dynamics
 		/// Indexed as [shapeA][shapeB] by (int)ShapeType; with two rows of two, only types 0 and 1
 		/// can be looked up.
 		/// </summary>
-		public static ContactRegister[][] s_registers = new ContactRegister[2][];
+		public static ContactRegister[][] s_registers = new ContactRegister[(int)ShapeType.ShapeTypeMax][];
 
 		public Contact()
 		{
@@ -72,7 +72,7 @@ namespace obroBex.Dynamics
 			// already exist; InitializeRegisters relies on the circle-circle call coming first.
 			if (Contact.s_registers[(int)type1] == null)
 			{
-				s_registers[(int)type1] = new ContactRegister[2];
+				s_registers[(int)type1] = new ContactRegister[(int)ShapeType.ShapeTypeMax];
 			}
 			s_registers[(int)type1][(int)type2].createFunc = createFunc;
 			s_registers[(int)type1][(int)type2].destroyFunc = destroyFunc;
