@@ -17,7 +17,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			this.CreateEffectOneShot(null, "division_smoke01a", this.GetViewPosBody());
 			int copyCount = 3;
 			// columns is the column count. For 3 copies: ceil(sqrt(3)) = 2 columns and 2 rows.
-			int columns = Mathf.CeilToInt(Mathf.Sqrt((float)copyCount));
+			int columns = Mathf.CeilToInt(Mathf.Sqrt(copyCount));
 			Vector3 viewPosition = this.GetViewPosition();
 			Vector3 pos = viewPosition;
 			T_UNIT_DATA effectUnitData = new T_UNIT_DATA();
@@ -31,18 +31,18 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			{
 				spacingRate = 1f;
 			}
-			float spacing = (float)unitInfo.ParamCalc.m_CollisionSize * spacingRate * 0.2f;
+			float spacing = unitInfo.ParamCalc.m_CollisionSize * spacingRate * 0.2f;
 			// extentX and extentY are the grid extents. With 2 columns, extentX = -2*spacing +
 			// spacing = -spacing and extentY = spacing, so extentX*0.5 and extentY*0.5 put the
 			// first cell half a cell left of and above the centre.
-			float extentX = (float)(-(float)(columns * spacing)) + spacing;
-			float extentY = (float)((float)(columns * spacing) - spacing);
+			float extentX = -(columns * spacing) + spacing;
+			float extentY = columns * spacing - spacing;
 			// firstRowCount is how many units go in the first row. For 3 copies with 2 columns,
 			// 3 % 2 = 1. When it is 0, the first row is full.
 			int firstRowCount = copyCount % columns;
 			int column = 0;
 			int row = 0;
-			float firstRowGap = (float)(columns * spacing - (float)firstRowCount * spacing);
+			float firstRowGap = columns * spacing - firstRowCount * spacing;
 			float sideSign = 1f;
 			// The back side mirrors every offset so the grid opens toward that side's front.
 			if (this.m_Player.GetFieldSide() == eFieldSide.BACK)
@@ -63,16 +63,16 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			float hpRate = 1f;
 			for (int i = 0; i < copyCount; i++)
 			{
-				pos.x = viewPosition.x + extentX * 0.5f + spacing * (float)column * sideSign;
-				pos.y = viewPosition.y + extentY * 0.5f - spacing * (float)row * sideSign;
+				pos.x = viewPosition.x + extentX * 0.5f + spacing * column * sideSign;
+				pos.y = viewPosition.y + extentY * 0.5f - spacing * row * sideSign;
 				pos.z = 0f;
 				// A short first row is centred. With firstRowCount = 1 and columns = 2, the row's
 				// first x is centre - spacing/2 and a full row would end at centre + spacing/2. Half
 				// the gap, spacing/2, moves the single unit to the centre.
 				if (row == 0 && firstRowCount != columns)
 				{
-					float firstRowStartX = viewPosition.x + extentX * 0.5f + spacing * (float)(firstRowCount - 1) * sideSign;
-					float halfGap = (viewPosition.x + extentX * 0.5f + spacing * (float)(columns - 1) * sideSign - firstRowStartX) * 0.5f;
+					float firstRowStartX = viewPosition.x + extentX * 0.5f + spacing * (firstRowCount - 1) * sideSign;
+					float halfGap = (viewPosition.x + extentX * 0.5f + spacing * (columns - 1) * sideSign - firstRowStartX) * 0.5f;
 					pos.x += halfGap;
 				}
 				column++;
@@ -128,8 +128,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		private void UnitMoveExec()
 	{
 		Vector3 pos = this.m_Pos;
-		float attackRange = (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize;
-		float searchRange = (float)this.m_CurrentUnitParam.m_AttackSearchRange * this.m_AppManagerInstance.OneGridSize;
+		float attackRange = this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize;
+		float searchRange = this.m_CurrentUnitParam.m_AttackSearchRange * this.m_AppManagerInstance.OneGridSize;
 		this.SetDensity(1f);
 		if (this.m_Player.m_MoveStop)
 		{
@@ -490,7 +490,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				// A heal target within its second-attack range grants the return-heal effects when
 				// the unit was tapped. At full HP, those effects and the heal target are cleared.
 				float targetDistance = Util.CalcVec2Length(this.GetPosition(), this.m_TargetUnit.GetPosition()) - this.m_TargetUnit.m_CurrentUnitParam.m_HitCollisionSize;
-				float secondAttackRange = (float)this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackRange * this.m_AppManagerInstance.OneGridSize;
+				float secondAttackRange = this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackRange * this.m_AppManagerInstance.OneGridSize;
 				if (targetDistance < secondAttackRange)
 				{
 					if (this.m_TapFlag && this.m_TargetUnit.m_CurrentUnitParam.m_SecondAttackType == SecondAttackType.EF_SECOND_ATTACK_RETURN_HEAL_ATTACKPOWERUP)
@@ -876,7 +876,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				{
 					if (!battle_StageUnit.IsGhost())
 					{
-						if (Util.CalcVec2Length(this.GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize < (float)this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize)
+						if (Util.CalcVec2Length(this.GetPosition(), battle_StageUnit.GetPosition()) - battle_StageUnit.m_CurrentUnitParam.m_HitCollisionSize < this.m_CurrentUnitParam.m_AttackRange * this.m_AppManagerInstance.OneGridSize)
 						{
 							flag = true;
 							break;

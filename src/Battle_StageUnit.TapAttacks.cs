@@ -348,7 +348,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		else
 		{
 			//攻撃チェック
-			if( (m_HpNow/m_HpMax) < ((float)0.4f))
+			if( (m_HpNow/m_HpMax) < 0.4f)
 			{
 				return true;
 			}

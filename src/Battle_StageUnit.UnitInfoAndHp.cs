@@ -36,8 +36,8 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				int iTmp		= (int)unitInfo.HpMax;
 				m_HpMax		= (float)iTmp;
 				m_HpNow		= m_HpMax;
-				m_HpView	= (float)m_HpNow;
-				m_HpBar		= (float)m_HpNow;
+				m_HpView	= m_HpNow;
+				m_HpBar		= m_HpNow;
 
 				//	タップスタート時間
 				m_TapStartTime = AppGlobalParam.m_TapStartTime;
@@ -47,7 +47,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			//	キングはいきなりです。
 			m_MoveWaitTime = 0.0f;
 		} else {
-			m_MoveWaitTime	= (float)unitInfo.ParamCalc.m_MoveWaitTime;
+			m_MoveWaitTime	= unitInfo.ParamCalc.m_MoveWaitTime;
 		}
 		
 		if ( unitInfo.ParamCalc.m_BossUnit != 0) {
@@ -58,7 +58,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 
 
 				//	キャラサイズ
-		SetScale( (float)unitInfo.ParamCalc.GetSpriteSize() );
+		SetScale( unitInfo.ParamCalc.GetSpriteSize() );
 		
 
 				//	スタートSE
@@ -120,7 +120,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 				
 				// Feature values start at 1 while the mark index starts at 0. Anything below 1 is
 				// clamped to the first mark.
-				int iTapMark	= (int)( (int)m_CurrentUnitParam.m_Feature - (int)1);
+				int iTapMark	= (int)m_CurrentUnitParam.m_Feature - 1;
 
 				if ( iTapMark < 0 ) {
 					iTapMark = 0;
@@ -585,7 +585,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 
 			int hpRemain		= GetHpRemain();
 
-			float rateHp		= m_HpBar / (float)m_HpMax;
+			float rateHp		= m_HpBar / m_HpMax;
 			
 			Vector2 size		= m_HpSize;
 			size.x				*= rateHp;
@@ -614,7 +614,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			if ( IsKing()  ) {
 				// Uses the target HP, not the animated bar. Below 25% gives the stronger dying
 				// colour, 25% to 50% the first one, and 50% or more sets nothing here.
-				float rate = ( newhp / (float)m_HpMax);
+				float rate = ( newhp / m_HpMax);
 				if ( rate < 0.25f ) {
 					SetColorAnim( ColorAnim.DYING_KING2 );
 				} else if ( rate < 0.5f ) {
@@ -623,7 +623,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 			}
 			
 			if( IsGuard() == true || IsHealer() == true ){
-				float	this_hpRatio			= (float)( newhp  / (float)m_HpMax );
+				float	this_hpRatio			= ( newhp  / m_HpMax );
 
 				if ( this_hpRatio < 0.25f ) {
 					SetColorAnim( ColorAnim.DYING_GUARD2 );

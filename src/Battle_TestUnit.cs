@@ -155,7 +155,7 @@ public class Battle_TestUnit : MonoBehaviour
         // シャドウ表示位置
         m_SprShadow.transform.localScale  = new Vector3(anim.m_ShadowScale.x * scale, anim.m_ShadowScale.y * scale, 1f);
         Color shadow_color = m_SprShadow.GetComponent<SpriteRenderer>().color;
-        shadow_color.a = (float)anim.m_ShadowAlpha/255f;
+        shadow_color.a = anim.m_ShadowAlpha/255f;
         m_SprShadow.GetComponent<SpriteRenderer>().color = shadow_color;
     }
 

@@ -187,7 +187,7 @@ public class Battle_TestUnitAnim : MonoBehaviour
 			// frames.
 			for( int i = 0; i < m_UnitAnim.m_AttackTimming; i++ )
 			{
-				timing += (float)m_UnitAnim.m_Attack[i];
+				timing += m_UnitAnim.m_Attack[i];
 			}
 			timing *= 0.01f;
 		}

@@ -938,7 +938,7 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
                         {
                             // HP is compared as a fraction against PER. For example, 120 of 400
                             // gives 0.3, which triggers on a PER of 0.5.
-                            if (((float)serif_unit.m_HpNow / (float)serif_unit.m_HpMax) < _serif.PER)
+                            if ((serif_unit.m_HpNow / serif_unit.m_HpMax) < _serif.PER)
                             {
                                 return true;
                             }
