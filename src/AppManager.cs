@@ -149,8 +149,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
     /// </summary>
     public string GetLanguageFileReplace(eLanguage language, string fileName)
     {
-        string setName = fileName.Replace("_XX", "_" + language.ToString().ToLower());
-        return setName;
+        return fileName.Replace("_XX", "_" + language.ToString().ToLower());
     }
     public bool IsLanguageFile(string fileName)
     {

@@ -461,7 +461,7 @@ public class Battle_StageSkill : MonoBehaviour {
 				vec = _target_pos1;
 				break;
 			case 8://TARGET
-				vec = _target_pos1;;
+				vec = _target_pos1;
 				break;
 			case 9://TARGET_CHILD
 				vec = _target_pos2;

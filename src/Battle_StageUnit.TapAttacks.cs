@@ -10,7 +10,7 @@ public partial class Battle_StageUnit : SimpleSyncObject
 		// add_length stays 0, so m_MoveLength never grows here.
 		_ep = _sp + _vec * speed;
 		// z is recomputed from the new y so draw priority follows the unit's vertical position.
-		Vector3 ep_pos = new Vector3(_ep.x,_ep.y,m_Player.CalcPriorityZ(_ep.y));;
+		Vector3 ep_pos = new Vector3(_ep.x,_ep.y,m_Player.CalcPriorityZ(_ep.y));
 		m_Pos = ep_pos;
 		if(_rot_flg)
 		{

@@ -550,23 +550,19 @@ public class Battle_StageUnitAnim : MonoBehaviour
 
     public float GetXMin()
     {
-        float v = m_SpriteRenderer.sprite.rect.xMin / (float)m_SpriteRenderer.sprite.texture.width;
-        return v;
+        return m_SpriteRenderer.sprite.rect.xMin / (float)m_SpriteRenderer.sprite.texture.width;
     }
     public float GetXMax()
     {
-        float v = m_SpriteRenderer.sprite.rect.xMax / (float)m_SpriteRenderer.sprite.texture.width;
-        return v;
+        return m_SpriteRenderer.sprite.rect.xMax / (float)m_SpriteRenderer.sprite.texture.width;
     }
     public float GetYMin()
     {
-        float v = m_SpriteRenderer.sprite.rect.yMin / (float)m_SpriteRenderer.sprite.texture.height;
-        return v;
+        return m_SpriteRenderer.sprite.rect.yMin / (float)m_SpriteRenderer.sprite.texture.height;
     }
     public float GetYMax()
     {
-        float v = m_SpriteRenderer.sprite.rect.yMax / (float)m_SpriteRenderer.sprite.texture.height;
-        return v;
+        return m_SpriteRenderer.sprite.rect.yMax / (float)m_SpriteRenderer.sprite.texture.height;
     }
     public Vector2 GetCenter()
     {

@@ -171,8 +171,7 @@ public class Battle_TestUnit : MonoBehaviour
     public Vector3 GetStageLocalPos(Vector3 worldPos)
     {
         RectTransform rect = m_Node_Stage.GetComponent<RectTransform>();
-        Vector3 pos = worldPos - rect.position;
-        return pos;
+        return worldPos - rect.position;
     }
 
     // Update is called once per frame

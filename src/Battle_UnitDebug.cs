@@ -181,8 +181,7 @@ public class Battle_UnitDebug : MonoBehaviour
     public Vector3 GetStageLocalPos(Vector3 worldPos)
     {
         RectTransform rect = m_Node_Stage.GetComponent<RectTransform>();
-        Vector3 pos = worldPos - rect.position;
-        return pos;
+        return worldPos - rect.position;
     }
 
     // Update is called once per frame

@@ -226,7 +226,7 @@ public class Event_Chance_Base : MonoBehaviour
         trans = root_node.transform.Find("enemy_info/boss_name/text_enemy/class_icon/icon");
         Image image = trans.GetComponent<Image>();
         trans = m_EnemyNode.transform.Find("boss_name/text_enemy/class_icon/icon");
-        image.sprite = trans.GetComponent<Image>().sprite; ;
+        image.sprite = trans.GetComponent<Image>().sprite;
 
         //! お楽しみ要素の画像.
         Transform imgScaleTrans = root_node.transform.Find("enemy_info/enemy_chara/chara_img_scale/chara_img");

@@ -162,7 +162,7 @@ public class Menu_RankingWindow : Menu_ReplayWindowBase
 		string[] list = returnString.Split(':');
 		m_StartTab		= Util.IntTryParseDef(list[0], -1);
 		m_StartRankID	= Util.IntTryParseDef(list[1], -1);
-		m_StartListType	= (ListType)Util.IntTryParseDef(list[2], 0);;
+		m_StartListType	= (ListType)Util.IntTryParseDef(list[2], 0);
 		SetTabGroupActive( m_StartTab );
 	}
 

@@ -504,7 +504,7 @@ public class Scene_LoginTitle : SingletonSceneBase<Scene_LoginTitle>
 		case eStep.USER_SINGUP_START:
 		{
 			AppManager.UserData.SingUp();
-			m_Regist	= false;;
+			m_Regist	= false;
 			m_Step		= eStep.USER_SINGUP_WAIT;
 			break;
 		}

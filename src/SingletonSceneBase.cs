@@ -172,8 +172,7 @@ public class SingletonSceneBase<T> : MonoBehaviour where T : MonoBehaviour
 		rateW	= 1;
 		rateH	= 1;
 		
-		Rect rect	= new Rect( x, y, w*rateW, h*rateH );
-		return rect;
+		return new Rect( x, y, w*rateW, h*rateH );
 	}
 
 	/// <summary>
@@ -238,8 +237,7 @@ public class SingletonSceneBase<T> : MonoBehaviour where T : MonoBehaviour
 		rateW	= 1;
 		rateH	= 1;
 
-		Rect rect	= new Rect( x, y, w*rateW, h*rateH );
-		return rect;
+		return new Rect( x, y, w*rateW, h*rateH );
 	}
 	
 	public bool IsStepExec()

@@ -66,8 +66,7 @@ public class CPU_DECK_DATA
                 return deck;
             }
         }
-        var new_deck = new CPU_DECK_DATA();
-        return new_deck;
+        return new CPU_DECK_DATA();
     }
 
     public static void Save_DeckData(CPU_DECK_DATA _CPUDeck)

@@ -46,7 +46,7 @@ namespace obroBex.Collision {
         {
             MassData massData;
 
-            massData.m_Mass = (1.0f / (_density * Mathf.PI*m_Radius*m_Radius)); ;
+            massData.m_Mass = (1.0f / (_density * Mathf.PI*m_Radius*m_Radius));
             //その図形の重心
             massData.m_Center = m_Pos;
 

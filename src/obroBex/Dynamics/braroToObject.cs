@@ -241,8 +241,7 @@ namespace obroBex.Dynamics
 		public Vector2 GetWorldPosition(Vector2 localPoint)
 		{
 			// Translation only; no rotation is applied.
-			Vector2 posWorld = m_Pos + localPoint;
-			return posWorld;
+			return m_Pos + localPoint;
 		}
 
 		public bool IsStatic()
