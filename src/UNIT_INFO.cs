@@ -486,7 +486,7 @@ public class UNIT_INFO
 		int haveCoin = userData.GetCoin();
 		int upOverlap = Data.m_Overlap;
 
-		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
+		_ = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
 		// Indexed by class rank up to the max class step.
 		int[] haveItemArray = new int[M_STEP_PTN_LIST.Instance.GetMaxStep_Class( ParamCalc.m_PTN_ID_Class ) + 1];
 
@@ -544,7 +544,6 @@ public class UNIT_INFO
 		T_USER_DATA userData = AppManager.GameData.GetUserData();
 		int haveCoin = userData.GetCoin();
 
-		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
 		Dictionary<int, int> haveItemArray = new Dictionary<int, int>();
 
 		//プレイヤー所持情報格納
@@ -611,7 +610,6 @@ public class UNIT_INFO
 		T_USER_DATA userData = AppManager.GameData.GetUserData();
 		int haveCoin = userData.GetCoin();
 
-		int nowMaxStepNum = M_STEP_PTN_LIST.Instance.GetMaxStep_Skill( ParamCalc.m_PTN_ID_Skill );
 		Dictionary<int, int> haveItemArray = new Dictionary<int, int>();
 
 		//プレイヤー所持情報格納
