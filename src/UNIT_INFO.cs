@@ -486,7 +486,6 @@ public class UNIT_INFO
 		int haveCoin = userData.GetCoin();
 		int upOverlap = Data.m_Overlap;
 
-		_ = M_STEP_PTN_LIST.Instance.GetMaxStep_Level( ParamCalc.m_PTN_ID_Level );
 		// Indexed by class rank up to the max class step.
 		int[] haveItemArray = new int[M_STEP_PTN_LIST.Instance.GetMaxStep_Class( ParamCalc.m_PTN_ID_Class ) + 1];
 
