@@ -173,13 +173,6 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 	/// </summary>
 	Dictionary<Transform,Vector3>	m_DefaultPos = new Dictionary<Transform, Vector3>();
 
-	void ResetPos( Transform trans ) {
-		if ( !m_DefaultPos.ContainsKey( trans ) ) {
-			m_DefaultPos.Add( trans, trans.localPosition );
-		}
-		trans.localPosition = m_DefaultPos[trans];
-	}
-
 
 
 
@@ -309,7 +302,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 		GameObject		contentNode = node.transform.Find("Special/base/ContentNode").gameObject;
 
 		// Every reward in the offer goes into the content node at a size of 45.
-		ResetPos( contentNode.transform );
+		Menu_ShopPopup.ResetPos( m_DefaultPos, contentNode.transform );
 		Menu_ShopPopup.SetIconNode( true, contentNode, 45, ref shopData.m_M_SHOP.m_ApplyTypeArray, ref shopData.m_M_SHOP.m_ApplyIDArray, ref shopData.m_M_SHOP.m_ApplyNumArray );
 	}
 
@@ -349,7 +342,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 		// 報酬の取得
 		if ( item_reward != null ) {
-			ResetPos( contentNode.transform );
+			Menu_ShopPopup.ResetPos( m_DefaultPos, contentNode.transform );
 			Menu_ShopPopup.SetIconNode( false, contentNode, 45, ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
 
 			int			set_index = FindIndexArray( ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
@@ -416,7 +409,7 @@ public class Menu_ShopPop_NodeCenter : MonoBehaviour {
 
 		// 報酬の取得
 		if ( item_reward != null ) {
-			ResetPos( contentNode.transform );
+			Menu_ShopPopup.ResetPos( m_DefaultPos, contentNode.transform );
 			Menu_ShopPopup.SetIconNode( false, contentNode, 45, ref item_reward.m_ApplyTypeArray, ref item_reward.m_ApplyIDArray, ref item_reward.m_ApplyNumArray );
 		} else {
 			contentNode.SetActive( false );

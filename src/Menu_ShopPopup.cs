@@ -201,16 +201,16 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 	}
 
 	/// <summary>
-	/// Puts a node back where it stood before the first setup moved it, so a Refresh moves it from
-	/// there again instead of further.
+	/// Puts a node back where it stood before the first setup moved it (kept in defaultPos), so a
+	/// Refresh moves it from there again instead of further.
 	/// </summary>
-	void ResetPos( Transform trans )
+	public static void ResetPos( Dictionary<Transform, Vector3> defaultPos, Transform trans )
 	{
-		if( !m_DefaultPos.ContainsKey(trans) )
+		if( !defaultPos.ContainsKey(trans) )
 		{
-			m_DefaultPos.Add(trans, trans.localPosition);
+			defaultPos.Add(trans, trans.localPosition);
 		}
-		trans.localPosition = m_DefaultPos[trans];
+		trans.localPosition = defaultPos[trans];
 	}
 
 	protected override bool AndroidBack()
@@ -305,7 +305,7 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 		setTrans = m_PartsNode[0].transform.Find("ContentNode");
 		if( setTrans != null )
 		{
-			ResetPos(setTrans);
+			ResetPos(m_DefaultPos, setTrans);
 			SetIconNode(false, setTrans.gameObject, 76.0f, ref m_ShopData.m_M_SHOP.m_ApplyTypeArray, ref m_ShopData.m_M_SHOP.m_ApplyIDArray, ref m_ShopData.m_M_SHOP.m_ApplyNumArray);
 		}
 
@@ -401,13 +401,13 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 					{
 						setTrans.GetChild(i).gameObject.SetActive(false);
 					}
-					ResetPos(setTrans);
+					ResetPos(m_DefaultPos, setTrans);
 					Node1_MoveY = setTrans.localPosition;
 					Node1_MoveY.x += (setTrans.childCount-num) * 65;
 					setTrans.localPosition = Node1_MoveY;
 					setTrans = m_PartsNode[1].transform.Find("Normal");
 					setTrans.gameObject.SetActive(true);
-					ResetPos(setTrans);
+					ResetPos(m_DefaultPos, setTrans);
 					// Node2_MoveY holds the height of the sections hidden above, so the later
 					// sections move up to close the gap.
 					setTrans.localPosition += Node2_MoveY;
@@ -428,7 +428,7 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 				if( m_daysPack != null )
 				{
 					setTrans.gameObject.SetActive(true);
-					ResetPos(setTrans);
+					ResetPos(m_DefaultPos, setTrans);
 					setTrans.localPosition += Node2_MoveY;
 					setSize.y += setTrans.GetComponent<RectTransform>().sizeDelta.y;
 
@@ -455,7 +455,7 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 					if (check != null)
 					{
 						setTrans.gameObject.SetActive(true);
-						ResetPos(setTrans);
+						ResetPos(m_DefaultPos, setTrans);
 						SetIconNode(false, setTrans.gameObject, 45.0f, ref check.m_ApplyTypeArray, ref check.m_ApplyIDArray, ref check.m_ApplyNumArray);
 					}
 					else
@@ -474,7 +474,7 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 			if( setTrans != null )
 			{
 				setTrans.gameObject.SetActive(true);
-				ResetPos(setTrans);
+				ResetPos(m_DefaultPos, setTrans);
 				setTrans.localPosition += Node2_MoveY;
 				setSize.y += setTrans.GetComponent<RectTransform>().sizeDelta.y;
 				Transform haveInfoTrans = setTrans.Find("haveInfo");
@@ -537,7 +537,7 @@ public class Menu_ShopPopup : Menu_PopupWindowBase
 			moveButton.y -= web.GetComponent<RectTransform>().sizeDelta.y;
 			btn.transform.Find("win_button_ok/buy_text").GetComponent<Text>().text = M_MESSAGE_MULTI_DICT.GetText("btnShop_Buy02");
 		}
-		ResetPos(btn);
+		ResetPos(m_DefaultPos, btn);
 		btn.localPosition += moveButton;
 
 		// 残り時間表記と期間設定
