@@ -145,12 +145,7 @@ public class Menu_Profile_UserWindow : Menu_PopupWindowBase
 			m_ProfileUser.m_T_DECK_UNIT[i] = gameData.FindHaveUnitID(userData.GetSelectedDeckUnitID(i));
 		}
 
-		// The unit count is filled in only for user IDs above 10000; otherwise it keeps whatever
-		// value it already had.
-		if (m_ProfileUser.m_T_USER_PROFILE.m_UserID > 10000)
-		{
-			m_ProfileUser.m_UnitNum = userData.GetHaveUnitNum();
-		}
+		m_ProfileUser.m_UnitNum = userData.GetHaveUnitNum();
 		
 		m_ProfileUser.m_WinPoint = userData.GetHaveItemNum(ITEM_ID.ARENA_POINT);
 		m_ProfileUser.m_Coin = userData.GetCoin();

@@ -487,9 +487,9 @@ public partial class Scene_Battle : SingletonSceneBase<Scene_Battle>
 		{
 			SimpleSyncObject.SetForceInstance(_data.instance);
 			Battle_StageUnit stageUnit = player.CmdAddStageUnit(ui.ID, _data.pos, false, false, _data.hpPar, 0, true);
-			stageUnit.m_UniqNo = _data.UniqNo;
 			if (stageUnit != null)
 			{
+				stageUnit.m_UniqNo = _data.UniqNo;
                 SingletonMonoBehaviour<SimpleSync.SimpleSyncManager>.Instance.ForceSetInstance(_data.OwnerId, _data.LocalOwnerId, stageUnit, _data.instance);
 
 				stageUnit.m_TargetPos = _data.m_TargetPos;

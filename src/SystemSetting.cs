@@ -231,8 +231,8 @@ public class Scene_SystemSetting : SingletonSceneBase<Scene_SystemSetting>
         GUILayout.EndArea();
 
         GUILayout.BeginArea(GetGuiRect(_edit_x, y, 120, 20));
-        // Runs on every GUI pass; text that isn't a whole number makes int.Parse throw.
-        _param = int.Parse(GUILayout.TextField(_param.ToString(), 25));
+        // Runs on every GUI pass; text that isn't a whole number keeps the last value.
+        _param = int.TryParse(GUILayout.TextField(_param.ToString(), 25), out int value) ? value : _param;
         GUILayout.EndArea();
 
         y += _row_plus;
@@ -245,9 +245,9 @@ public class Scene_SystemSetting : SingletonSceneBase<Scene_SystemSetting>
         GUILayout.EndArea();
 
         GUILayout.BeginArea(GetGuiRect(_edit_x, y, 120, 20));
-        // float.Parse uses the current culture, so the decimal separator depends on the device
-        // locale.
-        _param = float.Parse(GUILayout.TextField(_param.ToString(), 25));
+        // float.TryParse uses the current culture, so the decimal separator depends on the device
+        // locale; text that isn't a number keeps the last value.
+        _param = float.TryParse(GUILayout.TextField(_param.ToString(), 25), out float value) ? value : _param;
         GUILayout.EndArea();
 
         y += _row_plus;
@@ -308,7 +308,7 @@ public class Scene_SystemSetting : SingletonSceneBase<Scene_SystemSetting>
         GUILayout.Label(_name);
         GUILayout.EndArea();
         string _val_name = _item[0];
-        if (_param < _item.Length){
+        if (_param + 1 < _item.Length){
             _val_name = _item[_param+1];
         }
 

@@ -679,12 +679,13 @@ public class UNIT_INFO
 			return false;
 		}
 
-		// Writes the last matching count into useNum, yet the method returns false on every path.
+		// Writes the item's count into useNum and returns true; false when the pattern does not use it.
 		for(int i = 0;i < list_itemID.Length;i++)
         {
 			if(list_itemID[i] == item_id)
             {
 				useNum = list_itemNum[i];
+				return true;
 			}
         }
 
